@@ -1,0 +1,10 @@
+namespace DeviceInternetUpdate_Net2.TunerUpdate1 {
+    using System.Web.Services;
+    using System.Web.Services.Protocols;
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.8.9032.0")]
+    public delegate void GetDeviceUpdateDetailsCompletedEventHandler(object sender, GetDeviceUpdateDetailsCompletedEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace UsbSerialLib
+{
+    /// <summary>
+    /// Handler signature for events that pass UsbDeviceConnectedEventArgs.
+    /// </summary>
+    public delegate void UsbDeviceConnectedEventHandler(UsbDeviceConnectedEventArgs ea);
+}

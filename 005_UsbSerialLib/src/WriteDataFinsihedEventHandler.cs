@@ -1,0 +1,7 @@
+namespace UsbSerialLib
+{
+    /// <summary>
+    /// Handler signature for events that pass WriteDataFinishedEventArgs.
+    /// </summary>
+    public delegate void WriteDataFinsihedEventHandler(WriteDataFinishedEventArgs ea);
+}

@@ -1,0 +1,7 @@
+namespace UsbSerialLib
+{
+    /// <summary>
+    /// Handler signature for events that pass WriteDataStartedEventArgs.
+    /// </summary>
+    public delegate void WriteDataStartedEventHandler(WriteDataStartedEventArgs ea);
+}

@@ -1,0 +1,7 @@
+namespace UsbSerialLib
+{
+    /// <summary>
+    /// Handler signature for events that pass WriteDataStatusEventArgs.
+    /// </summary>
+    public delegate void WriteDataStatusEventHandler(WriteDataStatusEventArgs ea);
+}
