@@ -136,6 +136,12 @@ namespace DeviceInternetUpdate_Net2
         /// outside it.
         /// </summary>
         PCM16 = 0x021f,
+        /// <summary>
+        /// The first and last of the four original tune types (PCM1 to TCM2), the range the
+        /// download code accepts as tune files.
+        /// </summary>
+        TuneFilePcmFirstPart = PCM1,
+        TuneFileTcmSecondPart = TCM2,
     }
 
     /// <summary>
@@ -341,7 +347,7 @@ namespace DeviceInternetUpdate_Net2
         ConnectToDevice,
         ParseData,
         ShowDeviceInfoScreen,
-        GetDeviceUpdateDetailsFromHyperbase,
+        GetDeviceUpdateDetailsFromPellevel,
         NoUpdates,
         DetermineUpdateStatus,
         WriteApplicationFileToDevice,
@@ -365,7 +371,7 @@ namespace DeviceInternetUpdate_Net2
         NotSet = 0,
         Start,
         ConnectToDevice,
-        GetDeviceUpdateDetailsFromHyperbase,
+        GetDeviceUpdateDetailsFromPellevel,
         NoUpdates,
         DetermineUpdateStatus,
         WriteApplicationFileToDevice,
@@ -448,7 +454,7 @@ namespace DeviceInternetUpdate_Net2
         ConnectToDevice,
         ParseData,
         ShowDeviceInfoScreen,
-        GetDeviceUpdateDetailsFromHyperbase,
+        GetDeviceUpdateDetailsFromPellevel,
         NoUpdates,
         DetermineUpdateStatus,
         WriteApplicationFileToDevice,
@@ -671,5 +677,55 @@ namespace DeviceInternetUpdate_Net2
         /// unchanged.
         /// </summary>
         RestartDeviceAfterTuneFileAsKamDbError
+    }
+
+    /// <summary>
+    /// The product personality the application reports to the update server when it asks for
+    /// application updates (GetIUAUpdateStatusWithPersonality).
+    /// </summary>
+    public enum Personalities
+    {
+        Prirovik = 0
+    }
+
+    /// <summary>
+    /// Error codes of the React and PowerStay update paths, stored in mErrorCode. They follow the
+    /// decimal codes of the TPMS repeater path (29700-29750): the family's base plus the step the
+    /// name carries, and base + 50 for the master error.
+    /// </summary>
+    public enum UpdateAppErrorCodes : uint
+    {
+        NoError = 0,
+        React_1_ErrorGettingUpdateDetails = 29801,
+        React_5_BadUpdateServiceStatus = 29805,
+        React_7_ErrorWritingFileToDevice = 29807,
+        React_8_ErrorWritingTuneFileToDevice = 29808,
+        React_9_Error_Application_File_From_Update_Details_Bad = 29809,
+        React_10_Error_Tune_File_From_Update_Details_Bad = 29810,
+        ReactMasterError = 29850,
+        PowerStayV1_1_ErrorGettingUpdateDetails = 29901,
+        PowerStayV1_8_ErrorWritingFileToDevice = 29908
+    }
+
+    /// <summary>
+    /// Server file types of the React module's files (the application and the tune files A to K),
+    /// numbered beside the TPMS repeater (0x041B) and PowerStay (0x041C) application types.
+    /// </summary>
+    public enum DeviceFileTypes : short
+    {
+        Application = 0x0419,
+        RtcTuneFileTypeA = 0x0420,
+        RtcTuneFileTypeK = 0x042A
+    }
+
+    /// <summary>
+    /// Whether an ME20/Spectrum tuner is married to a vehicle; sent to the update server as a
+    /// number (Me20ProgarmmerInfo.ProgrammerStatus, where a value above zero means programmed).
+    /// </summary>
+    public enum ME20ProgramStatus
+    {
+        NotProgrammed = 0,
+        Programmed = 1,
+        Undetermined = 2
     }
 }

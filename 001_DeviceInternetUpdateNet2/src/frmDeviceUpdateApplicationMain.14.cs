@@ -18,7 +18,6 @@ using Microsoft.Win32;
 using ICSharpCode.SharpZipLib.GZip;
 using React.Diagnostics;
 using ICSharpCode.SharpZipLib.Zip;
-using Timer = React.TimeTools.Timer;
 using React.PlatformType;
 using React.Generic;
 using System.Threading;
@@ -31,22 +30,6 @@ namespace DeviceInternetUpdate_Net2
 {
     public partial class frmDeviceUpdateApplicationMain : Form
     {
-        public DeviceDetails mDeviceDetailsIn;
-        private DeviceDetails mDeviceDetailsOut;
-        private byte[] tmpBuffer;
-        private FTD2DeviceComm mPP4FtdiComm;
-        public DeviceIdentificationInfoData mDeviceIdentificationInfoData;
-        public TunerUpdate1Service mUs;
-        public ToolStripStatusLabel tsStatusLabel;
-        public ToolStripProgressBar tsPbar;
-        public bool UserCanceled { get; private set; }
-
-        bool DownLoadComplete;
-        private UpdateLoopStates mUpdateLoopStatus;
-
-        public uint mErrorCode;
-        public string mErrorMsg;
-
         /// <summary>
         /// Downloads the file details and contents of specific location on the internet
         /// </summary>

@@ -73,7 +73,7 @@ namespace DeviceInternetUpdate_Net2
                         mDeviceDetailsOut.CurrentReleasedVersion = "";
                         mDeviceDetailsOut.DataFileVersionUint = 0;
                         mDeviceDetailsOut.DeviceBootLoaderVersion = "";
-                        mDeviceDetailsOut.DeviceCalibrationDetails = new DeviceCalibrationInfo[0];
+                        mDeviceDetailsOut.DeviceCalibrationDetails = new TunerUpdate1.DeviceCalibrationInfo[0];
                         mDeviceDetailsOut.DeviceApplicationVersion = "";
                         mDeviceDetailsOut.DeviceApplicationVersionUint = 0;
                         mDeviceDetailsOut.DeviceHardWareVersion = "";
@@ -215,10 +215,10 @@ namespace DeviceInternetUpdate_Net2
                             mDeviceDetailsOut.DeviceIsProgrammed = false;
                             mDeviceDetailsOut.DeviceIsUsed = false;
                         }
-                        mDeviceDetailsOut.DeviceCalibrationDetails = new DeviceCalibrationInfo[mDeviceStatusInfoData.CalibrationCount];
+                        mDeviceDetailsOut.DeviceCalibrationDetails = new TunerUpdate1.DeviceCalibrationInfo[mDeviceStatusInfoData.CalibrationCount];
                         for (int n = 0; n < mDeviceStatusInfoData.CalibrationCount; n++)
                         {
-                            mDeviceDetailsOut.DeviceCalibrationDetails[n] = new DeviceCalibrationInfo();
+                            mDeviceDetailsOut.DeviceCalibrationDetails[n] = new TunerUpdate1.DeviceCalibrationInfo();
                             mDeviceDetailsOut.DeviceCalibrationDetails[n].CalibrationName = mDeviceStatusInfoData.CalibrationInfo[n].CalibrationName;
                             mDeviceDetailsOut.DeviceCalibrationDetails[n].Required = mDeviceStatusInfoData.CalibrationInfo[n].Required;
                             mDeviceDetailsOut.DeviceCalibrationDetails[n].Supported = mDeviceStatusInfoData.CalibrationInfo[n].Supported;

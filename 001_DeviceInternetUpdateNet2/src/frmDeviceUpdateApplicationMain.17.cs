@@ -16,33 +16,6 @@ namespace DeviceInternetUpdate_Net2
 {
     public partial class frmDeviceUpdateApplicationMain : Form
     {
-        private FTD2DeviceComm mPP4FtdiComm;
-        private InterceptorFtdiComm mInterceptorFtdiComm;
-
-        public ToolStripStatusLabel tsStatusLabel;
-        public ToolStripProgressBar tsPbar;
-        private TextBox txtMainStatus;
-        private Label lblAlert;
-        private System.Windows.Forms.Timer tmrFlash;
-        private ToolStripMenuItem promptToRegisterProgrammerToolStripMenuItem;
-        private ToolStripMenuItem restartProgrammerViaUSBToolStripMenuItem;
-        public ToolStripStatusLabel tsStatusLabel2;
-
-        private bool mMustUpdateAppication;
-        public bool mAutoUpdate = false;
-        private bool mIgnoreRegistration;
-        private int mWaitTimerTicks;
-        private bool mCancelButtonPressed;
-
-        private bool mMe20ReconnectTimeOutExpired;
-
-        private string mInlineDocumentationLink;
-
-        /// <summary>
-        /// Required designer variable.
-        /// </summary>
-        private System.ComponentModel.IContainer components = null;
-
         private void viewUpdateStatusLogToolStripMenuItem_Click_1(object sender, EventArgs e)
         {
             OpenStatusLog();

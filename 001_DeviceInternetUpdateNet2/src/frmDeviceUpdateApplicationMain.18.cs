@@ -1003,5 +1003,574 @@ namespace DeviceInternetUpdate_Net2
             return reply;
         }
 
+        #region ME20 update process loop
+
+        /// <summary>
+        /// The file on an ME20/Spectrum multi-load tuner that holds its VIN usage: the use count
+        /// and the remaining uses (32-bit each, little-endian), then the VINs used, each zero
+        /// terminated.
+        /// </summary>
+        private const string lME20VinUsageManifestFile = "0:\\01\\op\\vinuse.bin";
+
+        /// <summary>
+        /// Drives an ME20 or Spectrum update session (lSpectrumDeviceDetected picks the Spectrum
+        /// reads) as a state machine on mUpdateLoopStatus, over the lME20 steps: each step
+        /// returns the next state, and lME20GetUpdateStatus walks the server's update actions.
+        /// The loop ends in UpdateProcessComplete, which releases the link and returns to Idle.
+        /// </summary>
+        void lME20UpdateProcessLoop()
+        {
+            string errorMsg = "";
+            bool runLoop = true;
+            bool updatesWritten = false;
+
+            DebugMsg = "";
+            mHasExeToUpdate = false;
+            lME20RestartAfterUpdate = false;
+            lME20UpdateResult = null;
+            lME20UpdateActionStep = 0;
+            lME20UpdateReadActionStep = 0;
+            lME20UpdateWriteActionStep = 0;
+            lME20CanConnectToInternet = false;
+            lME20VINList.Clear();
+            ClearErrorObjects();
+
+            while (runLoop)
+            {
+                Application.DoEvents();
+
+                switch (mUpdateLoopStatus)
+                {
+                    case UpdateLoopStates.Idle:
+                        {
+                            break;
+                        }
+
+                    case UpdateLoopStates.Start:
+                        {
+                            txtConnectedSerial.Text = "";
+                            AddStatusMsg("Starting Update Process..." + newLine);
+                            mUpdateLoopStatus = lME20Start();
+                            break;
+                        }
+
+                    case UpdateLoopStates.ScanForConnectedDevice:
+                        {
+                            // As for the other tuners, a required PC application update blocks the
+                            // device operations.
+                            if (mMustUpdateAppication)
+                            {
+                                MessageBox.Show(this,
+                                "Tuner updates cannot be performed until the PC application is updated.",
+                                "Tuner Internet Application Update Required",
+                                MessageBoxButtons.OK,
+                                MessageBoxIcon.Information);
+
+                                txtMainStatus.Text = "Tuner updates cannot be performed until the PC application is updated.";
+                                mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            }
+                            else if (lME20TestForConnectedDevice())
+                            {
+                                mUpdateLoopStatus = lME20ScanForDevice();
+                            }
+                            else
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.DeviceNotFound;
+                            }
+                            break;
+                        }
+
+                    case UpdateLoopStates.DeviceFound:
+                        {
+                            if (CancelUpdate && ReallyCancelUpdate())
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.UpdateCanceledByUser;
+                                break;
+                            }
+
+                            mUpdateLoopStatus = UpdateLoopStates.GetDeviceInformation;
+                            break;
+                        }
+
+                    case UpdateLoopStates.DeviceNotFound:
+                        {
+                            if (!mGetOnlineSupportUrl)
+                            {
+                                errorMsg = (mErrorCode != 0) ? "Return Code: " + mErrorCode.ToString("X4") + newLine : "";
+
+                                AddStatusMsg("Could not connect to Tuner..." + newLine + errorMsg);
+
+                                MessageBox.Show(this,
+                                "A Tuner was not detected on an USB port.\n" +
+                                "Make sure the Tuner is connected to the computer through a working USB port and try again.",
+                                "Tuner Not Found",
+                                MessageBoxButtons.OK,
+                                MessageBoxIcon.Warning);
+                            }
+
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.GetDeviceInformation:
+                        {
+                            if (lSpectrumDeviceDetected)
+                            {
+                                mUpdateLoopStatus = lSpectrumGetDeviceInformation();
+                            }
+                            else
+                            {
+                                mUpdateLoopStatus = lME20GetDeviceInformation();
+                            }
+                            break;
+                        }
+
+                    case UpdateLoopStates.PingUpdateServer:
+                        {
+                            // TestInternetConnectionMe20 sets PingUpdateServerSuccess or
+                            // PingUpdateServerError.
+                            if (EnableProxy())
+                            {
+                                TestInternetConnectionMe20();
+                            }
+                            else
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.PingUpdateServerError;
+                            }
+                            break;
+                        }
+
+                    case UpdateLoopStates.PingUpdateServerError:
+                        {
+                            tsPbar.Value = 0;
+                            tsStatusLabel.Text = "";
+                            tsStatusLabel2.Text = "";
+
+                            errorMsg = "The Tuner Update application could not connect to the update server." + newLine +
+                                       "Please connect to the Internet and then " + newLine +
+                                       "Press Retry to continue with the update process." + newLine + "Or" + newLine +
+                                       "Press Cancel to abort the update process.";
+
+                            if (MessageBox.Show(this, errorMsg, "Cannot connect to Update Server", MessageBoxButtons.RetryCancel, MessageBoxIcon.Information) == DialogResult.Retry)
+                            {
+                                ClearErrorObjects();
+                                mUpdateLoopStatus = UpdateLoopStates.PingUpdateServer;
+                            }
+                            else
+                            {
+                                errorMsg = (mErrorCode != 0) ? "Return Code: " + mErrorCode.ToString("X4") + newLine : "";
+                                AddStatusMsg("A connection to the update server could not be established." + newLine + errorMsg);
+                                mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            }
+                            break;
+                        }
+
+                    case UpdateLoopStates.PingUpdateServerSuccess:
+                        {
+                            lME20CanConnectToInternet = true;
+
+                            if (CancelUpdate && ReallyCancelUpdate())
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.UpdateCanceledByUser;
+                                break;
+                            }
+
+                            mUpdateLoopStatus = UpdateLoopStates.SendDeviceInfoToUpdateServer;
+                            break;
+                        }
+
+                    case UpdateLoopStates.SendDeviceInfoToUpdateServer:
+                        {
+                            mUpdateLoopStatus = lME20SendInfoToUpdateServer();
+                            break;
+                        }
+
+                    case UpdateLoopStates.SendDeviceInfoToUpdateServerError:
+                        {
+                            errorMsg = (mErrorCode != 0) ? "Return Code: " + mErrorCode.ToString("X4") + newLine : "";
+                            AddStatusMsg("An error occurred sending the Tuner information to the update server." + newLine + errorMsg);
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.SendDeviceInfoToUpdateServerSuccess:
+                        {
+                            if (CancelUpdate && ReallyCancelUpdate())
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.UpdateCanceledByUser;
+                                break;
+                            }
+
+                            mUpdateLoopStatus = UpdateLoopStates.ProcessUpdateInformation;
+                            break;
+                        }
+
+                    case UpdateLoopStates.ProcessUpdateInformation:
+                        {
+                            mUpdateLoopStatus = lME20ProcessUpdateInformation();
+                            break;
+                        }
+
+                    case UpdateLoopStates.GetUpdateFromUpdateServer:
+                        {
+                            if (lME20DownloadUpdateFile(lME20UpdateResult.UpdateActions[lME20UpdateActionStep]))
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.GetUpdateFromUpdateServerSuccess;
+                            }
+                            else
+                            {
+                                mUpdateLoopStatus = UpdateLoopStates.GetUpdateFromUpdateServerError;
+                            }
+                            break;
+                        }
+
+                    case UpdateLoopStates.GetUpdateFromUpdateServerSuccess:
+                        {
+                            // lME20WriteFileToUnit moves on through lME20GetUpdateStatus once the
+                            // file is written.
+                            updatesWritten = true;
+                            mUpdateLoopStatus = lME20WriteFileToUnit();
+                            break;
+                        }
+
+                    case UpdateLoopStates.GetUpdateFromUpdateServerError:
+                        {
+                            AddStatusMsg("An error occurred downloading the update from the update server." + newLine);
+                            mUpdateLoopStatus = UpdateLoopStates.AllUpdatesSentToDeviceFaliure;
+                            break;
+                        }
+
+                    case UpdateLoopStates.ReadCalNotFoundFromDevice:
+                        {
+                            mUpdateLoopStatus = lME20ReadFileFromUnit();
+                            break;
+                        }
+
+                    case UpdateLoopStates.CheckForNeededRestart:
+                        {
+                            mUpdateLoopStatus = lME20RestartUnit();
+                            break;
+                        }
+
+                    case UpdateLoopStates.NoUpdateDeviceIsCurrent:
+                        {
+                            AddStatusMsg(newLine + "The Tuner already has the latest updates installed." + newLine + "It is now safe to disconnect the Tuner from the computer." + newLine);
+                            MessageBox.Show(this, "The Tuner already has the latest updates installed.\r\nIt is now safe to disconnect the Tuner from the computer.", "Tuner Is Up To Date", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.NoUpdateDeviceIsProgrammed:
+                        {
+                            errorMsg = "The Tuner could not be updated for the following reason: " + Environment.NewLine + "Tuner is programmed" +
+                                       Environment.NewLine + Environment.NewLine + "Please return the last programmed vehicle back to stock before updating." + newLine +
+                                       "If this problem continues, contact technical support.";
+                            AddStatusMsg(errorMsg + newLine);
+                            MessageBox.Show(this, errorMsg, "Tuner Cannot Be Updated At This Time", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.AllUpdatesSentToDeviceSuccess:
+                        {
+                            tsPbar.Value = 0;
+                            tsStatusLabel.Text = "";
+                            tsStatusLabel2.Text = "";
+
+                            errorMsg = "The Tuner was successfully updated";
+                            if (lME20UpdateResult.ImageVersion != null && lME20UpdateResult.ImageVersion.Length > 0)
+                            {
+                                errorMsg += " to version " + lME20UpdateResult.ImageVersion;
+                            }
+                            errorMsg += ".\r\nIt is now safe to disconnect the Tuner from the computer.";
+
+                            AddStatusMsg(newLine + errorMsg + newLine);
+                            MessageBox.Show(this, errorMsg, "Tuner Update Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.AllUpdatesSentToDeviceFaliure:
+                    case UpdateLoopStates.Error:
+                        {
+                            tsPbar.Value = 0;
+                            tsStatusLabel.Text = "";
+                            tsStatusLabel2.Text = "";
+
+                            errorMsg = (mErrorCode != 0) ? "Return Code: " + mErrorCode.ToString("X4") + newLine : "";
+                            if (mErrorCode != 0)
+                            {
+                                WriteError(mErrorCode, null);
+                            }
+                            if (lME20FileTransferringAtError != null)
+                            {
+                                errorMsg += "File: " + lME20FileTransferringAtError + newLine;
+                            }
+
+                            AddStatusMsg("An error occurred while updating the Tuner." + newLine + errorMsg +
+                                         "If this problem continues please report the above return code to customer support." + newLine);
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.UpdateCanceledByUser:
+                        {
+                            AddStatusMsg("Update Process Canceled By User." + newLine);
+                            CancelUpdate = false;
+                            mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
+                            break;
+                        }
+
+                    case UpdateLoopStates.UpdateProcessComplete:
+                        {
+                            // The session log goes to the update server only when the server
+                            // answered with an update result for this tuner.
+                            if (!mGetDeviceInfoForView && lME20UpdateResult != null && lME20ProgarmmerInfo != null && updatesWritten)
+                            {
+                                WriteMe20StatusLog();
+                            }
+
+                            if (lME20ProgarmmerInfo != null)
+                            {
+                                txtConnectedSerial.Text = "Last Connected to Serial Number " + lME20ProgarmmerInfo.SerialNumber.ToString();
+                            }
+
+                            lME20Stop();
+
+                            CancelUpdate = false;
+                            mUs = null;
+                            tsPbar.Value = 0;
+                            tsPbar.Visible = false;
+                            tsStatusLabel.Text = "";
+                            tsStatusLabel2.Text = "";
+                            tmrFlash.Stop();
+                            lblAlert.Visible = false;
+
+                            mUpdateLoopStatus = UpdateLoopStates.Idle;
+                            mGetDeviceInfoForView = false;
+                            lSpectrumDeviceDetected = false;
+                            EnableControls();
+                            runLoop = false;
+                            break;
+                        }
+
+                    default:
+                        {
+                            mUpdateLoopStatus = UpdateLoopStates.Error;
+                            break;
+                        }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Picks the next state from the server's update actions: the action at
+        /// lME20UpdateActionStep decides (a write downloads its file first, a read reads from the
+        /// tuner); with all actions done, a pending restart comes first, then success, or "up to
+        /// date" when nothing was read or written.
+        /// </summary>
+        UpdateLoopStates lME20GetUpdateStatus()
+        {
+            UpdateLoopStates reply = UpdateLoopStates.Error;
+
+            if (lME20UpdateResult == null)
+            {
+                mErrorCode = (uint)DeviceInternetUpdate_Net2.TunerUpdate1.Me20UpdaterErrors.UpdaterInitialErroe;
+                mErrorMsg = "An internal error prevented processing updates.";
+                return UpdateLoopStates.Error;
+            }
+
+            if (lME20UpdateResult.UpdateActions != null && lME20UpdateActionStep < lME20UpdateResult.UpdateActions.Length)
+            {
+                switch (lME20UpdateResult.UpdateActions[lME20UpdateActionStep].FileAction)
+                {
+                    case TunerUpdate1.FileActions.Write:
+                        reply = UpdateLoopStates.GetUpdateFromUpdateServer;
+                        break;
+                    case TunerUpdate1.FileActions.ReadForCalNotFound:
+                    case TunerUpdate1.FileActions.ReadForMiscFile:
+                        reply = UpdateLoopStates.ReadCalNotFoundFromDevice;
+                        break;
+                    default:
+                        mErrorCode = (uint)DeviceInternetUpdate_Net2.TunerUpdate1.Me20UpdaterErrors.InvalidFileAction;
+                        mErrorMsg = "A specified update operation was invalid.";
+                        reply = UpdateLoopStates.Error;
+                        break;
+                }
+            }
+            else if (lME20RestartAfterUpdate)
+            {
+                reply = UpdateLoopStates.CheckForNeededRestart;
+            }
+            else if (lME20UpdateWriteActionStep > 0 || lME20UpdateReadActionStep > 0)
+            {
+                reply = UpdateLoopStates.AllUpdatesSentToDeviceSuccess;
+            }
+            else
+            {
+                reply = UpdateLoopStates.NoUpdateDeviceIsCurrent;
+            }
+
+            return reply;
+        }
+
+        /// <summary>
+        /// Downloads the file of a write action from the address the server gave into the
+        /// temporary folder, where lME20WriteFileToUnit takes it from.
+        /// </summary>
+        bool lME20DownloadUpdateFile(TunerUpdate1.Me20UpdateAction UpdateAction)
+        {
+            try
+            {
+                mErrorCode = 0;
+                mErrorMsg = "";
+                AddStatusMsg("Downloading " + UpdateAction.FileName + " from the update server..." + newLine);
+                tsStatusLabel.Text = "Downloading update...";
+                Application.DoEvents();
+
+                if (!Directory.Exists(lME20TempPath))
+                {
+                    Directory.CreateDirectory(lME20TempPath);
+                }
+
+                System.Net.WebClient client = new System.Net.WebClient();
+                client.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.Reload);
+                byte[] data = client.DownloadData(new Uri(UpdateAction.HttpUrl));
+                File.WriteAllBytes(Path.Combine(lME20TempPath, UpdateAction.FileName), data);
+                lME20UpdateFilesReadFromServer = true;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                mErrorMsg = ex.Message;
+                mErrorCode = (uint)DeviceInternetUpdate_Net2.TunerUpdate1.Me20UpdaterErrors.TempUpdateFileIo;
+                lME20FileTransferringAtError = UpdateAction.FileName;
+                return false;
+            }
+            finally
+            {
+                tsStatusLabel.Text = "";
+            }
+        }
+
+        /// <summary>
+        /// Carries out a read action: reads the named file from the tuner into the temporary
+        /// folder and lists it; for a calibration not found, the customer's information goes to
+        /// the update server.
+        /// </summary>
+        UpdateLoopStates lME20ReadFileFromUnit()
+        {
+            TunerUpdate1.Me20UpdateAction updateAction = lME20UpdateResult.UpdateActions[lME20UpdateActionStep];
+            string fileOnDevice = updateAction.FileName;
+
+            mErrorCode = 0;
+            mErrorMsg = "";
+            lME20UpdateReadActionStep++;
+            AddStatusMsg("Performing read update " + lME20UpdateReadActionStep + " of " + lME20UpdateReadActionTotal + "..." + newLine);
+
+            if (updateAction.ImagePath != null && updateAction.ImagePath.Length > 0)
+            {
+                fileOnDevice = Path.Combine("0:\\" + updateAction.ImagePath.Replace("/", "\\"), updateAction.FileName);
+            }
+
+            byte[] data = lME20Link.ReadFile(fileOnDevice, true, true);
+
+            if (data == null)
+            {
+                mErrorCode = (uint)DeviceInternetUpdate_Net2.TunerUpdate1.Me20UpdaterErrors.TempUpdateFileRead;
+                mErrorMsg = "Unable to read the file from the Tuner.";
+                lME20FileTransferringAtError = fileOnDevice;
+                return UpdateLoopStates.Error;
+            }
+
+            if (!Directory.Exists(lME20TempPath))
+            {
+                Directory.CreateDirectory(lME20TempPath);
+            }
+            File.WriteAllBytes(Path.Combine(lME20TempPath, Path.GetFileName(updateAction.FileName)), data);
+            lME20UpdateFilesReadList.Add(fileOnDevice);
+
+            if (updateAction.FileAction == TunerUpdate1.FileActions.ReadForCalNotFound)
+            {
+                lME20CNFReadIndicated = true;
+                SendCustomerInformationForMe20CalNotFound();
+            }
+
+            lME20UpdateActionStep++;
+            return lME20GetUpdateStatus();
+        }
+
+        /// <summary>
+        /// Shows the progress of a file read from the tuner in the status bar.
+        /// </summary>
+        void lME20ReadStatusHandler(object caller, DeviceLinkProgressArgs progressargs)
+        {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(() => lME20ReadStatusHandler(caller, progressargs)));
+                return;
+            }
+
+            tsStatusLabel2.Text = "Reading " + (progressargs.CurrentValue / 1024).ToString() + "KB of " + (progressargs.TotalValue / 1024).ToString() + "KB";
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Shows the progress of a file write to the tuner: the percentage in the progress bar,
+        /// the file being written and the kilobytes written in the status bar.
+        /// </summary>
+        void lME20WriteStatusHandler(object caller, DeviceLinkProgressArgs progressargs)
+        {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(() => lME20WriteStatusHandler(caller, progressargs)));
+                return;
+            }
+
+            int percent = 0;
+
+            if (progressargs.TotalValue > 0)
+            {
+                percent = (int)((long)progressargs.CurrentValue * 100 / progressargs.TotalValue);
+            }
+            if (percent < tsPbar.Minimum) percent = tsPbar.Minimum;
+            else if (percent > tsPbar.Maximum) percent = tsPbar.Maximum;
+
+            tsPbar.Value = percent;
+            tsStatusLabel.Text = lFileWriteStatusText;
+            tsStatusLabel2.Text = "Writing " + (progressargs.CurrentValue / 1024).ToString() + "KB of " + (progressargs.TotalValue / 1024).ToString() + "KB";
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Reads the VIN usage manifest of a multi-load tuner into lME20ProgarmmerInfo.MultiUse:
+        /// the file as read, and the use count and remaining uses it holds. A tuner without the
+        /// file gets an empty manifest and zero counts.
+        /// </summary>
+        void ReadVinUsageManifestFromDevice()
+        {
+            byte[] buff = lME20Link.ReadFile(lME20VinUsageManifestFile, false, true);
+
+            lME20ProgarmmerInfo.MultiUse = new MultiUseInfoWithVinFile();
+            lME20ProgarmmerInfo.MultiUse.VinFile = new VinUsageFileInfo();
+            lME20ProgarmmerInfo.MultiUse.VinUseInfo = new MultiUseInfo();
+            lME20ProgarmmerInfo.MultiUse.VinFile.IsZipped = false;
+
+            if (buff == null)
+            {
+                buff = new byte[0];
+            }
+
+            lME20ProgarmmerInfo.MultiUse.VinFile.VinUsageFile = buff;
+
+            if (buff.Length >= 8)
+            {
+                lME20ProgarmmerInfo.MultiUse.VinUseInfo.UseCount = BitConverter.ToUInt32(buff, 0);
+                lME20ProgarmmerInfo.MultiUse.VinUseInfo.RemainingUses = BitConverter.ToUInt32(buff, 4);
+            }
+        }
+
+        #endregion
+
 }
 }

@@ -770,6 +770,109 @@ namespace DeviceInternetUpdate_Net2
                 btnExit.Enabled = true;
             }
         }
+
+        private void MInline_DoApplicationEvents()
+        {
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// The HASC (analog speedometer) view-only read: connects to the module, shows its details
+        /// and asks whether to start the configuration software (mRunHascConfigSw).
+        /// </summary>
+        private void GetHascSpeedoDeviceInfo()
+        {
+            string message = "";
+            AnalogSpeedometerDeviceComm lHascComm = null;
+
+            btnExit.Enabled = false;
+            mRunHascConfigSw = false;
+
+            try
+            {
+                lHascComm = new AnalogSpeedometerDeviceComm(mSelectedDeviceInfo.ComportName);
+
+                lHascComm.DoApplicationEvents += new UsbSerialLib.DoApplicationEventsHandler(MInline_DoApplicationEvents);
+
+                if (lHascComm.ConnectToModule(true) == AnalogSpeedometerDeviceComm.ConnectToModuleReturnCodes.Success)
+                {
+                    if (lHascComm.ConnectedToInLine)
+                    {
+                        FtdiCommunitcationsLib.DataClasses.Device aLmDevice = new FtdiCommunitcationsLib.DataClasses.Device();
+
+                        aLmDevice.ApplicationPresent = lHascComm.DeviceDetails.ApplicationPresent;
+                        aLmDevice.Hardware.HardwareId = lHascComm.DeviceDetails.Hardware.HardwareId;
+                        aLmDevice.Hardware.HardwareVersion = lHascComm.DeviceDetails.Hardware.HardwareVersion;
+                        aLmDevice.HasValidMasterParmFile = lHascComm.DeviceDetails.HasValidMasterParmFile;
+                        aLmDevice.PartNumber = lHascComm.DeviceDetails.PartNumber;
+                        aLmDevice.ProgrammedConfigurationName = lHascComm.DeviceDetails.ProgrammedConfigurationName;
+                        aLmDevice.ProgrammedScaler = lHascComm.DeviceDetails.ProgrammedScaler;
+                        aLmDevice.SerialNumber = lHascComm.DeviceDetails.SerialNumber;
+                        aLmDevice.SerialNumberInt = lHascComm.DeviceDetails.SerialNumberInt;
+                        aLmDevice.Software.ApplicationVersionString = lHascComm.DeviceDetails.Software.ApplicationVersionString;
+                        aLmDevice.Software.ApplicationVersionUint = lHascComm.DeviceDetails.Software.ApplicationVersionUint;
+                        aLmDevice.Software.FullVersionFromString = lHascComm.DeviceDetails.Software.FullVersionFromString;
+
+                        frmDeviceInfo fDevInfo = new frmDeviceInfo(frmDeviceInfo.DeviceTypes.HascSpeedo);
+                        fDevInfo.mInlineDeviceInfo = aLmDevice;
+                        fDevInfo.ShowDialog(this);
+                        fDevInfo = null;
+                    }
+                    if (lHascComm.DeviceDetails.SerialNumberInt == 0)
+                    {
+                        txtConnectedSerial.Text = "Last Connected to Serial Number NA";
+                    }
+                    else
+                    {
+                        txtConnectedSerial.Text = "Last Connected to Serial Number " + lHascComm.DeviceDetails.SerialNumber;
+                    }
+
+                    if (MessageBox.Show(this, message + "\r\n" + "Would you like to configure\\program the connected Speedometer Module?", "Configure Module", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                    {
+                        mRunHascConfigSw = true;
+                    }
+                    else
+                    {
+                        AddStatusMsg("It is now safe to disconnect the Speedometer module from the computer." + "\r\n");
+                        mRunHascConfigSw = false;
+                    }
+
+                    Application.DoEvents();
+                }
+                else
+                {
+                    if (mErrorMsg == "")
+                    {
+                        WriteError(mErrorCode, null);
+                    }
+                    message = "An error, error code " + mErrorCode.ToString("X") + " occurred while getting device information.\r\nThe Speedometer module information was not read.";
+                    message += "\r\n\r\nIt is now safe to disconnect the Speedometer Module from the computer.";
+
+                    MessageBox.Show(this, message, "Speedometer Module Read Info Error",
+                                    MessageBoxButtons.OK,
+                                    MessageBoxIcon.Information);
+                    AddStatusMsg("Error reading Speedometer Module info - Error Code: " + mErrorCode.ToString("X") + "!\r\n");
+                }
+            }
+            catch (Exception ex)
+            {
+                AddStatusMsg("Error starting update process..." + "\r\n" + "Error: " + ex.Message + "\r\n");
+                mErrorMsg = ex.Message;
+                mErrorCode = 0x8000;
+                WriteError(mErrorCode, ex);
+            }
+            finally
+            {
+                if (lHascComm != null)
+                {
+                    lHascComm.DisconnectFromDevice();
+                    lHascComm = null;
+                    System.GC.Collect();
+                }
+
+                btnExit.Enabled = true;
+            }
+        }
         #endregion
 
 

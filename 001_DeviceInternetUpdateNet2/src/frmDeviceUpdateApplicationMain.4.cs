@@ -309,6 +309,534 @@ namespace DeviceInternetUpdate_Net2
 			Application.DoEvents();
 		}
 
+		/// <summary>
+		/// Reads an NXCAD module's information and shows it (the view-only branch of
+		/// StartUpdateProcess); the update server is not contacted.
+		/// </summary>
+		private void GetNxcadDeviceInfo()
+		{
+			mNxcadFtdiComm = new NxcadFtdiComm(false);
+			mNxcadFtdiComm.DoApplicationEvents += MNxcadFtdiComm_DoApplicationEvents;
+
+			NxcadUpdateSates intUpdateState = NxcadUpdateSates.Start;
+
+			txtMainStatus.Text = "Getting NXCAD Status Info..." + Environment.NewLine;
+			Application.DoEvents();
+
+			string strTemp = "";
+
+			try
+			{
+				while (!(intUpdateState == NxcadUpdateSates.Exit))
+				{
+					Refresh();
+					Application.DoEvents();
+
+					switch (intUpdateState)
+					{
+						case NxcadUpdateSates.Start:
+
+							mErrorMsg = "";
+							mErrorCode = 0;
+							intUpdateState = NxcadUpdateSates.ConnectToDevice;
+
+							tsPbar.Visible = false;
+							tsStatusLabel2.Text = "";
+							tsStatusLabel.Text = "";
+							lblAlert.Text = "Do Not Disconnect NXCAD module From PC";
+							lblAlert.Visible = true;
+							tmrFlash.Start();
+
+							AddStatusMsg("Getting NXCAD's information..." + newLine);
+							break;
+
+						case NxcadUpdateSates.ConnectToDevice:
+
+							if (mNxcadFtdiComm.SearchAndConnectToDevice(mSelectedDeviceInfo.FtdiSerialNumber, false, true, true) == FtdiCommunitcationsLib.Enums.ConnectToDeviceReturnCodes.Connected)
+							{
+								intUpdateState = NxcadUpdateSates.ParseData;
+							}
+							else
+							{
+								MessageBox.Show(this, "Could not connect to the NXCAD module!\r\n" + "Disconnect this module from the USB and try again.", "Error Connecting To NXCAD module", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+								AddStatusMsg("Please Disconnect the NXCAD module from the USB" + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.ParseData:
+
+							mNxcadUpdateDetails = new NxcadUpdateDetails();
+							mNxcadUpdateDetails.Device = GetNxcadDeviceInfoWeb();
+							intUpdateState = NxcadUpdateSates.ShowDeviceInfoScreen;
+							break;
+
+						case NxcadUpdateSates.ShowDeviceInfoScreen:
+
+							frmDeviceInfo mDeviceForm = new frmDeviceInfo(frmDeviceInfo.DeviceTypes.Nxcad);
+							mDeviceForm.mNxcadDeviceInfo = mNxcadUpdateDetails.Device;
+							mDeviceForm.ShowDialog(this);
+							mDeviceForm = null;
+
+							intUpdateState = NxcadUpdateSates.PrepareForExit;
+							break;
+
+						case NxcadUpdateSates.Error:
+
+							if (mErrorMsg == "")
+							{
+								WriteError(mErrorCode, null);
+							}
+
+							strTemp += "\r\n\r\nIt is now safe to disconnect the NXCAD module from the computer.";
+							MessageBox.Show(this, strTemp, "NXCAD module Read Info Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
+							AddStatusMsg("Error Reading Info from NXCAD module - Error Code: " + mErrorCode.ToString("X") + "!" + Environment.NewLine);
+
+							intUpdateState = NxcadUpdateSates.PrepareForExit;
+							break;
+
+						case NxcadUpdateSates.PrepareForExit:
+
+							AddStatusMsg("Finished" + Environment.NewLine + "It is safe to disconnect the NXCAD module from the PC" + Environment.NewLine);
+
+							if (mNxcadFtdiComm.NxCadDevice != null && mNxcadFtdiComm.NxCadDevice.SerialNumber != "")
+							{
+								txtConnectedSerial.Text = "Last Connected to Serial Number " + mNxcadFtdiComm.NxCadDevice.SerialNumber;
+							}
+
+							intUpdateState = NxcadUpdateSates.Exit;
+							break;
+
+						default:
+							intUpdateState = NxcadUpdateSates.Exit;
+							break;
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				mErrorMsg = ex.Message;
+				mErrorCode = 30006;
+				WriteError(mErrorCode, ex);
+			}
+			finally
+			{
+				tsPbar.Visible = false;
+				tsStatusLabel2.Text = "";
+				tsStatusLabel.Text = "";
+				tsPbar.Value = 0;
+				tmrFlash.Stop();
+				lblAlert.Visible = false;
+				mGetDeviceInfoForView = false;
+				mNxcadFtdiComm.DisconnectFromDevice(false);
+				mNxcadFtdiComm = null;
+			}
+		}
+
+		/// <summary>
+		/// The module's information as the update server takes it, from what the connect read.
+		/// </summary>
+		private NxcadDeviceInfoWeb GetNxcadDeviceInfoWeb()
+		{
+			NxcadDeviceInfoWeb device = new NxcadDeviceInfoWeb();
+
+			device.AppVersion = mNxcadFtdiComm.NxCadDevice.AppVersion;
+			device.AppVersionString = mNxcadFtdiComm.NxCadDevice.AppVersionString;
+			device.CoreVersion = mNxcadFtdiComm.NxCadDevice.CoreVersion;
+			device.HardwareId = mNxcadFtdiComm.NxCadDevice.HardwareId;
+			device.PartNumber = mNxcadFtdiComm.NxCadDevice.PartNumber;
+			device.SerialNumber = mNxcadFtdiComm.NxCadDevice.SerialNumber;
+			device.SuccessFlag = true;
+			device.UpdateApplicationVersion = mMyVersion;
+
+			return device;
+		}
+
+		/// <summary>
+		/// Updates an NXCAD module: asks the update server what the module needs, writes the core
+		/// updater first when there is one (the module runs it and reports back, then the link is
+		/// opened again), then the application, and puts the serial number back after a write.
+		/// The server's file types: 1050 application, 1053 core updater.
+		/// </summary>
+		private void UpdateNXCADDevice()
+		{
+			mNxcadFtdiComm = new NxcadFtdiComm(false);
+			mNxcadFtdiComm.DoApplicationEvents += MNxcadFtdiComm_DoApplicationEvents;
+
+			NxcadUpdateSates intUpdateState = NxcadUpdateSates.Start;
+			int intFileToLoadIndex = 0;
+			bool boolCoreWritten = false;
+			bool boolAppWritten = false;
+			string strSerialNumber = "";
+			txtMainStatus.Text = "Getting NXCAD Information..." + Environment.NewLine;
+			Application.DoEvents();
+
+			string strTemp = "";
+
+			try
+			{
+				while (!(intUpdateState == NxcadUpdateSates.Exit))
+				{
+					Refresh();
+					Application.DoEvents();
+
+					switch (intUpdateState)
+					{
+						case NxcadUpdateSates.Start:
+
+							mErrorMsg = "";
+							mErrorCode = 0;
+							intUpdateState = NxcadUpdateSates.ConnectToDevice;
+
+							tsPbar.Visible = false;
+							tsStatusLabel2.Text = "";
+							tsStatusLabel.Text = "";
+							lblAlert.Text = "Do Not Disconnect NXCAD module From PC";
+							lblAlert.Visible = true;
+							tmrFlash.Start();
+
+							MessageBox.Show(this,
+							                 "Warning: Do Not Disconnect the NXCAD module from the computer until the update process has completed." + "\n" + "You will be prompted when it is safe to disconnect the module. ", "Do Not Disconnect NXCAD Module From Computer", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+
+							AddStatusMsg("Starting Update Process..." + newLine);
+							break;
+
+						case NxcadUpdateSates.ConnectToDevice:
+
+							if (mNxcadFtdiComm.SearchAndConnectToDevice(mSelectedDeviceInfo.FtdiSerialNumber, false, true, true) == FtdiCommunitcationsLib.Enums.ConnectToDeviceReturnCodes.Connected)
+							{
+								strSerialNumber = mNxcadFtdiComm.NxCadDevice.SerialNumber;
+								intUpdateState = NxcadUpdateSates.GetDeviceUpdateDetailsFromHyperbase;
+							}
+							else
+							{
+								MessageBox.Show(this, "Could not connect to the NXCAD module!\r\n" + "Disconnect this module from the USB and try again.", "Error Connecting To NXCAD module", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+								AddStatusMsg("Please Disconnect the NXCAD module from the USB" + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.GetDeviceUpdateDetailsFromHyperbase:
+
+							AddStatusMsg("Contacting update server..." + Environment.NewLine);
+
+							mNxcadUpdateDetails = new NxcadUpdateDetails();
+							mNxcadUpdateDetails.Device = GetNxcadDeviceInfoWeb();
+							txtConnectedSerial.Text = "Connected to Serial Number " + mNxcadUpdateDetails.Device.SerialNumber;
+
+							if (GetNxcadUpdateDetails() == true)
+							{
+								if ((mNxcadUpdateDetails.UpdateService.ForcedUpdateValue & 128) == 128)
+								{
+									intUpdateState = NxcadUpdateSates.UpdatesAreDisabled;
+								}
+								else
+								{
+									intUpdateState = NxcadUpdateSates.DetermineUpdateStatus;
+								}
+							}
+							else
+							{
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29706;
+								}
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.DetermineUpdateStatus:
+
+							AddStatusMsg("Determining Update Status..." + Environment.NewLine);
+
+							if (mNxcadUpdateDetails.UpdateService.NxcadUpdateStatusMessage == UpdateStatusMsgs.CantUpdateDeviceIsCurrent)
+							{
+								intUpdateState = NxcadUpdateSates.NoUpdates;
+							}
+							else if (mNxcadUpdateDetails.UpdateService.NxcadUpdateStatusMessage == UpdateStatusMsgs.UpdateIsAvailable)
+							{
+								if (mNxcadUpdateDetails.UpdateService.HasCoreFileUpdate)
+								{
+									intUpdateState = NxcadUpdateSates.WriteCoreFileToDevice;
+								}
+								else
+								{
+									intUpdateState = NxcadUpdateSates.WriteApplicationFileToDevice;
+								}
+							}
+							else
+							{
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29710;
+								}
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.WriteCoreFileToDevice:
+
+							AddStatusMsg("Writing core update file to NXCAD..." + Environment.NewLine);
+							intFileToLoadIndex = FindNxcadUpdateFile(1053);
+
+							if (intFileToLoadIndex == -1)
+							{
+								AddStatusMsg("Error - couldn't find core file in file list from database ..." + Environment.NewLine);
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29715;
+								}
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							else if (WriteNxcadApplicationFile(mNxcadUpdateDetails.UpdateServiceFileInfo[intFileToLoadIndex].File, true) == true)
+							{
+								AddStatusMsg("Updating core, waiting on the NXCAD to finish the update..." + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.WaitForCoreUpdaterToFinish;
+							}
+							else
+							{
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29713;
+								}
+								AddStatusMsg("Error - failed writing core update file ..." + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							tsPbar.Visible = false;
+							tsStatusLabel.Text = "";
+							tsStatusLabel2.Text = "";
+							break;
+
+						case NxcadUpdateSates.WaitForCoreUpdaterToFinish:
+
+							if (GetNxcadCoreUpdaterResult() == true)
+							{
+								boolCoreWritten = true;
+								intUpdateState = NxcadUpdateSates.ReconectAfterCoreUpdate;
+							}
+							else
+							{
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29713;
+								}
+								AddStatusMsg("Error - the core update did not complete ..." + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.ReconectAfterCoreUpdate:
+
+							AddStatusMsg("Core update complete, reconnecting to the NXCAD..." + Environment.NewLine);
+							mNxcadFtdiComm.DisconnectFromDevice(true);
+							System.Threading.Thread.Sleep(2000);
+
+							if (mNxcadFtdiComm.SearchAndConnectToDevice(mSelectedDeviceInfo.FtdiSerialNumber, false, true, true) == FtdiCommunitcationsLib.Enums.ConnectToDeviceReturnCodes.Connected)
+							{
+								intUpdateState = NxcadUpdateSates.WriteApplicationFileToDevice;
+							}
+							else
+							{
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29713;
+								}
+								AddStatusMsg("Error - could not reconnect to the NXCAD after the core update ..." + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.WriteApplicationFileToDevice:
+
+							if (mNxcadUpdateDetails.UpdateService.HasApplicationUpdate == true)
+							{
+								AddStatusMsg("Writing application file to NXCAD..." + Environment.NewLine);
+								tsPbar.Visible = false;
+								tsStatusLabel.Text = "";
+								tsStatusLabel2.Text = "";
+
+								intFileToLoadIndex = FindNxcadUpdateFile(1050);
+
+								if (intFileToLoadIndex != -1)
+								{
+									if (WriteNxcadApplicationFile(mNxcadUpdateDetails.UpdateServiceFileInfo[intFileToLoadIndex].File, false) == true)
+									{
+										AddStatusMsg("Successfully wrote application file ..." + Environment.NewLine);
+										boolAppWritten = true;
+										intUpdateState = NxcadUpdateSates.WriteSerialNumberBackToModule;
+									}
+									else
+									{
+										if (mErrorCode == 0)
+										{
+											mErrorCode = 29713;
+										}
+										AddStatusMsg("Error - failed writing application file ..." + Environment.NewLine);
+										intUpdateState = NxcadUpdateSates.Error;
+									}
+								}
+								else
+								{
+									AddStatusMsg("Error - couldn't find application file in file list from database ..." + Environment.NewLine);
+									if (mErrorCode == 0)
+									{
+										mErrorCode = 29715;
+									}
+									intUpdateState = NxcadUpdateSates.Error;
+								}
+								tsPbar.Visible = false;
+								tsStatusLabel.Text = "";
+								tsStatusLabel2.Text = "";
+							}
+							else
+							{
+								intUpdateState = NxcadUpdateSates.Success;
+							}
+							break;
+
+						case NxcadUpdateSates.WriteSerialNumberBackToModule:
+
+							if (mNxcadFtdiComm.WriteSerialNumberToEeprom(strSerialNumber) == true)
+							{
+								intUpdateState = NxcadUpdateSates.Success;
+							}
+							else
+							{
+								if (mErrorCode == 0)
+								{
+									mErrorCode = 29713;
+								}
+								AddStatusMsg("Error - failed writing the serial number back to the module ..." + Environment.NewLine);
+								intUpdateState = NxcadUpdateSates.Error;
+							}
+							break;
+
+						case NxcadUpdateSates.NoUpdates:
+
+							strTemp = "There are no updates available for this NXCAD Module";
+							strTemp += "\r\n\r\nIt is now safe to disconnect the NXCAD module from the computer.";
+
+							SendNxcadUpdateResult(true, mErrorCode);
+
+							MessageBox.Show(this, strTemp, "NXCAD module is Up To Date", MessageBoxButtons.OK, MessageBoxIcon.Information);
+							AddStatusMsg("No updates available, NXCAD is up to date" + Environment.NewLine);
+							intUpdateState = NxcadUpdateSates.PrepareForExit;
+							break;
+
+						case NxcadUpdateSates.Success:
+
+							strTemp = "NXCAD module was successfully updated with the following files." + Environment.NewLine;
+							if (boolCoreWritten)
+							{
+								strTemp += "\tCore File" + Environment.NewLine;
+							}
+							if (boolAppWritten)
+							{
+								strTemp += "\tApplication File" + Environment.NewLine;
+							}
+							strTemp += "\r\nIt is now safe to disconnect the NXCAD module from the computer.";
+
+							SendNxcadUpdateResult(true, mErrorCode);
+
+							AddStatusMsg("Successfully updated NXCAD!" + Environment.NewLine + strTemp);
+							MessageBox.Show(this, strTemp, "NXCAD Update Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
+
+							intUpdateState = NxcadUpdateSates.PrepareForExit;
+							break;
+
+						case NxcadUpdateSates.UpdatesAreDisabled:
+
+							strTemp = "Updates for this serial number are currently disabled.\r\n.";
+							strTemp += "\r\n\r\nIt is now safe to disconnect the NXCAD from the computer.";
+
+							SendNxcadUpdateResult(false, mErrorCode);
+
+							MessageBox.Show(this, strTemp, "NXCAD Update Message", MessageBoxButtons.OK, MessageBoxIcon.Information);
+							AddStatusMsg(strTemp + Environment.NewLine);
+
+							intUpdateState = NxcadUpdateSates.PrepareForExit;
+							break;
+
+						case NxcadUpdateSates.Error:
+
+							if (mErrorMsg == "")
+							{
+								WriteError(mErrorCode, null);
+							}
+
+							SendNxcadUpdateResult(false, mErrorCode);
+
+							strTemp += "\r\n\r\nIt is now safe to disconnect the NXCAD module from the computer.";
+
+							MessageBox.Show(this, strTemp, "NXCAD module Update Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
+							AddStatusMsg("Error updating NXCAD module - Error Code: " + mErrorCode.ToString("X") + "!" + Environment.NewLine);
+							intUpdateState = NxcadUpdateSates.PrepareForExit;
+							break;
+
+						case NxcadUpdateSates.PrepareForExit:
+
+							if (mNxcadUpdateDetails != null && mNxcadUpdateDetails.Device != null && mNxcadUpdateDetails.UpdateService != null)
+							{
+								WriteNxcadStatusLog();
+							}
+
+							AddStatusMsg("Finished" + Environment.NewLine + "It is safe to disconnect the NXCAD module from the PC" + Environment.NewLine);
+
+							if (strSerialNumber != "")
+							{
+								txtConnectedSerial.Text = "Last Connected to Serial Number " + strSerialNumber;
+							}
+
+							intUpdateState = NxcadUpdateSates.Exit;
+							break;
+
+						default:
+							intUpdateState = NxcadUpdateSates.Exit;
+							break;
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				mErrorMsg = ex.Message;
+				mErrorCode = 29750;
+				WriteError(mErrorCode, ex);
+			}
+			finally
+			{
+				tsPbar.Visible = false;
+				tsStatusLabel2.Text = "";
+				tsStatusLabel.Text = "";
+				tsPbar.Value = 0;
+				tmrFlash.Stop();
+				lblAlert.Visible = false;
+				mGetDeviceInfoForView = false;
+				mNxcadFtdiComm.DisconnectFromDevice(true);
+				mNxcadFtdiComm = null;
+			}
+		}
+
+		/// <summary>
+		/// Index of the last file of the given server file type in the update details, -1 if none.
+		/// </summary>
+		private int FindNxcadUpdateFile(int FileType)
+		{
+			int intIndex = -1;
+
+			if (mNxcadUpdateDetails.UpdateServiceFileInfo != null)
+			{
+				for (int i = 0; i < mNxcadUpdateDetails.UpdateServiceFileInfo.Length; i++)
+				{
+					if (mNxcadUpdateDetails.UpdateServiceFileInfo[i].FileType == FileType)
+					{
+						intIndex = i;
+					}
+				}
+			}
+
+			return intIndex;
+		}
+
 		#endregion
 
 		#region "Tpms Repeater Related Code"

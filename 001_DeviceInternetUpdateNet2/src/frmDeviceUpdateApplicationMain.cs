@@ -262,6 +262,10 @@ namespace DeviceInternetUpdate_Net2
 
         #region public Variables
         public String DebugMsg = "";
+        /// <summary>
+        /// The running main form, for code that reaches the form without a reference to it.
+        /// </summary>
+        public static frmDeviceUpdateApplicationMain lMainAppForm = null;
         #endregion
 
         #region private Constructors
