@@ -222,7 +222,7 @@ namespace DeviceInternetUpdate_Net2
                     }
                     else
                     {
-                        foreach (TunerUpdate1.PlatformInfo info in this.mPP4_PartInfo.PlatformInformation)
+                        foreach (TunerUpdate1.PlatformInformation info in this.mPP4_PartInfo.PlatformInformation)
                         {
                             if (this.mPP4_PartInfo.CurrentPlatformValue == info.PlatformValue)
                             {

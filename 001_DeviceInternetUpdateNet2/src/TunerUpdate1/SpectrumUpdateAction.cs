@@ -1,5 +1,6 @@
 namespace DeviceInternetUpdate_Net2.TunerUpdate1 {
     using System.Xml.Serialization;
+    using SpectrumFileActions = FileActions;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]

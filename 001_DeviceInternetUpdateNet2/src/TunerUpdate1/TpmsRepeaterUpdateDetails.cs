@@ -1,4 +1,5 @@
 using System;
+using TpmsRepeaterFileDetail = DeviceInternetUpdate_Net2.TunerUpdate1.NxcadFileDetail;
 
 namespace DeviceInternetUpdate_Net2.TunerUpdate1
 {
