@@ -38,6 +38,7 @@ namespace DeviceSim
                 .Select(t => (IDeviceFamily)Activator.CreateInstance(t))
                 .ToList();
 
+            Image.Log("started, hardware id 0x" + Image.HardwareId.ToString("X4"));
             Stream Input = Console.OpenStandardInput();
             Stream Output = Console.OpenStandardOutput();
 
