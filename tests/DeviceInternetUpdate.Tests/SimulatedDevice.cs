@@ -19,11 +19,12 @@
 // Start(HardwareId, SerialNumber, CoreVersion = 0x0102, AppVersion = 0x0203, InfoExtra = null,
 //       FtdiSerialNumber = null (made up: "FT" + 6 digits), ChipType = "FT_DEVICE_232R",
 //       ComPort = "COM5", Link = null (a fresh path under the temp folder), Ftdi = true (false:
-//       not in the FTDI list, a plain serial device), Answers = true (false: the pty is there but
-//       nothing answers)).
+//       not in the FTDI list, a plain serial device), Answers = true (false: no DeviceSim; the pty
+//       is joined to a second pty at Device.DeviceSide, where a test may play the device, or leave
+//       it unanswered)).
 // info.bin = CoreVersion, AppVersion, HardwareId (big-endian), ASCII SerialNumber, 0, InfoExtra.
 // Write params.bin, program.bin or files/ into Device.ImageFolder before talking to the device.
-// Dispose stops the device, takes it off the FTDI list and deletes the image folder.
+// Dispose stops the device, takes it off the FTDI list and deletes its files.
 // FTD2XX_DEVICES names a file of this test run that lists the devices started and not disposed.
 using System;
 using System.Collections.Generic;
@@ -59,6 +60,11 @@ namespace DeviceInternetUpdate.Tests
         public string ChipType { get; private set; }
         public string ComPort { get; private set; }
         public bool Ftdi { get; private set; }
+
+        /// <summary>
+        /// With Answers = false: the other end of Link (a pty path); null otherwise.
+        /// </summary>
+        public string DeviceSide { get; private set; }
 
         /// <summary>
         /// The repository root (the folder holding DeviceInternetUpdate.sln).
@@ -138,9 +144,10 @@ namespace DeviceInternetUpdate.Tests
             }
             else
             {
+                Device.DeviceSide = Device.Link + ".device";
                 Device.mProcess = StartProcess("socat",
-                    "PTY,link=" + Device.Link + ",raw,echo=0 SYSTEM:\"cat >/dev/null\"");
-                WaitFor(() => IsLink(Device.Link), Device);
+                    "PTY,link=" + Device.Link + ",raw,echo=0 PTY,link=" + Device.DeviceSide + ",raw,echo=0");
+                WaitFor(() => IsLink(Device.Link) && IsLink(Device.DeviceSide), Device);
             }
 
             lock (Sync)
@@ -186,9 +193,18 @@ namespace DeviceInternetUpdate.Tests
             {
                 File.Delete(Link);
             }
-            if (Directory.Exists(ImageFolder))
+            if (DeviceSide != null && IsLink(DeviceSide))
             {
-                Directory.Delete(ImageFolder, true);
+                File.Delete(DeviceSide);
+            }
+            lock (Sync)
+            {
+                // The run folder goes with the last device; the next Start makes it again.
+                if (Running.Count == 0 && RunFolder != null)
+                {
+                    Directory.Delete(RunFolder, true);
+                    RunFolder = null;
+                }
             }
         }
 
@@ -202,16 +218,6 @@ namespace DeviceInternetUpdate.Tests
                     Directory.CreateDirectory(RunFolder);
                     Environment.SetEnvironmentVariable("FTD2XX_DEVICES", Path.Combine(RunFolder, "ftd2xx-devices.txt"));
                     WriteDevicesFile();
-                    AppDomain.CurrentDomain.ProcessExit += (Sender, Args) =>
-                    {
-                        try
-                        {
-                            Directory.Delete(RunFolder, true);
-                        }
-                        catch (IOException)
-                        {
-                        }
-                    };
                 }
             }
         }
