@@ -24,14 +24,13 @@ namespace DeviceInternetUpdate.Tests
         }
 
         /// <summary>
-        /// The request frames of one command in the device's log, as bytes.
+        /// The request frames in the device's log, in order, as bytes.
         /// </summary>
-        private static List<byte[]> Requests(SimulatedDevice Device, byte Command)
+        private static List<byte[]> Requests(SimulatedDevice Device)
         {
             return Device.Log.Split('\n')
                 .Where(l => l.StartsWith("RX "))
                 .Select(l => l.Substring(3, l.IndexOf(" | ") - 3).Split(' ').Select(h => Convert.ToByte(h, 16)).ToArray())
-                .Where(f => f[3] == Command)
                 .ToList();
         }
 
@@ -104,7 +103,8 @@ namespace DeviceInternetUpdate.Tests
                 Assert.True(Comm.WriteApplicationToProgramMemory(ref Application));
                 Comm.DisconnectFromDevice();
 
-                List<byte[]> Frames = Requests(Device, 0x22);
+                List<byte[]> All = Requests(Device);
+                List<byte[]> Frames = All.Where(f => f[3] == 0x22).ToList();
                 Assert.Equal(PageSizes, Frames.Select(f => f[2] - 4).ToArray());
                 int Address = 0;
                 foreach (byte[] Frame in Frames)
@@ -113,9 +113,9 @@ namespace DeviceInternetUpdate.Tests
                     Assert.Equal(0, Frame.Sum(b => b) & 0xFF);
                     Address += Frame[2] - 4;
                 }
-                // The program memory is erased first.
-                Assert.Single(Requests(Device, 0x23));
-                Assert.True(Device.Log.IndexOf("RX A0 C9 00 23") < Device.Log.IndexOf("RX A0 C9 84 22") || Size < 128);
+                // The program memory is erased once, before the first write.
+                Assert.Single(All, f => f[3] == 0x23);
+                Assert.True(All.FindIndex(f => f[3] == 0x23) < All.FindIndex(f => f[3] == 0x22));
             }
         }
 
