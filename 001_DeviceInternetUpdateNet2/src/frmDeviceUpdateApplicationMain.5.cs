@@ -4,7 +4,7 @@ using FtdiCommunitcationsLib;
 using FtdiCommunitcationsLib.DataClasses;
 using UsbSerialLib;
 using UsbSerialLib.DataClasses;
-using UsbSerialLib.PcLink_2_0;
+using static UsbSerialLib.PcLink_2_0;
 using System;
 using System.Collections;
 using System.Diagnostics;

@@ -10,7 +10,7 @@ using ReactSharedObjects;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography.X509Certificates;
 
-using UsbSerialLib.PcLink_2_0;
+using static UsbSerialLib.PcLink_2_0;
 
 
 

@@ -27,6 +27,13 @@ namespace UsbSerialLib
         PowerStay = 4096,
         InlineSpeedometerCalibratorV5 = 8192,
         AnalogSpeedometerDevice1 = 16384,
+        // Other names of the same products: the generic probe of a port, and the two inline
+        // speedometer calibrator generations that IscComm connects to.
+        Generic = Unknown,
+        ScalerV1 = InlineSpeedometerCalibratorV4,
+        Isc2Sd = InlineSpeedometerCalibratorV4,
+        ScalerV2 = InlineSpeedometerCalibratorV5,
+        SpeedIsc = InlineSpeedometerCalibratorV5,
         /// <summary>
         /// Adds up the fifteen product bits to 32767; Unknown and NotSet are left out.
         /// </summary>
