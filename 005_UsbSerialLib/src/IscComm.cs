@@ -658,7 +658,7 @@ namespace UsbSerialLib
             {
                 return Image[Offset] | ((uint)Image[Offset + 1] << 8) | ((uint)Image[Offset + 2] << 16) | ((uint)Image[Offset + 3] << 24);
             }
-            return PcLink_2_0.GetUInt32(Image, Offset);
+            return ((uint)Image[Offset] << 24) | ((uint)Image[Offset + 1] << 16) | ((uint)Image[Offset + 2] << 8) | Image[Offset + 3];
         }
 
         internal static void PutWord(byte[] Image, int Offset, uint Value, bool IsLittleEndian)
@@ -672,7 +672,10 @@ namespace UsbSerialLib
             }
             else
             {
-                PcLink_2_0.PutUInt32(Image, Offset, Value);
+                Image[Offset] = (byte)(Value >> 24);
+                Image[Offset + 1] = (byte)(Value >> 16);
+                Image[Offset + 2] = (byte)(Value >> 8);
+                Image[Offset + 3] = (byte)Value;
             }
         }
 

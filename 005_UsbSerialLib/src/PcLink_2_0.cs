@@ -365,7 +365,7 @@ namespace UsbSerialLib
         }
 
         /// <summary>
-        /// Writes the serial number (big-endian) and the part number to the module.
+        /// Writes the serial number and the part number to the module.
         /// </summary>
         public bool WriteUnitParameters(uint SerialNumber, string PartNumber)
         {
@@ -548,7 +548,7 @@ namespace UsbSerialLib
         }
 
         /// <summary>
-        /// Device type reply: the type as a big-endian 16-bit value, then the ASCII board id.
+        /// Device type reply: the type (16-bit), then the ASCII board id.
         /// </summary>
         private bool ReadUsbDeviceType()
         {
@@ -560,7 +560,7 @@ namespace UsbSerialLib
                 return false;
             }
             mUsbDeviceTypeInfo = new Pcl2UsbDeviceTypeInfo();
-            mUsbDeviceTypeInfo.UsbDeviceType = (UsbDeviceTypes)((lReply[0] << 8) + lReply[1]);
+            mUsbDeviceTypeInfo.UsbDeviceType = (UsbDeviceTypes)BitConverter.ToUInt16(lReply, 0);
             mUsbDeviceTypeInfo.BoardId = ReadZeroEndedString(lReply, ref lIndex);
             return true;
         }
@@ -622,7 +622,7 @@ namespace UsbSerialLib
         }
 
         /// <summary>
-        /// Reads A0 C9 LEN CMD DATA[LEN] CK, skipping up to 10 bytes before the A0.
+        /// Reads A0 C9 LEN CMD DATA[LEN] CK (A0 C9 LEN 01 CA DATA[LEN] CK for link start), skipping up to 10 bytes before the A0.
         /// </summary>
         private ErrorCodes ReadReplyMessage(Cmd Command, out byte[] DataOut)
         {
@@ -632,6 +632,7 @@ namespace UsbSerialLib
             byte[] lFrame;
             byte lExpected = (Command == Cmd.Ping) ? PING_REPLY : (byte)Command;
             int lLoop = 0;
+            int lSkip = 0;
 
             DataOut = new byte[0];
 
@@ -663,9 +664,16 @@ namespace UsbSerialLib
                 return ErrorCodes.BadFrame;
             }
 
-            if (mPort.Read(out lRest, lHeader[2] + 1) != UsbSerialPort.ReadReturnCodes.Success)
+            // The link start reply carries a CA byte after the command, which LEN does not count.
+            lSkip = ((Command == Cmd.LinkStart) && (lHeader[3] == (byte)Cmd.LinkStart)) ? 1 : 0;
+            if (mPort.Read(out lRest, lHeader[2] + 1 + lSkip) != UsbSerialPort.ReadReturnCodes.Success)
             {
                 return ErrorCodes.NoResponse;
+            }
+            if ((lSkip == 1) && (lRest[0] != PING_REPLY))
+            {
+                mPort.PurgeRxBuffers();
+                return ErrorCodes.BadFrame;
             }
             lFrame = new byte[lHeader.Length + lRest.Length];
             lHeader.CopyTo(lFrame, 0);
@@ -686,7 +694,7 @@ namespace UsbSerialLib
             }
 
             DataOut = new byte[lHeader[2]];
-            Array.Copy(lRest, 0, DataOut, 0, DataOut.Length);
+            Array.Copy(lRest, lSkip, DataOut, 0, DataOut.Length);
             return ErrorCodes.None;
         }
 
@@ -704,17 +712,17 @@ namespace UsbSerialLib
             return (byte)(-lSum & 0xFF);
         }
 
+        /// <summary>
+        /// Numbers inside the data of a frame are little-endian, as BitConverter gives them on a PC.
+        /// </summary>
         internal static void PutUInt32(byte[] Data, int Offset, uint Value)
         {
-            Data[Offset] = (byte)(Value >> 24);
-            Data[Offset + 1] = (byte)(Value >> 16);
-            Data[Offset + 2] = (byte)(Value >> 8);
-            Data[Offset + 3] = (byte)Value;
+            BitConverter.GetBytes(Value).CopyTo(Data, Offset);
         }
 
         internal static uint GetUInt32(byte[] Data, int Offset)
         {
-            return ((uint)Data[Offset] << 24) | ((uint)Data[Offset + 1] << 16) | ((uint)Data[Offset + 2] << 8) | Data[Offset + 3];
+            return BitConverter.ToUInt32(Data, Offset);
         }
 
         private static string ReadZeroEndedString(byte[] Data, ref int Index)
