@@ -11,6 +11,9 @@ namespace UsbSerialLib
     {
         #region " Public Enums "
 
+        /// <summary>
+        /// The values of IscComm.ConnectToModuleReturnCodes, under this module's names.
+        /// </summary>
         public enum ConnectToModuleReturnCodes
         {
             NotSet = 0,
@@ -39,7 +42,7 @@ namespace UsbSerialLib
         /// Master parameter file, 448 bytes in the module's byte order: 0 MagicNumber, 4 Name (32
         /// ASCII bytes), 36 ScaleFactor, 40 ProgrammedValues (68 bytes), 108 Pad[336], 444 Checksum.
         /// </summary>
-        public class MasterParm
+        public class MasterParm : IscComm.MasterParmImage
         {
             private const int NAME_SIZE = 32;
             private const int PROGRAMMED_VALUES_OFFSET = 40;
@@ -61,6 +64,11 @@ namespace UsbSerialLib
             /// </summary>
             public MasterParm(byte[] Image, bool IsLittleEndian)
             {
+                Load(Image, IsLittleEndian);
+            }
+
+            internal override void Load(byte[] Image, bool IsLittleEndian)
+            {
                 byte[] lName = new byte[NAME_SIZE];
 
                 if ((Image == null) || (Image.Length != IscComm.MASTER_PARM_SIZE))
@@ -77,7 +85,7 @@ namespace UsbSerialLib
                 Checksum = IscComm.GetWord(Image, IscComm.MASTER_PARM_CHECKSUM_OFFSET, IsLittleEndian);
             }
 
-            public bool IsValid
+            public override bool IsValid
             {
                 get
                 {
@@ -85,11 +93,21 @@ namespace UsbSerialLib
                 }
             }
 
+            internal override string ConfigurationName
+            {
+                get { return Name; }
+            }
+
+            internal override float ProgrammedScaler
+            {
+                get { return ScaleFactor / 1000.0F; }
+            }
+
             /// <summary>
             /// The file image, with Checksum computed and stored; the name keeps its first 32
             /// characters.
             /// </summary>
-            public byte[] ToImage(bool IsLittleEndian)
+            public override byte[] ToImage(bool IsLittleEndian)
             {
                 byte[] lImage = new byte[IscComm.MASTER_PARM_SIZE];
                 byte[] lName = Encoding.ASCII.GetBytes(Name ?? "");
@@ -211,27 +229,12 @@ namespace UsbSerialLib
         /// </summary>
         public ConnectToModuleReturnCodes ConnectToModule(bool FullConnect)
         {
-            mConnectedToInLine = false;
+            ConnectToModuleReturnCodes lReturnCode = ConnectToModuleReturnCodes.NotSet;
+
             DeviceDetails = new IscComm.ModuleDetails<MasterParm>();
-
-            if (mPcl2.ConnectToDevice() != PcLink_2_0.ConnectToDeviceReturnCodes.Connected)
-            {
-                return ConnectToModuleReturnCodes.CouldNotConnect;
-            }
-            if (mPcl2.UsbDeviceTypeInfo.UsbDeviceType != PcLink_2_0.UsbDeviceTypes.AnalogSpeedometerDevice1)
-            {
-                mPcl2.DisconnectFromDevice();
-                return ConnectToModuleReturnCodes.WrongModule;
-            }
-
-            DeviceDetails.SetFromLink(mPcl2);
-            mConnectedToInLine = true;
-            if (FullConnect && !ReadMasterParm(ref DeviceDetails.MasterParamFile))
-            {
-                mConnectedToInLine = false;
-                return ConnectToModuleReturnCodes.MasterParmReadError;
-            }
-            return ConnectToModuleReturnCodes.Success;
+            lReturnCode = (ConnectToModuleReturnCodes)DeviceDetails.Connect(mPcl2, PcLink_2_0.UsbDeviceTypes.AnalogSpeedometerDevice1, FullConnect);
+            mConnectedToInLine = lReturnCode == ConnectToModuleReturnCodes.Success;
+            return lReturnCode;
         }
 
         public void DisconnectFromDevice()
@@ -251,22 +254,7 @@ namespace UsbSerialLib
 
         public bool ReadMasterParm(ref MasterParm MasterParmOut)
         {
-            byte[] lImage;
-
-            if (!mConnectedToInLine || !mPcl2.ReadMemory(IscComm.REGION_MASTER_PARM, IscComm.MASTER_PARM_SIZE, out lImage, null))
-            {
-                return false;
-            }
-            MasterParmOut = new MasterParm(lImage, true);
-            DeviceDetails.HasValidMasterParmFile = IscComm.ValidateMasterParameterFile(lImage, true) && MasterParmOut.IsValid;
-            DeviceDetails.ProgrammedScaler = 1.0F;
-            DeviceDetails.ProgrammedConfigurationName = "";
-            if (DeviceDetails.HasValidMasterParmFile)
-            {
-                DeviceDetails.ProgrammedConfigurationName = MasterParmOut.Name;
-                DeviceDetails.ProgrammedScaler = MasterParmOut.ScaleFactor / 1000.0F;
-            }
-            return true;
+            return mConnectedToInLine && DeviceDetails.ReadMasterParm(mPcl2, ref MasterParmOut);
         }
 
         public bool WriteMasterParameterToModule(MasterParm MasterParmIn)

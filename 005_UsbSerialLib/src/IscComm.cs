@@ -69,9 +69,25 @@ namespace UsbSerialLib
         }
 
         /// <summary>
+        /// What the details of a module take from its master parameter file, whatever its layout.
+        /// </summary>
+        public abstract class MasterParmImage
+        {
+            public abstract bool IsValid { get; }
+
+            public abstract byte[] ToImage(bool IsLittleEndian);
+
+            internal abstract void Load(byte[] Image, bool IsLittleEndian);
+
+            internal abstract string ConfigurationName { get; }
+
+            internal abstract float ProgrammedScaler { get; }
+        }
+
+        /// <summary>
         /// What a speedometer module reports on connection.
         /// </summary>
-        public class ModuleDetails<TMasterParm> where TMasterParm : new()
+        public class ModuleDetails<TMasterParm> where TMasterParm : MasterParmImage, new()
         {
             public class HardwareDetails
             {
@@ -125,6 +141,49 @@ namespace UsbSerialLib
                 ApplicationPresent = (Link.DeviceInfo.ApplicationVersion != 0) && (Link.DeviceInfo.ApplicationVersion != 0xFFFF);
             }
 
+            /// <summary>
+            /// Connects the link, checks the module type, fills the details and, if asked, reads the
+            /// master parameter file.
+            /// </summary>
+            internal ConnectToModuleReturnCodes Connect(PcLink_2_0 Link, PcLink_2_0.UsbDeviceTypes ModuleType, bool ReadMasterParmFile)
+            {
+                if (Link.ConnectToDevice() != PcLink_2_0.ConnectToDeviceReturnCodes.Connected)
+                {
+                    return ConnectToModuleReturnCodes.CouldNotConnect;
+                }
+                if (Link.UsbDeviceTypeInfo.UsbDeviceType != ModuleType)
+                {
+                    Link.DisconnectFromDevice();
+                    return ConnectToModuleReturnCodes.WrongModule;
+                }
+                SetFromLink(Link);
+                if (ReadMasterParmFile && !ReadMasterParm(Link, ref MasterParamFile))
+                {
+                    return ConnectToModuleReturnCodes.MasterParmReadError;
+                }
+                return ConnectToModuleReturnCodes.Success;
+            }
+
+            /// <summary>
+            /// Reads the master parameter file (memory region 0) into MasterParmOut and sets
+            /// HasValidMasterParmFile, ProgrammedScaler and ProgrammedConfigurationName from it.
+            /// </summary>
+            internal bool ReadMasterParm(PcLink_2_0 Link, ref TMasterParm MasterParmOut)
+            {
+                byte[] lImage;
+
+                if (!Link.ReadMemory(REGION_MASTER_PARM, MASTER_PARM_SIZE, out lImage, null))
+                {
+                    return false;
+                }
+                MasterParmOut = new TMasterParm();
+                MasterParmOut.Load(lImage, true);
+                HasValidMasterParmFile = ValidateMasterParameterFile(lImage, true) && MasterParmOut.IsValid;
+                ProgrammedScaler = HasValidMasterParmFile ? MasterParmOut.ProgrammedScaler : 1.0F;
+                ProgrammedConfigurationName = HasValidMasterParmFile ? MasterParmOut.ConfigurationName : "";
+                return true;
+            }
+
             private static string VersionString(uint Version)
             {
                 return (Version >> 8).ToString() + "." + (Version & 0xFF).ToString("00");
@@ -162,7 +221,7 @@ namespace UsbSerialLib
         /// 60 AltCnt, 64 AltTab[10] (Id, Scaler, Start, Len, ChecksumType, util, Mask, Flags,
         /// ChecksumMagicNumber), 304 ProgrammedValues (68 bytes), 372 Pad[72], 444 Checksum.
         /// </summary>
-        public class MasterParm
+        public class MasterParm : MasterParmImage
         {
             public const int NAME_SIZE = 32;
             public const int ALT_TAB_SIZE = 10;
@@ -189,6 +248,11 @@ namespace UsbSerialLib
             /// Reads a file image; IsLittleEndian gives the byte order of its words.
             /// </summary>
             public MasterParm(byte[] Image, bool IsLittleEndian)
+            {
+                Load(Image, IsLittleEndian);
+            }
+
+            internal override void Load(byte[] Image, bool IsLittleEndian)
             {
                 int lOffset = 0;
 
@@ -227,7 +291,7 @@ namespace UsbSerialLib
             /// <summary>
             /// The magic number is right and the alteration count fits the table.
             /// </summary>
-            public bool IsValid
+            public override bool IsValid
             {
                 get
                 {
@@ -240,10 +304,24 @@ namespace UsbSerialLib
                 return NameFromBytes(Name);
             }
 
+            internal override string ConfigurationName
+            {
+                get { return GetName(); }
+            }
+
+            /// <summary>
+            /// The programmed overall ratio, or without programmed values the first alteration's
+            /// scaler (thousandths).
+            /// </summary>
+            internal override float ProgrammedScaler
+            {
+                get { return (ProgrammedValues.HasValidProgrammingData ? ProgrammedValues.OverallRatio : AltTab[0].Scaler) / 1000.0F; }
+            }
+
             /// <summary>
             /// The file image, with Checksum computed and stored.
             /// </summary>
-            public byte[] ToImage(bool IsLittleEndian)
+            public override byte[] ToImage(bool IsLittleEndian)
             {
                 byte[] lImage = new byte[MASTER_PARM_SIZE];
                 int lOffset = 0;
@@ -550,27 +628,12 @@ namespace UsbSerialLib
         /// </summary>
         public ConnectToModuleReturnCodes ConnectToModule()
         {
-            mConnectedToInLine = false;
+            ConnectToModuleReturnCodes lReturnCode = ConnectToModuleReturnCodes.NotSet;
+
             InlineDeviceDetails = new ModuleDetails<MasterParm>();
-
-            if (mPcl2.ConnectToDevice() != PcLink_2_0.ConnectToDeviceReturnCodes.Connected)
-            {
-                return ConnectToModuleReturnCodes.CouldNotConnect;
-            }
-            if (mPcl2.UsbDeviceTypeInfo.UsbDeviceType != PcLink_2_0.UsbDeviceTypes.InlineSpeedometerCalibratorV4)
-            {
-                mPcl2.DisconnectFromDevice();
-                return ConnectToModuleReturnCodes.WrongModule;
-            }
-
-            InlineDeviceDetails.SetFromLink(mPcl2);
-            mConnectedToInLine = true;
-            if (!ReadMasterParm(ref InlineDeviceDetails.MasterParamFile))
-            {
-                mConnectedToInLine = false;
-                return ConnectToModuleReturnCodes.MasterParmReadError;
-            }
-            return ConnectToModuleReturnCodes.Success;
+            lReturnCode = InlineDeviceDetails.Connect(mPcl2, PcLink_2_0.UsbDeviceTypes.InlineSpeedometerCalibratorV4, true);
+            mConnectedToInLine = lReturnCode == ConnectToModuleReturnCodes.Success;
+            return lReturnCode;
         }
 
         public void DisconnectFromDevice()
@@ -579,28 +642,9 @@ namespace UsbSerialLib
             mPcl2.DisconnectFromDeviceAndCLoseUsb();
         }
 
-        /// <summary>
-        /// Reads the master parameter file from the module into MasterParmOut and sets the
-        /// details' HasValidMasterParmFile, ProgrammedScaler and ProgrammedConfigurationName.
-        /// </summary>
         public bool ReadMasterParm(ref MasterParm MasterParmOut)
         {
-            byte[] lImage;
-
-            if (!mConnectedToInLine || !mPcl2.ReadMemory(REGION_MASTER_PARM, MASTER_PARM_SIZE, out lImage, null))
-            {
-                return false;
-            }
-            MasterParmOut = new MasterParm(lImage, true);
-            InlineDeviceDetails.HasValidMasterParmFile = ValidateMasterParameterFile(lImage, true) && MasterParmOut.IsValid;
-            InlineDeviceDetails.ProgrammedScaler = 1.0F;
-            InlineDeviceDetails.ProgrammedConfigurationName = "";
-            if (InlineDeviceDetails.HasValidMasterParmFile)
-            {
-                InlineDeviceDetails.ProgrammedConfigurationName = MasterParmOut.GetName();
-                InlineDeviceDetails.ProgrammedScaler = (MasterParmOut.ProgrammedValues.HasValidProgrammingData ? MasterParmOut.ProgrammedValues.OverallRatio : MasterParmOut.AltTab[0].Scaler) / 1000.0F;
-            }
-            return true;
+            return mConnectedToInLine && InlineDeviceDetails.ReadMasterParm(mPcl2, ref MasterParmOut);
         }
 
         /// <summary>
