@@ -24,7 +24,7 @@ namespace UsbSerialLib
         /// <summary>
         /// TireAndGearInfo.Signature of programmed values.
         /// </summary>
-        public const int PROGRAMMED_VALUES_SIGNATURE = 44973;
+        public const uint PROGRAMMED_VALUES_SIGNATURE = 44973;
 
         /// <summary>
         /// Memory regions of a speedometer module.
@@ -398,9 +398,9 @@ namespace UsbSerialLib
             private const uint GPS_MODE_FINE_TUNE = 0x08;
 
             public uint ConfigurationId = 0;
-            public int Signature = 0;
-            public int GpsSpeed = 0;
-            public int SpeedometerSpeed = 0;
+            public uint Signature = 0;
+            public uint GpsSpeed = 0;
+            public uint SpeedometerSpeed = 0;
             public uint OverallRatio = 0;
             public uint OldTireSizeInches = 0;
             public uint OldTireSizeHeightorWidth = 0;
@@ -484,8 +484,8 @@ namespace UsbSerialLib
             public string NewTireSizeAspectRatioStr { get { return ToText(NewTireSizeAspectRatio); } set { NewTireSizeAspectRatio = FromText(value); } }
             public string NewTireSizeDiameterStr { get { return ToText(NewTireSizeDiameter); } set { NewTireSizeDiameter = FromText(value); } }
             public string NewGearRatioStr { get { return ToText(NewGearRatio); } set { NewGearRatio = FromText(value); } }
-            public string GpsSpeedStr { get { return ToText((uint)GpsSpeed); } set { GpsSpeed = (int)FromText(value); } }
-            public string SpeedometerSpeedStr { get { return ToText((uint)SpeedometerSpeed); } set { SpeedometerSpeed = (int)FromText(value); } }
+            public string GpsSpeedStr { get { return ToText(GpsSpeed); } set { GpsSpeed = FromText(value); } }
+            public string SpeedometerSpeedStr { get { return ToText(SpeedometerSpeed); } set { SpeedometerSpeed = FromText(value); } }
 
             public string OverallRatioStr
             {
@@ -514,7 +514,7 @@ namespace UsbSerialLib
 
             private uint[] Words()
             {
-                return new uint[] { ConfigurationId, (uint)Signature, (uint)GpsSpeed, (uint)SpeedometerSpeed, OverallRatio,
+                return new uint[] { ConfigurationId, Signature, GpsSpeed, SpeedometerSpeed, OverallRatio,
                     OldTireSizeInches, OldTireSizeHeightorWidth, OldTireSizeAspectRatio, OldTireSizeDiameter, OldGearRatio,
                     NewTireSizeInches, NewTireSizeHeightorWidth, NewTireSizeAspectRatio, NewTireSizeDiameter, NewGearRatio,
                     Settings, Unused };
@@ -539,9 +539,9 @@ namespace UsbSerialLib
                     lWords[i] = GetWord(Image, Offset + (i * 4), IsLittleEndian);
                 }
                 ConfigurationId = lWords[0];
-                Signature = (int)lWords[1];
-                GpsSpeed = (int)lWords[2];
-                SpeedometerSpeed = (int)lWords[3];
+                Signature = lWords[1];
+                GpsSpeed = lWords[2];
+                SpeedometerSpeed = lWords[3];
                 OverallRatio = lWords[4];
                 OldTireSizeInches = lWords[5];
                 OldTireSizeHeightorWidth = lWords[6];
