@@ -16,5 +16,8 @@ namespace FtdiCommunitcationsLib.Enums
       ErrorConvertingToStruct,
       Exception,
 
+      // The names frmILSCMFirmwareUpdateTool and the main form use for the same results.
+      MASTER_PARM_RC_SUCCESS = Success,
+      MASTER_PARM_RC_READ_EXCEPTION = Exception,
    }
 }

@@ -13,5 +13,8 @@ namespace FtdiCommunitcationsLib.Enums
       ErrorDecoding,
       ErrorConvertingToStruct,
       Exception,
+      // The names frmILSCMFirmwareUpdateTool and the main form use for the same results.
+      PART_READ_RC_SUCCESS = Success,
+      PART_READ_RC_EXCEPTION = Exception,
    }
 }

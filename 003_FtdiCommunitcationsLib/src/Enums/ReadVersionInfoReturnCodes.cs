@@ -14,5 +14,8 @@ namespace FtdiCommunitcationsLib.Enums
       ErrorConvertingToStruct,
       Exception,
 
+      // The names frmILSCMFirmwareUpdateTool and the main form use for the same results.
+      VERSION_READ_RC_SUCCESS = Success,
+      VERSION_READ_RC_EXCEPTION = Exception,
    }
 }
