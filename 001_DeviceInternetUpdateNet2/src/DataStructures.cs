@@ -309,7 +309,7 @@ namespace DeviceInternetUpdate_Net2
     /// <para></para>
     /// <para>Generic Device Information List</para>
     /// </summary>
-    public struct DeviceIdentificationInfoData
+    public partial struct DeviceIdentificationInfoData
     {
         /// <summary>
         /// Copying this struct shares the three arrays, since only their references are copied.
