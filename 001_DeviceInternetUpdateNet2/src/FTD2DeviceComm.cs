@@ -1039,6 +1039,7 @@ namespace DeviceInternetUpdate_Net2
             byte[] rest;
             byte[] all;
             UInt32 count = 0;
+            int dataStart = 4;
 
             mLastReply = new byte[0];
             if (mFtdiPort == null || !mDeviceIsOpen)
@@ -1066,7 +1067,9 @@ namespace DeviceInternetUpdate_Net2
                 {
                     return null;
                 }
-                rest = new byte[header[2] + 1];
+                // The LinkStart reply carries a CA byte between the command and its data.
+                dataStart = (Command == Cmd.LinkStart && header[3] == (byte)Cmd.LinkStart) ? 5 : 4;
+                rest = new byte[dataStart - 4 + header[2] + 1];
                 count = mFtdiPort.Read(ref rest, (UInt32)rest.Length);
                 if (count != rest.Length)
                 {
@@ -1086,7 +1089,7 @@ namespace DeviceInternetUpdate_Net2
                 return null;
             }
             mLastReply = new byte[header[2]];
-            Array.Copy(all, 4, mLastReply, 0, mLastReply.Length);
+            Array.Copy(all, dataStart, mLastReply, 0, mLastReply.Length);
             if (header[3] == (byte)Cmd.Refused)
             {
                 return null;

@@ -11,13 +11,12 @@
 //     segments/N.bin  the contents of segment N (missing bytes read as 0xFF)
 // Numbers may be decimal or 0x hex. Writes land in segments/N.bin and pp4.txt.
 // pp4.txt key StopAnsweringAfterWritePackets=N makes the tuner go silent after answering N
-// write packets, as a tuner pulled off the cable mid-write.
+// write packets and answer nothing from then on, as a tuner that hangs mid-write.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 
 namespace DeviceSim
 {
@@ -37,6 +36,7 @@ namespace DeviceSim
         private static uint mWriteLength = 0;
         private static uint mWriteFileType = 0;
         private static int mWritePacketsAnswered = 0;
+        private static bool mSilent = false;
         private static readonly Random mRandom = new Random();
         #endregion
 
@@ -50,6 +50,16 @@ namespace DeviceSim
             Dictionary<string, string> settings = ReadSettings(Image);
             byte[] reply = null;
             bool changed = false;
+
+            if (mSilent || (Command == 0x3C && settings.ContainsKey("StopAnsweringAfterWritePackets") && mWritePacketsAnswered >= Number(settings, "StopAnsweringAfterWritePackets")))
+            {
+                if (!mSilent)
+                {
+                    Image.Log("PP4 stopped answering after " + mWritePacketsAnswered + " write packets");
+                }
+                mSilent = true;
+                return DeviceImage.NoReply;
+            }
 
             switch (Command)
             {
@@ -331,11 +341,6 @@ namespace DeviceSim
 
         private static byte[] WritePacket(Dictionary<string, string> Settings, DeviceImage Image, byte[] Data)
         {
-            if (Settings.ContainsKey("StopAnsweringAfterWritePackets") && mWritePacketsAnswered >= Number(Settings, "StopAnsweringAfterWritePackets"))
-            {
-                Image.Log("PP4 stopped answering after " + mWritePacketsAnswered + " write packets");
-                Thread.Sleep(Timeout.Infinite);
-            }
             if (!mWriting || Data.Length < 6 || Data[0] != mWriteSegment)
             {
                 return null;
