@@ -636,8 +636,8 @@ namespace DeviceInternetUpdate_Net2
                 length = Math.Min(MAX_DATA_PAYLOAD, (UInt32)Buffer.Length - offset);
                 data[0] = SegmentNumber;
                 GetBytes(Address + offset).CopyTo(data, 1);
-                data[5] = (byte)(length >> 8);
-                data[6] = (byte)length;
+                data[5] = (byte)length;
+                data[6] = (byte)(length >> 8);
                 reply = null;
                 for (int retry = 0; retry < PACKET_RETRIES && (reply == null || reply.Length != length); retry++)
                 {
@@ -928,7 +928,7 @@ namespace DeviceInternetUpdate_Net2
             data[0] = (byte)EcuType;
             for (int i = 0; i < 8; i++)
             {
-                data[1 + i] = (byte)(Key >> ((7 - i) * 8));
+                data[1 + i] = (byte)(Key >> (i * 8));
             }
             return SendCommand(Cmd.WriteGmKy, data) != null;
         }
@@ -942,7 +942,8 @@ namespace DeviceInternetUpdate_Net2
 
         /// <summary>
         /// LinkStart answers core version, application version and hardware id (big-endian 16-bit
-        /// each) and the serial number; only a PP4 hardware id is accepted.
+        /// each) and the serial number; only a PP4 hardware id is accepted. The family's own
+        /// commands carry their numbers little-endian.
         /// </summary>
         private bool StartLink()
         {
@@ -951,7 +952,7 @@ namespace DeviceInternetUpdate_Net2
             {
                 return false;
             }
-            return GetUInt(reply, 4, 2) == PP4_HARDWARE_ID;
+            return ((reply[4] << 8) | reply[5]) == PP4_HARDWARE_ID;
         }
 
         /// <summary>
@@ -1132,7 +1133,7 @@ namespace DeviceInternetUpdate_Net2
 
         private static byte[] GetBytes(UInt32 Value)
         {
-            return new byte[] { (byte)(Value >> 24), (byte)(Value >> 16), (byte)(Value >> 8), (byte)Value };
+            return new byte[] { (byte)Value, (byte)(Value >> 8), (byte)(Value >> 16), (byte)(Value >> 24) };
         }
 
         private static UInt32 GetUInt(byte[] Data, int Index, int Length)
@@ -1140,14 +1141,14 @@ namespace DeviceInternetUpdate_Net2
             UInt32 value = 0;
             for (int i = 0; i < Length; i++)
             {
-                value = (value << 8) + Data[Index + i];
+                value |= (UInt32)Data[Index + i] << (8 * i);
             }
             return value;
         }
 
         private static UInt64 GetULong(byte[] Data, int Index)
         {
-            return ((UInt64)GetUInt(Data, Index, 4) << 32) + GetUInt(Data, Index + 4, 4);
+            return ((UInt64)GetUInt(Data, Index + 4, 4) << 32) + GetUInt(Data, Index, 4);
         }
 
         /// <summary>

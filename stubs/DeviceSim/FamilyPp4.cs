@@ -9,7 +9,8 @@
 //     cals.txt     calibrations, a line each: required supported segment address size name
 //     errors.txt   error list, a line each: number address (optional)
 //     segments/N.bin  the contents of segment N (missing bytes read as 0xFF)
-// Numbers may be decimal or 0x hex. Writes land in segments/N.bin and pp4.txt.
+// Numbers may be decimal or 0x hex. Writes land in segments/N.bin and pp4.txt. Numbers in the
+// command data are little-endian.
 // pp4.txt key StopAnsweringAfterWritePackets=N makes the tuner go silent after answering N
 // write packets and answer nothing from then on, as a tuner that hangs mid-write.
 using System;
@@ -191,7 +192,7 @@ namespace DeviceSim
             List<byte> reply = new List<byte>();
             reply.Add((byte)Number(Settings, "InfoVersion"));
             reply.Add((byte)Number(Settings, "InitializationFlag"));
-            reply.AddRange(GetBytes(Number(Settings, "MaxPacketSize")).Skip(2));
+            reply.AddRange(GetBytes(Number(Settings, "MaxPacketSize")).Take(2));
             reply.AddRange(GetBytes(Number(Settings, "CommSpeedMask")));
             reply.Add((byte)Number(Settings, "WormCodeSegment"));
             reply.Add((byte)map.Count);
@@ -231,7 +232,7 @@ namespace DeviceSim
             reply.Add((byte)Number(Settings, "StatusVersion"));
             reply.Add((byte)Number(Settings, "UsageType"));
             reply.Add((byte)Number(Settings, "UsesRemaining"));
-            reply.AddRange(GetBytes(Number(Settings, "StatusMask")).Skip(2));
+            reply.AddRange(GetBytes(Number(Settings, "StatusMask")).Take(2));
             reply.Add((byte)ReadLines(Image, "cals.txt").Count);
             reply.Add((byte)ReadLines(Image, "errors.txt").Count);
             AddString(reply, Text(Settings, "Vin"));
@@ -260,7 +261,7 @@ namespace DeviceSim
             {
                 return null;
             }
-            List<byte> reply = new List<byte>(GetBytes(Parse(errors[Data[0]][0])).Skip(2));
+            List<byte> reply = new List<byte>(GetBytes(Parse(errors[Data[0]][0])).Take(2));
             reply.AddRange(GetBytes(Parse(errors[Data[0]][1])));
             return reply.ToArray();
         }
@@ -387,7 +388,7 @@ namespace DeviceSim
                 }
             }
             Image.Log("PP4 wrote segment " + segment.Number + " type " + mWriteFileType + " at 0x" + mWriteAddress.ToString("X") + ", " + mWriteLength + " bytes, status " + status);
-            return new byte[] { (byte)(status >> 8), (byte)status };
+            return new byte[] { (byte)status, (byte)(status >> 8) };
         }
 
         private static byte[] SetLoaderOption(DeviceImage Image, byte[] Data)
@@ -455,7 +456,7 @@ namespace DeviceSim
                 ulong value = (ulong)Number(Settings, Key);
                 for (int i = 0; i < 8; i++)
                 {
-                    reply[1 + i] = (byte)(value >> ((7 - i) * 8));
+                    reply[1 + i] = (byte)(value >> (i * 8));
                 }
             }
             return reply;
@@ -558,7 +559,7 @@ namespace DeviceSim
         #region Bytes
         private static byte[] GetBytes(long Value)
         {
-            return new byte[] { (byte)(Value >> 24), (byte)(Value >> 16), (byte)(Value >> 8), (byte)Value };
+            return new byte[] { (byte)Value, (byte)(Value >> 8), (byte)(Value >> 16), (byte)(Value >> 24) };
         }
 
         private static uint GetUInt(byte[] Data, int Index, int Length)
@@ -566,14 +567,14 @@ namespace DeviceSim
             uint value = 0;
             for (int i = 0; i < Length; i++)
             {
-                value = (value << 8) + Data[Index + i];
+                value |= (uint)Data[Index + i] << (8 * i);
             }
             return value;
         }
 
         private static ulong GetULong(byte[] Data, int Index)
         {
-            return ((ulong)GetUInt(Data, Index, 4) << 32) + GetUInt(Data, Index + 4, 4);
+            return ((ulong)GetUInt(Data, Index + 4, 4) << 32) + GetUInt(Data, Index, 4);
         }
 
         private static void AddString(List<byte> Reply, string Text)
