@@ -405,7 +405,7 @@ namespace DeviceInternetUpdate_Net2
             Application.DoEvents();
         }
 
-        private void InstallFTDIUsbDeviceDrivers()
+        internal void InstallFTDIUsbDeviceDrivers()
         {
             if (MessageBox.Show(this, "The FTDI USB Driver installer is about to start.\r\nPlease make sure your tuning product is NOT connected to the computer's USB.\r\nYou must have Administrative rights for the USB drivers to install properly.\r\nSelect OK to continue, select Cancel to abort", "Confirm USB Driver Installation", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
             {
@@ -423,7 +423,7 @@ namespace DeviceInternetUpdate_Net2
             }
         }
 
-        private void InstallStraightUsbDeviceDrivers()
+        internal void InstallStraightUsbDeviceDrivers()
         {
             string lDevicePath = "";
             try
