@@ -99,12 +99,12 @@ namespace DeviceInternetUpdate.Tests
         private static ConnectedDeviceInfo[] TwoDevices()
         {
             ConnectedDeviceInfo lFirst = new ConnectedDeviceInfo();
-            lFirst.PrirovikDeviceType = FtdiCommunitcationsLib.Enums.PrirovikDeviceTypes.Spectrum;
-            lFirst.DeviceSerialNumber = "SP000101";
+            lFirst.PrirovikDeviceType = FtdiCommunitcationsLib.Enums.PrirovikDeviceTypes.NXCAD;
+            lFirst.DeviceSerialNumber = "NX000101";
             lFirst.ComportName = "COM3";
             ConnectedDeviceInfo lSecond = new ConnectedDeviceInfo();
-            lSecond.PrirovikDeviceType = FtdiCommunitcationsLib.Enums.PrirovikDeviceTypes.React;
-            lSecond.DeviceSerialNumber = "RC000202";
+            lSecond.PrirovikDeviceType = FtdiCommunitcationsLib.Enums.PrirovikDeviceTypes.TpmsRepeater;
+            lSecond.DeviceSerialNumber = "TR000202";
             lSecond.ComportName = "COM7";
             return new ConnectedDeviceInfo[] { lFirst, lSecond };
         }
@@ -122,8 +122,8 @@ namespace DeviceInternetUpdate.Tests
                     Find<Button>(lDialog, "btnOk").PerformClick();
                 });
 
-                Assert.Equal(new[] { "Spectrum", "SP000101", "COM3" }, lRows[0]);
-                Assert.Equal(new[] { "React", "RC000202", "COM7" }, lRows[1]);
+                Assert.Equal(new[] { "NXCAD", "NX000101", "COM3" }, lRows[0]);
+                Assert.Equal(new[] { "TpmsRepeater", "TR000202", "COM7" }, lRows[1]);
                 Assert.Equal(DialogResult.OK, lResult);
                 Assert.Equal(1, lDialog.SelectedDeviceIndex);
             }
