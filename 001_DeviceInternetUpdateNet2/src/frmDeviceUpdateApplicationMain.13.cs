@@ -16,6 +16,7 @@ using System.ComponentModel.Design;
 using System.Data.SqlClient;
 using csCheckForInternetConnection;
 using DeviceInternetUpdate_Net2.Properties;
+using KamDbTools;
 namespace DeviceInternetUpdate_Net2
 {
     public partial class frmDeviceUpdateApplicationMain : System.Windows.Forms.Form

@@ -5,6 +5,7 @@ using FtdiCommunitcationsLib.DataClasses;
 using UsbSerialLib;
 using UsbSerialLib.DataClasses;
 using static UsbSerialLib.PcLink_2_0;
+using DoApplicationEventsHandler = UsbSerialLib.DoApplicationEventsHandler;
 using System;
 using System.Collections;
 using System.Diagnostics;

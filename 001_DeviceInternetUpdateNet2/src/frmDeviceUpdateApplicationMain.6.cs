@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using UsbSerialLib;
 using FtdiCommunitcationsLib;
+using Enums = FtdiCommunitcationsLib.Enums;
 using ReactSharedObjects;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography.X509Certificates;

@@ -6,7 +6,7 @@ namespace DeviceInternetUpdate_Net2.Properties
     /// The user's preferences (e-mail, registration prompt, proxy and network settings), kept per
     /// user; the defaults are in the application's .config (userSettings section).
     /// </summary>
-    internal sealed partial class Preferences : ApplicationSettingsBase
+    public sealed partial class Preferences : ApplicationSettingsBase
     {
         private static Preferences defaultInstance = ((Preferences)(ApplicationSettingsBase.Synchronized(new Preferences())));
 
