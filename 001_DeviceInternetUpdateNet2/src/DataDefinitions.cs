@@ -708,14 +708,14 @@ namespace DeviceInternetUpdate_Net2
     }
 
     /// <summary>
-    /// Server file types of the React module's files (the application and the tune files A to K),
-    /// numbered beside the TPMS repeater (0x041B) and PowerStay (0x041C) application types.
+    /// Server file types of the React module's files: the application, and the tune files A to K,
+    /// one type each from RtcTuneFileTypeA to RtcTuneFileTypeK.
     /// </summary>
     public enum DeviceFileTypes : short
     {
-        Application = 0x0419,
-        RtcTuneFileTypeA = 0x0420,
-        RtcTuneFileTypeK = 0x042A
+        Application = 1,
+        RtcTuneFileTypeA = 16,
+        RtcTuneFileTypeK = 26
     }
 
     /// <summary>

@@ -456,7 +456,7 @@ namespace DeviceInternetUpdate_Net2
 		/// Updates an NXCAD module: asks the update server what the module needs, writes the core
 		/// updater first when there is one (the module runs it and reports back, then the link is
 		/// opened again), then the application, and puts the serial number back after a write.
-		/// The server's file types: 1050 application, 1053 core updater.
+		/// The server's file types: 1 application, 2 core updater.
 		/// </summary>
 		private void UpdateNXCADDevice()
 		{
@@ -577,7 +577,7 @@ namespace DeviceInternetUpdate_Net2
 						case NxcadUpdateSates.WriteCoreFileToDevice:
 
 							AddStatusMsg("Writing core update file to NXCAD..." + Environment.NewLine);
-							intFileToLoadIndex = FindNxcadUpdateFile(1053);
+							intFileToLoadIndex = FindNxcadUpdateFile(2);
 
 							if (intFileToLoadIndex == -1)
 							{
@@ -655,7 +655,7 @@ namespace DeviceInternetUpdate_Net2
 								tsStatusLabel.Text = "";
 								tsStatusLabel2.Text = "";
 
-								intFileToLoadIndex = FindNxcadUpdateFile(1050);
+								intFileToLoadIndex = FindNxcadUpdateFile(1);
 
 								if (intFileToLoadIndex != -1)
 								{
