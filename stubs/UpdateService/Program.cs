@@ -1,7 +1,7 @@
 // Stands in for the update web service (TunerUpdate1.asmx) of the program: an ASP.NET Core host
 // with SoapCore at /TunerUpdate1.asmx on 127.0.0.1, at the port of the program's service URL
 // setting. Arguments: --data DIR (default: data/ beside the program), --records DIR (default:
-// records/ in the current folder), --url URL (default: the setting's value in the program's
+// update-service-records/ in the temporary folder), --url URL (default: the setting's value in the program's
 // app.config). See README.md.
 using System;
 using System.IO;
@@ -23,7 +23,7 @@ namespace UpdateService
         public static void Main(string[] Args)
         {
             string data = Argument(Args, "--data") ?? Path.Combine(AppContext.BaseDirectory, "data");
-            string records = Argument(Args, "--records") ?? Path.Combine(Directory.GetCurrentDirectory(), "records");
+            string records = Argument(Args, "--records") ?? Path.Combine(Path.GetTempPath(), "update-service-records");
             Uri url = new Uri(Argument(Args, "--url") ?? SettingUrl(Path.Combine(AppContext.BaseDirectory, "DeviceInternetUpdate_Net2.app.config")));
 
             WebApplicationBuilder builder = WebApplication.CreateBuilder();

@@ -123,7 +123,8 @@ namespace DeviceInternetUpdate.Tests
             Assert.Contains("NXCAD\t200001\tfailure\t0x0312", mService.Record("update-results.txt"));
         }
 
-        // Calibration upload in parts, as Main.12.cs sends it: it lands in the records folder whole.
+        // Calibration upload in parts, as Main.12.cs sends it: it lands in the records folder whole;
+        // a part with no upload prepared in the session fails (0), as the program checks.
         [Fact]
         public void CalibrationUploadLandsInTheRecords()
         {
@@ -140,6 +141,7 @@ namespace DeviceInternetUpdate.Tests
             Assert.True(us.UpLoadComplete());
             Assert.Equal(calibration, File.ReadAllBytes(Path.Combine(mService.RecordsFolder, "uploads", "cal-100001-12345678-segment2.bin")));
             Assert.False(us.UpLoadComplete());
+            Assert.Equal(0, mService.Proxy().UploadFile(buffer, 0, 10));
         }
 
         // Calibrator screens: the YMME tables, with the filter leaving out models without a parameter image.
