@@ -129,17 +129,8 @@ namespace IxnoRix
         /// </summary>
         public override bool RecvBuffer(ref byte[] buffer, uint offset, uint buffsize)
         {
-            if (this.lFtdi == null)
-            {
-                this.lLastError = HTError.HTERR_DRVR;
+            if (!this.lCanTransfer(buffer, offset, buffsize))
                 return false;
-            }
-
-            if (buffer == null || buffer.Length < offset + buffsize)
-            {
-                this.lLastError = HTError.HTERR_PARAM;
-                return false;
-            }
 
             byte[] lData = new byte[buffsize];
             uint lCount = this.lFtdi.Read(ref lData, buffsize);
@@ -151,17 +142,8 @@ namespace IxnoRix
 
         public override bool SendBuffer(ref byte[] buffer, uint offset, uint buffsize)
         {
-            if (this.lFtdi == null)
-            {
-                this.lLastError = HTError.HTERR_DRVR;
+            if (!this.lCanTransfer(buffer, offset, buffsize))
                 return false;
-            }
-
-            if (buffer == null || buffer.Length < offset + buffsize)
-            {
-                this.lLastError = HTError.HTERR_PARAM;
-                return false;
-            }
 
             byte[] lData = new byte[buffsize];
             Array.Copy(buffer, offset, lData, 0, buffsize);
@@ -235,6 +217,21 @@ namespace IxnoRix
                 this.lFtdi.CloseDevice();
 
             this.lInitVariables();
+        }
+
+        /// <summary>
+        /// An open device and a buffer that holds the bytes; otherwise lLastError says which.
+        /// </summary>
+        private bool lCanTransfer(byte[] Buffer, uint Offset, uint Count)
+        {
+            if (this.lFtdi == null)
+                this.lLastError = HTError.HTERR_DRVR;
+            else if (Buffer == null || Buffer.Length < Offset + Count)
+                this.lLastError = HTError.HTERR_PARAM;
+            else
+                return true;
+
+            return false;
         }
 
         private bool lResult(bool Ok, HTError Error)

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 namespace IxnoRix
 {
@@ -18,10 +17,8 @@ namespace IxnoRix
         // Part id the bootloader of each processor type reports (LpcSync reply).
         private static readonly uint[] PROCESSOR_PART_IDS = { 0x26013F37 };
 
-        // OpenLink tries this many times, OPEN_LINK_RETRY_DELAY ms apart: the bootloader may
-        // still be starting.
+        // OpenLink tries this many times.
         private const int OPEN_LINK_ATTEMPTS = 10;
-        private const int OPEN_LINK_RETRY_DELAY = 500;
 
         // LpcWrite carries a 4-byte flash address before the data.
         private const int LPC_WRITE_PAYLOAD = MAX_DATA_PAYLOAD - 4;
@@ -46,14 +43,7 @@ namespace IxnoRix
 
             for (int i = 0; i < OPEN_LINK_ATTEMPTS && !this.mLinkOpen; i++)
             {
-                if (i > 0)
-                    Thread.Sleep(OPEN_LINK_RETRY_DELAY);
-
-                if (this.DeviceOpeningLinkProgressEvent != null)
-                    this.DeviceOpeningLinkProgressEvent(this);
-
-                if (this.mCommPort != null)
-                    this.mCommPort.ClearBuffers();
+                this.lBeginOpenAttempt(i, this.DeviceOpeningLinkProgressEvent);
 
                 byte[] lReply = this.lTransact(Cmd.LpcSync, new byte[] { (byte)Processor });
 

@@ -4,8 +4,9 @@ namespace IxnoRix
 {
     /// <summary>
     /// The framing of the PC comm links, over a CommBase port. A request is
-    /// A0 C9 LEN CMD DATA[LEN] CK and the reply is A0 C9 LEN CMD DATA[LEN] CK, a plain
-    /// acknowledgement A0 C9 00 CMD CK (CA in place of CMD for Ping) or the refusal A0 C9 00 EE CK.
+    /// A0 C9 LEN CMD DATA[LEN] CK and the reply is A0 C9 LEN CMD DATA[LEN] CK (LinkStart:
+    /// A0 C9 LEN 01 CA DATA[LEN] CK), a plain acknowledgement A0 C9 00 CMD CK (CA in place of CMD
+    /// for Ping) or the refusal A0 C9 00 EE CK.
     /// CK is minus the sum of every earlier byte of the frame. A frame carries at most 128 data
     /// bytes, so longer transfers are paged by the links.
     /// </summary>
@@ -61,6 +62,25 @@ namespace IxnoRix
         protected PCCommBase(CommBase Port)
         {
             this.mCommPort = Port;
+        }
+
+        // Open attempts are this far apart (ms): the device may still be starting.
+        protected const int OPEN_LINK_RETRY_DELAY = 500;
+
+        /// <summary>
+        /// Before attempt Attempt (from 0) of opening a link: waits after a failed one, raises
+        /// Opening and drops whatever the port holds.
+        /// </summary>
+        protected void lBeginOpenAttempt(int Attempt, DeviceOpeningLinkProgressCallback Opening)
+        {
+            if (Attempt > 0)
+                System.Threading.Thread.Sleep(OPEN_LINK_RETRY_DELAY);
+
+            if (Opening != null)
+                Opening(this);
+
+            if (this.mCommPort != null)
+                this.mCommPort.ClearBuffers();
         }
 
         #region frame methods
@@ -142,8 +162,11 @@ namespace IxnoRix
             lHeader[2] = lLenCmd[0];
             lHeader[3] = lLenCmd[1];
 
+            // The LinkStart reply has a CA byte after the command, which LEN does not count.
+            int lSkip = (Command == Cmd.LinkStart && lHeader[3] == (byte)Cmd.LinkStart) ? 1 : 0;
+
             // The data bytes and the checksum.
-            byte[] lRest = new byte[lHeader[2] + 1];
+            byte[] lRest = new byte[lSkip + lHeader[2] + 1];
 
             if (!this.lRecv(ref lRest, (uint)lRest.Length))
                 return null;
@@ -161,11 +184,11 @@ namespace IxnoRix
             byte lExpected = (Command == Cmd.Ping) ? PING_REPLY : (byte)Command;
 
             // A refusal, or a reply to some other command.
-            if (lHeader[3] == REFUSED_REPLY || lHeader[3] != lExpected)
+            if (lHeader[3] == REFUSED_REPLY || lHeader[3] != lExpected || (lSkip == 1 && lRest[0] != PING_REPLY))
                 return null;
 
             byte[] lData = new byte[lHeader[2]];
-            Array.Copy(lRest, 0, lData, 0, lData.Length);
+            Array.Copy(lRest, lSkip, lData, 0, lData.Length);
 
             this.mLastError = PCCommNevReturnCodes.Success;
 
@@ -194,14 +217,16 @@ namespace IxnoRix
 
         #region payload helpers
 
+        // Addresses, sizes and counts inside DATA are little-endian, as BitConverter gives them on
+        // a PC.
         protected static byte[] lPutUInt32(uint Value)
         {
-            return new byte[] { (byte)(Value >> 24), (byte)(Value >> 16), (byte)(Value >> 8), (byte)Value };
+            return new byte[] { (byte)Value, (byte)(Value >> 8), (byte)(Value >> 16), (byte)(Value >> 24) };
         }
 
         protected static uint lGetUInt32(byte[] Buffer, int Offset)
         {
-            return ((uint)Buffer[Offset] << 24) | ((uint)Buffer[Offset + 1] << 16) | ((uint)Buffer[Offset + 2] << 8) | Buffer[Offset + 3];
+            return Buffer[Offset] | ((uint)Buffer[Offset + 1] << 8) | ((uint)Buffer[Offset + 2] << 16) | ((uint)Buffer[Offset + 3] << 24);
         }
 
         protected static byte[] lJoin(params byte[][] Parts)

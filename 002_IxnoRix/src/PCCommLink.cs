@@ -31,9 +31,8 @@ namespace IxnoRix
         private const ushort HARDWARE_ID_ME20 = 0x0521;
         private const ushort HARDWARE_ID_A1 = 0x0522;
 
-        // OpenLink(true) tries this many times, OPEN_LINK_RETRY_DELAY ms apart.
+        // OpenLink(true) tries this many times.
         private const int OPEN_LINK_ATTEMPTS = 10;
-        private const int OPEN_LINK_RETRY_DELAY = 500;
 
         // FileWrite carries a 4-byte offset before the data.
         private const int FILE_WRITE_PAYLOAD = MAX_DATA_PAYLOAD - 4;
@@ -164,14 +163,7 @@ namespace IxnoRix
 
             for (int i = 0; i < lAttempts && !this.mLinkOpen; i++)
             {
-                if (i > 0)
-                    Thread.Sleep(OPEN_LINK_RETRY_DELAY);
-
-                if (this.DeviceOpeningLinkProgressEvent != null)
-                    this.DeviceOpeningLinkProgressEvent(this);
-
-                if (this.mCommPort != null)
-                    this.mCommPort.ClearBuffers();
+                this.lBeginOpenAttempt(i, this.DeviceOpeningLinkProgressEvent);
 
                 if (this.SendPing())
                 {
@@ -281,7 +273,7 @@ namespace IxnoRix
         /// The entries of a folder on the device (an empty array for an empty folder), or null
         /// when the folder is missing or the link fails. The device sends the entries in pages of
         /// whole entries from a start index; an empty page ends the list. An entry is a flags byte
-        /// (bit 0 = folder), the size (big-endian 32-bit) and the zero-terminated name.
+        /// (bit 0 = folder), the size (32-bit) and the zero-terminated name.
         /// </summary>
         public PCCommLinkDirent[] GetDirectoryListing(string DirectoryName)
         {
@@ -291,7 +283,7 @@ namespace IxnoRix
             while (true)
             {
                 ushort lIndex = (ushort)lEntries.Count;
-                byte[] lPage = this.lTransact(Cmd.DirectoryList, lJoin(new byte[] { (byte)(lIndex >> 8), (byte)lIndex }, lPath));
+                byte[] lPage = this.lTransact(Cmd.DirectoryList, lJoin(new byte[] { (byte)lIndex, (byte)(lIndex >> 8) }, lPath));
 
                 if (lPage == null)
                     return null;
