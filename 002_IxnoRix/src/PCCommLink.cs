@@ -292,6 +292,7 @@ namespace IxnoRix
                     break;
 
                 int lOffset = 0;
+                int lCount = lEntries.Count;
 
                 while (lOffset + 6 <= lPage.Length)
                 {
@@ -303,6 +304,13 @@ namespace IxnoRix
                     lOffset += 5 + lEntry.Name.Length + 1;
 
                     lEntries.Add(lEntry);
+                }
+
+                // A page without a whole entry would be asked for again and again.
+                if (lEntries.Count == lCount)
+                {
+                    this.mLastError = PCCommNevReturnCodes.ErrorLinkRx;
+                    return null;
                 }
             }
 
