@@ -207,6 +207,98 @@ namespace FtdiCommunitcationsLib
 
         #region Link Commands
 
+        /// <summary>
+        /// Opens the chip (by serial number, or by location when SerialNumber is null), resets the
+        /// module, pings it and starts the link. The module must report one of HardwareIds; Info is
+        /// then its LinkStart info block. On failure the chip is closed again.
+        /// </summary>
+        public ConnectToDeviceReturnCodes ConnectToModule(string SerialNumber, Int64 Location, UInt16[] HardwareIds, out byte[] Info)
+        {
+            ReactConnectToDeviceStates lState = ReactConnectToDeviceStates.Start;
+            ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.NotSet;
+
+            Info = null;
+            while (lState != ReactConnectToDeviceStates.Exit)
+            {
+                HandleDoApplicationEvents();
+
+                switch (lState)
+                {
+                    case ReactConnectToDeviceStates.Start:
+                        {
+                            lState = ReactConnectToDeviceStates.OpenPort;
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.OpenPort:
+                        {
+                            bool lOpened = (SerialNumber != null) ? OpenPortBySerialNumber(SerialNumber) : OpenPortByLocation(Location);
+
+                            lState = (lOpened == true) ? ReactConnectToDeviceStates.SendPingCmd : ReactConnectToDeviceStates.OpenPortFailure;
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.OpenPortFailure:
+                        {
+                            lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
+                            lState = ReactConnectToDeviceStates.NotConnected;
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.SendPingCmd:
+                        {
+                            ResetModule();
+                            Thread.Sleep(50);
+                            lState = (PingDevice() == true) ? ReactConnectToDeviceStates.StartLink : ReactConnectToDeviceStates.SendPingCmdFailure;
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.StartLink:
+                        {
+                            Info = StartLink();
+                            if (Info != null && Array.IndexOf(HardwareIds, HardwareIdOf(Info)) >= 0)
+                            {
+                                lState = ReactConnectToDeviceStates.Connected;
+                            }
+                            else
+                            {
+                                Info = null;
+                                lState = ReactConnectToDeviceStates.StartLinkFailure;
+                            }
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.SendPingCmdFailure:
+                    case ReactConnectToDeviceStates.StartLinkFailure:
+                        {
+                            lReturnCode = ConnectToDeviceReturnCodes.CantConnectToDevice;
+                            lState = ReactConnectToDeviceStates.NotConnected;
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.NotConnected:
+                        {
+                            ClosePort();
+                            lState = ReactConnectToDeviceStates.Exit;
+                        }
+                        break;
+
+                    case ReactConnectToDeviceStates.Connected:
+                        {
+                            lReturnCode = ConnectToDeviceReturnCodes.Connected;
+                            lState = ReactConnectToDeviceStates.Exit;
+                        }
+                        break;
+
+                    default:
+                        lState = ReactConnectToDeviceStates.Exit;
+                        break;
+                }
+            }
+
+            return lReturnCode;
+        }
+
         public bool PingDevice()
         {
             return SendDeviceMessage(CMD_PING, new byte[0]) && ReadReply(CMD_PING) != null;

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 using FTD2XX_Net;
 using FtdiCommunitcationsLib.DataClasses;
@@ -395,111 +394,38 @@ namespace FtdiCommunitcationsLib
         /// </summary>
         private ConnectToDeviceReturnCodes ConnectToDevice(string SerialNumber, long Location, bool RequireValidApplication)
         {
-            ReactConnectToDeviceStates lState = ReactConnectToDeviceStates.Start;
-            ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.NotSet;
+            byte[] lInfo;
+            ConnectToDeviceReturnCodes lReturnCode;
 
-            while (lState != ReactConnectToDeviceStates.Exit)
+            HandleDeviceConnectionStatus("Testing for connected device");
+            mConnectedToDevice = false;
+            lReturnCode = mLink.ConnectToModule(SerialNumber, Location, new UInt16[] { ISC1_HARDWARE_ID, ISC2_HARDWARE_ID }, out lInfo);
+            if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
             {
-                HandleDoApplicationEvents();
+                int lOffset = 6;
 
-                switch (lState)
+                FtdiDeviceLink.ReadString(lInfo, ref lOffset);
+                mApplicationIsValid = (lOffset < lInfo.Length && lInfo[lOffset] == 1);
+                mConnectedDeviceType = (FtdiDeviceLink.HardwareIdOf(lInfo) == ISC1_HARDWARE_ID) ?
+                    InlineSpeedoConnectedDeviceTypes.InlineSpeedoV1or3 : InlineSpeedoConnectedDeviceTypes.InlineSpeedoV2;
+                if (RequireValidApplication == true && mApplicationIsValid == false)
                 {
-                    case ReactConnectToDeviceStates.Start:
-                        {
-                            HandleDeviceConnectionStatus("Testing for connected device");
-                            mConnectedToDevice = false;
-                            lState = ReactConnectToDeviceStates.OpenPort;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.OpenPort:
-                        {
-                            bool lOpened = (SerialNumber != null) ? mLink.OpenPortBySerialNumber(SerialNumber) : mLink.OpenPortByLocation(Location);
-
-                            if (lOpened == true)
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmd;
-                            }
-                            else
-                            {
-                                HandleDeviceConnectionStatus("Unable to open port!");
-                                lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
-                                lState = ReactConnectToDeviceStates.NotConnected;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmd:
-                        {
-                            mLink.ResetModule();
-                            Thread.Sleep(50);
-                            lState = (mLink.PingDevice() == true) ? ReactConnectToDeviceStates.StartLink : ReactConnectToDeviceStates.SendPingCmdFailure;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.StartLink:
-                        {
-                            byte[] lInfo = mLink.StartLink();
-                            UInt16 lHardwareId = (lInfo != null) ? FtdiDeviceLink.HardwareIdOf(lInfo) : (UInt16)0;
-                            int lOffset = 6;
-
-                            if (lHardwareId == ISC1_HARDWARE_ID || lHardwareId == ISC2_HARDWARE_ID)
-                            {
-                                FtdiDeviceLink.ReadString(lInfo, ref lOffset);
-                                mApplicationIsValid = (lOffset < lInfo.Length && lInfo[lOffset] == 1);
-                                mConnectedDeviceType = (lHardwareId == ISC1_HARDWARE_ID) ?
-                                    InlineSpeedoConnectedDeviceTypes.InlineSpeedoV1or3 : InlineSpeedoConnectedDeviceTypes.InlineSpeedoV2;
-                                lState = (RequireValidApplication == true && mApplicationIsValid == false) ?
-                                    ReactConnectToDeviceStates.NotAppUnderTest : ReactConnectToDeviceStates.Connected;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.StartLinkFailure;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.NotAppUnderTest:
-                        {
-                            HandleDeviceConnectionStatus("The module has no valid application");
-                            lReturnCode = ConnectToDeviceReturnCodes.NotAppTestFirmware;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmdFailure:
-                    case ReactConnectToDeviceStates.StartLinkFailure:
-                        {
-                            HandleDeviceConnectionStatus("Could not connect to device, error - " + lState.ToString());
-                            lReturnCode = ConnectToDeviceReturnCodes.CantConnectToDevice;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.NotConnected:
-                        {
-                            DisconnectFromDevice();
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.Connected:
-                        {
-                            HandleDeviceConnectionStatus("Connected to inline module");
-                            mConnectedToDevice = true;
-                            mConnectedFtdiSerialNumber = (SerialNumber != null) ? SerialNumber : "";
-                            mConnectedFtdiDeviceLocation = Location;
-                            lReturnCode = ConnectToDeviceReturnCodes.Connected;
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    default:
-                        lState = ReactConnectToDeviceStates.Exit;
-                        break;
+                    lReturnCode = ConnectToDeviceReturnCodes.NotAppTestFirmware;
                 }
             }
 
+            if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
+            {
+                HandleDeviceConnectionStatus("Connected to inline module");
+                mConnectedToDevice = true;
+                mConnectedFtdiSerialNumber = (SerialNumber != null) ? SerialNumber : "";
+                mConnectedFtdiDeviceLocation = Location;
+            }
+            else
+            {
+                HandleDeviceConnectionStatus("Could not connect to device, error - " + lReturnCode.ToString());
+                DisconnectFromDevice();
+            }
             return lReturnCode;
         }
 

@@ -112,7 +112,7 @@ namespace FtdiCommunitcationsLib
             {
                 for (int i = 0; i < lFtdi.FtdiDevices.Length; i++)
                 {
-                    lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber, ClosePortIfOpen);
+                    lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber);
                     if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
                     {
                         mFtdiSerialNumber = lFtdi.FtdiDevices[i].SerialNumber;
@@ -128,7 +128,7 @@ namespace FtdiCommunitcationsLib
         /// </summary>
         public ConnectToDeviceReturnCodes ConnectToDeviceBySerialNumber(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect)
         {
-            return ConnectToDevice(mFtdiSerialNumber, ClosePortIfOpen);
+            return ConnectToDevice(mFtdiSerialNumber);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace FtdiCommunitcationsLib
             string lSerialNumber = mFtdiSerialNumber;
             DisconnectFromDevice();
             Thread.Sleep(100);
-            return ConnectToDevice(lSerialNumber, true) == ConnectToDeviceReturnCodes.Connected;
+            return ConnectToDevice(lSerialNumber) == ConnectToDeviceReturnCodes.Connected;
         }
 
         public bool WriteApplicationFileToMapDevice(ref byte[] FileIn)
@@ -213,7 +213,7 @@ namespace FtdiCommunitcationsLib
         {
             ConnectedDeviceTypes lType = ConnectedDeviceTypes.Unknown;
 
-            if (ConnectToDevice(FtdiSerialNumber, true) == ConnectToDeviceReturnCodes.Connected)
+            if (ConnectToDevice(FtdiSerialNumber) == ConnectToDeviceReturnCodes.Connected)
             {
                 ProductionDataOut = ReadProductionDataFromDevice();
                 if (ProductionDataOut.ReturnCode == ReadProductionDataReturnCodes.Success)
@@ -230,121 +230,26 @@ namespace FtdiCommunitcationsLib
 
         #region Private Methods
 
-        private ConnectToDeviceReturnCodes ConnectToDevice(string FtdiSerialNumber, bool ClosePortIfOpen)
+        private ConnectToDeviceReturnCodes ConnectToDevice(string FtdiSerialNumber)
         {
-            ReactConnectToDeviceStates lState = ReactConnectToDeviceStates.Start;
-            ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.NotSet;
+            byte[] lInfo;
+            ConnectToDeviceReturnCodes lReturnCode;
 
-            while (lState != ReactConnectToDeviceStates.Exit)
+            HandleDeviceConnectionStatus("Testing for connected device");
+            mConnectedToDevice = false;
+            lReturnCode = mLink.ConnectToModule(FtdiSerialNumber, 0, new UInt16[] { INTERCEPTOR_HARDWARE_ID }, out lInfo);
+            if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
             {
-                HandleDoApplicationEvents();
-
-                switch (lState)
-                {
-                    case ReactConnectToDeviceStates.Start:
-                        {
-                            HandleDeviceConnectionStatus("Testing for connected device");
-                            lState = ReactConnectToDeviceStates.TestForPortOpen;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.TestForPortOpen:
-                        {
-                            if (mLink.PortIsOpen == true && ClosePortIfOpen == false)
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmd;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.OpenPort;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.OpenPort:
-                        {
-                            if (mLink.OpenPortBySerialNumber(FtdiSerialNumber) == true)
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmd;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.OpenPortFailure;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.OpenPortFailure:
-                        {
-                            HandleDeviceConnectionStatus("Unable to open port!");
-                            lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmd:
-                        {
-                            mLink.ResetModule();
-                            Thread.Sleep(50);
-                            if (mLink.PingDevice() == true)
-                            {
-                                lState = ReactConnectToDeviceStates.StartLink;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmdFailure;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.StartLink:
-                        {
-                            byte[] lInfo = mLink.StartLink();
-
-                            if (lInfo != null && FtdiDeviceLink.HardwareIdOf(lInfo) == INTERCEPTOR_HARDWARE_ID)
-                            {
-                                lState = ReactConnectToDeviceStates.Connected;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.StartLinkFailure;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmdFailure:
-                    case ReactConnectToDeviceStates.StartLinkFailure:
-                        {
-                            HandleDeviceConnectionStatus("Could not connect to device, error - " + lState.ToString());
-                            lReturnCode = ConnectToDeviceReturnCodes.CantConnectToDevice;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.NotConnected:
-                        {
-                            DisconnectFromDevice();
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.Connected:
-                        {
-                            HandleDeviceConnectionStatus("Connected to device");
-                            mConnectedToDevice = true;
-                            mFtdiSerialNumber = FtdiSerialNumber;
-                            mConnectedDeviceType = ReadProductionDataFromDevice().ConnectedDeviceType;
-                            lReturnCode = ConnectToDeviceReturnCodes.Connected;
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    default:
-                        lState = ReactConnectToDeviceStates.Exit;
-                        break;
-                }
+                HandleDeviceConnectionStatus("Connected to device");
+                mConnectedToDevice = true;
+                mFtdiSerialNumber = FtdiSerialNumber;
+                mConnectedDeviceType = ReadProductionDataFromDevice().ConnectedDeviceType;
             }
-
+            else
+            {
+                HandleDeviceConnectionStatus("Could not connect to device, error - " + lReturnCode.ToString());
+                DisconnectFromDevice();
+            }
             return lReturnCode;
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 using FtdiCommunitcationsLib.DataClasses;
 
@@ -56,24 +55,21 @@ namespace FtdiCommunitcationsLib
 
             try
             {
-                if (HandleDoEventsWithReturn("") == false && mLink.OpenPortBySerialNumber(FtdiSerialNumber) == true)
+                byte[] lInfo = null;
+
+                if (HandleDoEventsWithReturn("") == false &&
+                    mLink.ConnectToModule(FtdiSerialNumber, 0, new UInt16[] { PP4_HARDWARE_ID }, out lInfo) == Enums.ConnectToDeviceReturnCodes.Connected &&
+                    HandleDoEventsWithReturn("") == false)
                 {
-                    mLink.ResetModule();
-                    Thread.Sleep(50);
+                    byte[] lId = mLink.Transact(CMD_ID_REQUEST, new byte[0]);
+                    int lOffset = 6;
 
-                    byte[] lInfo = (mLink.PingDevice() == true) ? mLink.StartLink() : null;
-                    if (lInfo != null && FtdiDeviceLink.HardwareIdOf(lInfo) == PP4_HARDWARE_ID && HandleDoEventsWithReturn("") == false)
+                    if (lId != null && lId.Length > ID_PART_NUMBER_OFFSET)
                     {
-                        byte[] lId = mLink.Transact(CMD_ID_REQUEST, new byte[0]);
-                        int lOffset = 6;
-
-                        if (lId != null && lId.Length > ID_PART_NUMBER_OFFSET)
-                        {
-                            DeviceIdInfo.SerialNumber = FtdiDeviceLink.ReadString(lInfo, ref lOffset);
-                            lOffset = ID_PART_NUMBER_OFFSET;
-                            DeviceIdInfo.PartNumber = FtdiDeviceLink.ReadString(lId, ref lOffset);
-                            lFound = true;
-                        }
+                        DeviceIdInfo.SerialNumber = FtdiDeviceLink.ReadString(lInfo, ref lOffset);
+                        lOffset = ID_PART_NUMBER_OFFSET;
+                        DeviceIdInfo.PartNumber = FtdiDeviceLink.ReadString(lId, ref lOffset);
+                        lFound = true;
                     }
                 }
             }

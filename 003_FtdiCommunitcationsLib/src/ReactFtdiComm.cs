@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 using FtdiCommunitcationsLib.Enums;
 using ReactSharedObjects;
@@ -84,112 +83,28 @@ namespace FtdiCommunitcationsLib
 
         /// <summary>
         /// Connects to the module behind one FTDI chip: open, reset, ping, link start (React hardware
-        /// id), and with FullConnect the unlock.
+        /// id), and with FullConnect the seed and key unlock.
         /// </summary>
         public ConnectToDeviceReturnCodes SearchAndConnectToDevice(string FtdiSerialNumber, bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect)
         {
-            ReactConnectToDeviceStates lState = ReactConnectToDeviceStates.Start;
-            ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.NotSet;
             ReactDeviceInfo lInfo = new ReactDeviceInfo();
+            byte[] lLinkInfo;
+            ConnectToDeviceReturnCodes lReturnCode;
 
-            while (lState != ReactConnectToDeviceStates.Exit)
+            mConnectedDeviceInfo = null;
+            lReturnCode = mLink.ConnectToModule(FtdiSerialNumber, 0, new UInt16[] { REACT_HARDWARE_ID }, out lLinkInfo);
+            if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
             {
-                HandleDoApplicationEvents();
-
-                switch (lState)
+                if (lInfo.FromLinkStartInfo(lLinkInfo) == false || (FullConnect == true && mLink.UnlockDevice() == false))
                 {
-                    case ReactConnectToDeviceStates.Start:
-                        {
-                            lState = ReactConnectToDeviceStates.TestForPortOpen;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.TestForPortOpen:
-                        {
-                            if (mLink.PortIsOpen == true && ClosePortIfOpen == false)
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmd;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.OpenPort;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.OpenPort:
-                        {
-                            if (mLink.OpenPortBySerialNumber(FtdiSerialNumber) == true)
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmd;
-                            }
-                            else
-                            {
-                                lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
-                                lState = ReactConnectToDeviceStates.NotConnected;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmd:
-                        {
-                            mLink.ResetModule();
-                            Thread.Sleep(50);
-                            lState = (mLink.PingDevice() == true) ? ReactConnectToDeviceStates.StartLink : ReactConnectToDeviceStates.SendPingCmdFailure;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.StartLink:
-                        {
-                            byte[] lLinkInfo = mLink.StartLink();
-
-                            if (lLinkInfo != null && FtdiDeviceLink.HardwareIdOf(lLinkInfo) == REACT_HARDWARE_ID && lInfo.FromLinkStartInfo(lLinkInfo) == true)
-                            {
-                                lState = (FullConnect == true) ? ReactConnectToDeviceStates.UnlockDevice : ReactConnectToDeviceStates.Connected;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.StartLinkFailure;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.UnlockDevice:
-                        {
-                            lState = (mLink.UnlockDevice() == true) ? ReactConnectToDeviceStates.Connected : ReactConnectToDeviceStates.UnlockDeviceFailure;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmdFailure:
-                    case ReactConnectToDeviceStates.StartLinkFailure:
-                    case ReactConnectToDeviceStates.UnlockDeviceFailure:
-                        {
-                            lReturnCode = ConnectToDeviceReturnCodes.CantConnectToDevice;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.NotConnected:
-                        {
-                            DisconnectFromDevice();
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.Connected:
-                        {
-                            mConnectedDeviceInfo = lInfo;
-                            lReturnCode = ConnectToDeviceReturnCodes.Connected;
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    default:
-                        lState = ReactConnectToDeviceStates.Exit;
-                        break;
+                    lReturnCode = ConnectToDeviceReturnCodes.CantConnectToDevice;
+                    DisconnectFromDevice();
+                }
+                else
+                {
+                    mConnectedDeviceInfo = lInfo;
                 }
             }
-
             return lReturnCode;
         }
 
