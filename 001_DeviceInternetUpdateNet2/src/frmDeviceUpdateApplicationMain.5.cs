@@ -3,6 +3,7 @@ using FTD2XX_NET;
 using FtdiCommunitcationsLib;
 using FtdiCommunitcationsLib.DataClasses;
 using UsbSerialLib;
+using DoApplicationEventsHandler = UsbSerialLib.DoApplicationEventsHandler;
 using UsbSerialLib.DataClasses;
 using static UsbSerialLib.PcLink_2_0;
 using System;

@@ -12,6 +12,7 @@ using FtdiCommunitcationsLib.Enums;
 using FtdiCommunitcationsLib.DataClasses;
 using DeviceInternetUpdate_Net2.TunerUpdate1;
 using UsbSerialLib;
+using DoApplicationEventsHandler = FtdiCommunitcationsLib.DoApplicationEventsHandler;
 
 
 namespace DeviceInternetUpdate_Net2
