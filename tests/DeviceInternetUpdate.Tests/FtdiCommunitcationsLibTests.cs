@@ -49,14 +49,16 @@ namespace DeviceInternetUpdate.Tests
 
         private static SimulatedDevice StartIsc(bool ApplicationValid)
         {
-            SimulatedDevice Device = SimulatedDevice.Start(Isc2, "31337", InfoExtra: new byte[] { (byte)(ApplicationVersionValid(ApplicationValid)) });
+            SimulatedDevice Device = SimulatedDevice.Start(Isc2, "31337", InfoExtra: new byte[] { (byte)(ApplicationValid ? 1 : 0) });
             File.WriteAllLines(Device.PathOf("isc.txt"), new[] { "PartNumber=ISC-2", "ApplicationVersion=0x010203", "CoreVersion=0x010000", "HardwareVersion=02.01" });
             return Device;
         }
 
-        private static int ApplicationVersionValid(bool Valid)
+        private static SimulatedDevice StartPp4()
         {
-            return Valid ? 1 : 0;
+            SimulatedDevice Device = SimulatedDevice.Start(Pp4, "PP4-0042");
+            File.WriteAllLines(Device.PathOf("pp4.txt"), new[] { "PartNumber=CTS-4100" });
+            return Device;
         }
 
         #region Detection
@@ -67,6 +69,8 @@ namespace DeviceInternetUpdate.Tests
             using (SimulatedDevice NxcadModule = SimulatedDevice.Start(Nxcad, "NX000123", ChipType: "FT_DEVICE_X_SERIES", ComPort: "COM11"))
             using (SimulatedDevice ReactModule = StartReact(ComPort: "COM12"))
             using (SimulatedDevice InterceptorModule = StartInterceptor(4, ComPort: "COM13"))
+            using (SimulatedDevice InlineModule = StartIsc(true))
+            using (SimulatedDevice Pp4Tuner = StartPp4())
             using (SimulatedDevice Repeater = SimulatedDevice.Start(TpmsRepeater, "123456", 0x0102, 0x0203,
                 Encoding.ASCII.GetBytes("TR-100\0RPTR-B2\0"), Link: TpmsLink, Ftdi: false))
             {
@@ -76,7 +80,7 @@ namespace DeviceInternetUpdate.Tests
 
                 ConnectedDeviceInfo[] Found = Detect.GetConnectedDevices();
 
-                Assert.Equal(4, Found.Length);
+                Assert.Equal(6, Found.Length);
                 ConnectedDeviceInfo Nx = Found.Single(d => d.FtdiSerialNumber == NxcadModule.FtdiSerialNumber);
                 Assert.Equal(PrirovikDeviceTypes.NXCAD, Nx.PrirovikDeviceType);
                 Assert.Equal("NX000123", Nx.DeviceSerialNumber);
@@ -97,7 +101,13 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Equal(PrirovikDeviceTypes.TpmsRepeater, Tp.PrirovikDeviceType);
                 Assert.Equal("123456", Tp.DeviceSerialNumber);
                 Assert.False(Tp.IsFtdi);
-                Assert.Contains(Messages, m => m.StartsWith("Found 4 Tuner Device(s)"));
+                ConnectedDeviceInfo Isc = Found.Single(d => d.FtdiSerialNumber == InlineModule.FtdiSerialNumber);
+                Assert.Equal(PrirovikDeviceTypes.InlineSpeedoCalV2, Isc.PrirovikDeviceType);
+                ConnectedDeviceInfo Tuner = Found.Single(d => d.FtdiSerialNumber == Pp4Tuner.FtdiSerialNumber);
+                Assert.Equal(PrirovikDeviceTypes.CtsTuner, Tuner.PrirovikDeviceType);
+                Assert.Equal("PP4-0042", Tuner.DeviceSerialNumber);
+                Assert.Equal("CTS-4100", Tuner.DevicePartNumber);
+                Assert.Contains(Messages, m => m.StartsWith("Found 6 Tuner Device(s)"));
             }
         }
 
@@ -364,9 +374,8 @@ namespace DeviceInternetUpdate.Tests
         [Fact]
         public void Pp4IsIdentifiedByItsIdentificationRequest()
         {
-            using (SimulatedDevice Device = SimulatedDevice.Start(Pp4, "PP4-0042"))
+            using (SimulatedDevice Device = StartPp4())
             {
-                System.IO.File.WriteAllLines(Device.PathOf("pp4.txt"), new[] { "PartNumber=CTS-4100" });
                 Pp4FtdiComm Comm = new Pp4FtdiComm();
                 DeviceIdentificationInfoData Id = new DeviceIdentificationInfoData();
 
