@@ -97,10 +97,11 @@ namespace FtdiCommunitcationsLib
         #region Connection
 
         /// <summary>
-        /// Connects to the first FT232R chip that answers as an inline speedometer. With
-        /// RequireValidApplication set, a module without a valid application is not taken.
+        /// Connects to the first FT232R chip that answers as an inline speedometer, with or without a
+        /// valid application (ApplicationIsValid tells). The flags are taken as NxcadFtdiComm's
+        /// connects take them; the module needs no wait for its bootloader.
         /// </summary>
-        public ConnectToDeviceReturnCodes SearchAndConnectToDevice(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect, bool RequireValidApplication)
+        public ConnectToDeviceReturnCodes SearchAndConnectToDevice(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect, bool WaitForBootloaderToExit)
         {
             SharpFTD2XX lFtdi = new SharpFTD2XX();
             ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
@@ -109,7 +110,7 @@ namespace FtdiCommunitcationsLib
             {
                 for (int i = 0; i < lFtdi.FtdiDevices.Length; i++)
                 {
-                    lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber, (long)lFtdi.FtdiDevices[i].DeviceLocation, RequireValidApplication);
+                    lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber, (long)lFtdi.FtdiDevices[i].DeviceLocation);
                     if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
                     {
                         break;
@@ -124,7 +125,7 @@ namespace FtdiCommunitcationsLib
         /// </summary>
         public ConnectToDeviceReturnCodes ConnectToDeviceByLocation(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect, long Location)
         {
-            return ConnectToDevice(null, Location, false);
+            return ConnectToDevice(null, Location);
         }
 
         public void DisconnectFromDevice()
@@ -149,7 +150,7 @@ namespace FtdiCommunitcationsLib
         {
             bool lFound = false;
 
-            if (ConnectToDevice(FtdiSerialNumber, -1, false) == ConnectToDeviceReturnCodes.Connected)
+            if (ConnectToDevice(FtdiSerialNumber, -1) == ConnectToDeviceReturnCodes.Connected)
             {
                 lFound = (GetPartInfoFromDevice(ref PartInfo, false, false) == ReadPartInfoReturnCodes.Success);
             }
@@ -392,7 +393,7 @@ namespace FtdiCommunitcationsLib
         /// Opens the chip (by serial number, or by location when SerialNumber is null), pings it and
         /// starts the link; only an ISC1 or ISC2 hardware id is taken.
         /// </summary>
-        private ConnectToDeviceReturnCodes ConnectToDevice(string SerialNumber, long Location, bool RequireValidApplication)
+        private ConnectToDeviceReturnCodes ConnectToDevice(string SerialNumber, long Location)
         {
             byte[] lInfo;
             ConnectToDeviceReturnCodes lReturnCode;
@@ -408,10 +409,6 @@ namespace FtdiCommunitcationsLib
                 mApplicationIsValid = (lOffset < lInfo.Length && lInfo[lOffset] == 1);
                 mConnectedDeviceType = (FtdiDeviceLink.HardwareIdOf(lInfo) == ISC1_HARDWARE_ID) ?
                     InlineSpeedoConnectedDeviceTypes.InlineSpeedoV1or3 : InlineSpeedoConnectedDeviceTypes.InlineSpeedoV2;
-                if (RequireValidApplication == true && mApplicationIsValid == false)
-                {
-                    lReturnCode = ConnectToDeviceReturnCodes.NotAppTestFirmware;
-                }
             }
 
             if (lReturnCode == ConnectToDeviceReturnCodes.Connected)

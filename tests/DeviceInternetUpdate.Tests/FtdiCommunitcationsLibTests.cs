@@ -348,26 +348,27 @@ namespace DeviceInternetUpdate.Tests
         }
 
         /// <summary>
-        /// A module without a valid application is taken only by the recovery connect, and a
-        /// corrupt master parameter file is not taken as the configuration.
+        /// A module without a valid application is still connected and read (the tool then offers
+        /// the application), its application version reads 0, and a master parameter file whose
+        /// checksum does not match is not taken as its configuration.
         /// </summary>
-        [Theory]
-        [InlineData(true, ConnectToDeviceReturnCodes.NotAppTestFirmware)]
-        [InlineData(false, ConnectToDeviceReturnCodes.Connected)]
-        public void InlineSpeedoWithoutApplicationConnectsOnlyForRecovery(bool RequireValidApplication, ConnectToDeviceReturnCodes Expected)
+        [Fact]
+        public void InlineSpeedoWithoutApplicationIsReadWithoutIt()
         {
             using (SimulatedDevice Device = StartIsc(false))
             {
                 InlineSpeedoFtdiComm Comm = new InlineSpeedoFtdiComm();
+                VersionInfo Version = new VersionInfo();
                 Device.MasterParm Parm = new Device.MasterParm();
                 byte[] Corrupt = new Device.MasterParm().ToByteArrayWithChecksum;
                 Corrupt[0] ^= 0xFF;
                 System.IO.File.WriteAllBytes(Device.PathOf("params.bin"), Corrupt);
 
-                Assert.Equal(Expected, Comm.SearchAndConnectToDevice(true, true, true, RequireValidApplication));
-                Assert.Equal(!RequireValidApplication ? ReadMasterParmReturnCodes.ErrorChecksum : ReadMasterParmReturnCodes.NotConnectedToModule,
-                    Comm.GetMasterParmFromDevice(ref Parm, false, true));
+                Assert.Equal(ConnectToDeviceReturnCodes.Connected, Comm.SearchAndConnectToDevice(true, true, true, true));
                 Assert.False(Comm.ApplicationIsValid);
+                Assert.Equal(ReadVersionInfoReturnCodes.Success, Comm.GetVersionInfoFromDevice(ref Version, false, false));
+                Assert.Equal(0u, Version.SoftwareVersion[0]);
+                Assert.Equal(ReadMasterParmReturnCodes.ErrorChecksum, Comm.GetMasterParmFromDevice(ref Parm, false, true));
             }
         }
 
