@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 using FTD2XX_Net;
 using FtdiCommunitcationsLib.DataClasses;
@@ -98,10 +97,11 @@ namespace FtdiCommunitcationsLib
         #region Connection
 
         /// <summary>
-        /// Connects to the first FT232R chip that answers as an inline speedometer. With
-        /// RequireValidApplication set, a module without a valid application is not taken.
+        /// Connects to the first FT232R chip that answers as an inline speedometer, with or without a
+        /// valid application (ApplicationIsValid tells). The flags are taken as NxcadFtdiComm's
+        /// connects take them; the module needs no wait for its bootloader.
         /// </summary>
-        public ConnectToDeviceReturnCodes SearchAndConnectToDevice(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect, bool RequireValidApplication)
+        public ConnectToDeviceReturnCodes SearchAndConnectToDevice(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect, bool WaitForBootloaderToExit)
         {
             SharpFTD2XX lFtdi = new SharpFTD2XX();
             ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
@@ -110,7 +110,7 @@ namespace FtdiCommunitcationsLib
             {
                 for (int i = 0; i < lFtdi.FtdiDevices.Length; i++)
                 {
-                    lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber, (long)lFtdi.FtdiDevices[i].DeviceLocation, RequireValidApplication);
+                    lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber, (long)lFtdi.FtdiDevices[i].DeviceLocation);
                     if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
                     {
                         break;
@@ -125,7 +125,7 @@ namespace FtdiCommunitcationsLib
         /// </summary>
         public ConnectToDeviceReturnCodes ConnectToDeviceByLocation(bool ClosePortIfOpen, bool SilentConnectionChangedEvent, bool FullConnect, long Location)
         {
-            return ConnectToDevice(null, Location, false);
+            return ConnectToDevice(null, Location);
         }
 
         public void DisconnectFromDevice()
@@ -150,7 +150,7 @@ namespace FtdiCommunitcationsLib
         {
             bool lFound = false;
 
-            if (ConnectToDevice(FtdiSerialNumber, -1, false) == ConnectToDeviceReturnCodes.Connected)
+            if (ConnectToDevice(FtdiSerialNumber, -1) == ConnectToDeviceReturnCodes.Connected)
             {
                 lFound = (GetPartInfoFromDevice(ref PartInfo, false, false) == ReadPartInfoReturnCodes.Success);
             }
@@ -393,113 +393,36 @@ namespace FtdiCommunitcationsLib
         /// Opens the chip (by serial number, or by location when SerialNumber is null), pings it and
         /// starts the link; only an ISC1 or ISC2 hardware id is taken.
         /// </summary>
-        private ConnectToDeviceReturnCodes ConnectToDevice(string SerialNumber, long Location, bool RequireValidApplication)
+        private ConnectToDeviceReturnCodes ConnectToDevice(string SerialNumber, long Location)
         {
-            ReactConnectToDeviceStates lState = ReactConnectToDeviceStates.Start;
-            ConnectToDeviceReturnCodes lReturnCode = ConnectToDeviceReturnCodes.NotSet;
+            byte[] lInfo;
+            ConnectToDeviceReturnCodes lReturnCode;
 
-            while (lState != ReactConnectToDeviceStates.Exit)
+            HandleDeviceConnectionStatus("Testing for connected device");
+            mConnectedToDevice = false;
+            lReturnCode = mLink.ConnectToModule(SerialNumber, Location, new UInt16[] { ISC1_HARDWARE_ID, ISC2_HARDWARE_ID }, out lInfo);
+            if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
             {
-                HandleDoApplicationEvents();
+                int lOffset = 6;
 
-                switch (lState)
-                {
-                    case ReactConnectToDeviceStates.Start:
-                        {
-                            HandleDeviceConnectionStatus("Testing for connected device");
-                            mConnectedToDevice = false;
-                            lState = ReactConnectToDeviceStates.OpenPort;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.OpenPort:
-                        {
-                            bool lOpened = (SerialNumber != null) ? mLink.OpenPortBySerialNumber(SerialNumber) : mLink.OpenPortByLocation(Location);
-
-                            if (lOpened == true)
-                            {
-                                lState = ReactConnectToDeviceStates.SendPingCmd;
-                            }
-                            else
-                            {
-                                HandleDeviceConnectionStatus("Unable to open port!");
-                                lReturnCode = ConnectToDeviceReturnCodes.CantOpenPort;
-                                lState = ReactConnectToDeviceStates.NotConnected;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmd:
-                        {
-                            mLink.ResetModule();
-                            Thread.Sleep(50);
-                            lState = (mLink.PingDevice() == true) ? ReactConnectToDeviceStates.StartLink : ReactConnectToDeviceStates.SendPingCmdFailure;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.StartLink:
-                        {
-                            byte[] lInfo = mLink.StartLink();
-                            UInt16 lHardwareId = (lInfo != null) ? FtdiDeviceLink.HardwareIdOf(lInfo) : (UInt16)0;
-                            int lOffset = 6;
-
-                            if (lHardwareId == ISC1_HARDWARE_ID || lHardwareId == ISC2_HARDWARE_ID)
-                            {
-                                FtdiDeviceLink.ReadString(lInfo, ref lOffset);
-                                mApplicationIsValid = (lOffset < lInfo.Length && lInfo[lOffset] == 1);
-                                mConnectedDeviceType = (lHardwareId == ISC1_HARDWARE_ID) ?
-                                    InlineSpeedoConnectedDeviceTypes.InlineSpeedoV1or3 : InlineSpeedoConnectedDeviceTypes.InlineSpeedoV2;
-                                lState = (RequireValidApplication == true && mApplicationIsValid == false) ?
-                                    ReactConnectToDeviceStates.NotAppUnderTest : ReactConnectToDeviceStates.Connected;
-                            }
-                            else
-                            {
-                                lState = ReactConnectToDeviceStates.StartLinkFailure;
-                            }
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.NotAppUnderTest:
-                        {
-                            HandleDeviceConnectionStatus("The module has no valid application");
-                            lReturnCode = ConnectToDeviceReturnCodes.NotAppTestFirmware;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.SendPingCmdFailure:
-                    case ReactConnectToDeviceStates.StartLinkFailure:
-                        {
-                            HandleDeviceConnectionStatus("Could not connect to device, error - " + lState.ToString());
-                            lReturnCode = ConnectToDeviceReturnCodes.CantConnectToDevice;
-                            lState = ReactConnectToDeviceStates.NotConnected;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.NotConnected:
-                        {
-                            DisconnectFromDevice();
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    case ReactConnectToDeviceStates.Connected:
-                        {
-                            HandleDeviceConnectionStatus("Connected to inline module");
-                            mConnectedToDevice = true;
-                            mConnectedFtdiSerialNumber = (SerialNumber != null) ? SerialNumber : "";
-                            mConnectedFtdiDeviceLocation = Location;
-                            lReturnCode = ConnectToDeviceReturnCodes.Connected;
-                            lState = ReactConnectToDeviceStates.Exit;
-                        }
-                        break;
-
-                    default:
-                        lState = ReactConnectToDeviceStates.Exit;
-                        break;
-                }
+                FtdiDeviceLink.ReadString(lInfo, ref lOffset);
+                mApplicationIsValid = (lOffset < lInfo.Length && lInfo[lOffset] == 1);
+                mConnectedDeviceType = (FtdiDeviceLink.HardwareIdOf(lInfo) == ISC1_HARDWARE_ID) ?
+                    InlineSpeedoConnectedDeviceTypes.InlineSpeedoV1or3 : InlineSpeedoConnectedDeviceTypes.InlineSpeedoV2;
             }
 
+            if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
+            {
+                HandleDeviceConnectionStatus("Connected to inline module");
+                mConnectedToDevice = true;
+                mConnectedFtdiSerialNumber = (SerialNumber != null) ? SerialNumber : "";
+                mConnectedFtdiDeviceLocation = Location;
+            }
+            else
+            {
+                HandleDeviceConnectionStatus("Could not connect to device, error - " + lReturnCode.ToString());
+                DisconnectFromDevice();
+            }
             return lReturnCode;
         }
 
