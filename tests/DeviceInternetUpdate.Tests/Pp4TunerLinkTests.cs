@@ -1,11 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using DeviceInternetUpdate_Net2;
-using FTD2XX_Net;
 using Xunit;
 
 namespace DeviceInternetUpdate.Tests
@@ -14,108 +11,35 @@ namespace DeviceInternetUpdate.Tests
     /// The PP4 tuner link (FTD2DeviceComm) as the main form's update steps call it, against a
     /// simulated tuner (stubs/DeviceSim, FamilyPp4) behind a pty that the FTDI stand-in opens.
     /// </summary>
-    [Collection("Simulated devices")]
+    [Collection(SimulatedDevice.Collection)]
     public class Pp4TunerLinkTests
     {
         private const string FtdiSerial = "PP4T0001";
 
         /// <summary>
-        /// A PP4 image: flash in segment 2 (type 2), the loader configuration in segment 5 (type
-        /// 12, part number at 0x480), the KAM database in segment 7 (type 13), tune slots in flash.
+        /// Starts a simulated tuner and gives it a PP4 image: flash in segment 2 (type 2), the loader
+        /// configuration in segment 5 (type 12, part number at 0x480), the KAM database in segment 7
+        /// (type 13), tune slots in flash.
         /// </summary>
-        private static string MakeImage(ushort HardwareId, string Extra)
+        private static SimulatedDevice StartTuner(ushort HardwareId = 0x0410, string Extra = "")
         {
-            string folder = Path.Combine(Path.GetTempPath(), "pp4-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "segments"));
-            byte[] info = new byte[] { 0x02, 0x2A, 0x01, 0x55, (byte)(HardwareId >> 8), (byte)HardwareId }.Concat(Encoding.ASCII.GetBytes("123456789\0")).ToArray();
-            File.WriteAllBytes(Path.Combine(folder, "info.bin"), info);
-            File.WriteAllText(Path.Combine(folder, "pp4.txt"),
+            SimulatedDevice tuner = SimulatedDevice.Start(HardwareId, "123456789", 0x022A, 0x0155, FtdiSerialNumber: FtdiSerial);
+            Directory.CreateDirectory(tuner.PathOf("segments"));
+            File.WriteAllText(tuner.PathOf("pp4.txt"),
                 "InfoVersion=1\nInitializationFlag=1\nHardwareVersion=P52\nSoftwareVersion=2.42.1\nCommSpeedMask=0x18\n" +
                 "MaxPacketSize=128\nFirmwareVersion=0x155\nProductType=3\nPlatform=491\nCoreVersion=0x022A0000\n" +
                 "DataFileVersion=7\nDeviceType=1\nUseCount=5\nStatusVersion=1\nStatusMask=0x0004\nVin=1GCHK23U12F123456\n" +
                 "PcmFlags=1\nTcmFlags=0\nGmSeed.0=0x1122334455667788\n" + Extra);
-            File.WriteAllText(Path.Combine(folder, "memmap.txt"),
+            File.WriteAllText(tuner.PathOf("memmap.txt"),
                 "0 8 0x0 0x4000\n1 9 0x4000 0x1000\n2 2 0x100000 0x8000\n3 10 0x200000 0x2000\n4 14 0x300000 0x1400\n" +
                 "5 12 0x400000 0x2000\n6 0 0x500000 0x100\n7 13 0x600000 0x1000\n");
-            File.WriteAllText(Path.Combine(folder, "segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
-            File.WriteAllText(Path.Combine(folder, "cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
+            File.WriteAllText(tuner.PathOf("segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
+            File.WriteAllText(tuner.PathOf("cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
             byte[] config = Enumerable.Repeat((byte)0xFF, 0x2000).ToArray();
             Array.Copy(Encoding.ASCII.GetBytes("PP4-1234\0"), 0, config, 0x480, 9);
-            File.WriteAllBytes(Path.Combine(folder, "segments", "5.bin"), config);
-            File.WriteAllBytes(Path.Combine(folder, "segments", "2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
-            return folder;
-        }
-
-        /// <summary>
-        /// Starts the simulated tuner on Folder behind a pty and lists it for the FTDI stand-in.
-        /// </summary>
-        private sealed class SimulatedTuner : IDisposable
-        {
-            private readonly Process mDevice;
-            public readonly string Folder;
-
-            public SimulatedTuner(ushort HardwareId = 0x0410, string Extra = "")
-            {
-                Folder = MakeImage(HardwareId, Extra);
-                string link = Path.Combine(Folder, "tty");
-                string root = FindRoot();
-                mDevice = Process.Start(new ProcessStartInfo("sh", "\"" + Path.Combine(root, "stubs", "DeviceSim", "start-device.sh") + "\" \"" + link + "\" \"" + Folder + "\"") { UseShellExecute = false });
-                string devices = Path.Combine(Folder, "devices.txt");
-                File.WriteAllText(devices, FtdiSerial + ", PP4 Tuner, FT_DEVICE_232R, COM9, " + link + "\n");
-                Environment.SetEnvironmentVariable("FTD2XX_DEVICES", devices);
-                WaitUntilAnswering();
-            }
-
-            private static string FindRoot()
-            {
-                string dir = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "DeviceInternetUpdate.sln")))
-                {
-                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-                }
-                return dir;
-            }
-
-            private void WaitUntilAnswering()
-            {
-                DateTime end = DateTime.Now.AddSeconds(60);
-                while (DateTime.Now < end)
-                {
-                    SharpFTD2XX port = new SharpFTD2XX();
-                    if (port.LoadDeviceList() && port.OpenDevice(FtdiSerial))
-                    {
-                        port.SetTimeOuts(500, 500);
-                        byte[] ping = { 0xA0, 0xC9, 0x00, 0x00, 0x97 };
-                        byte[] reply = new byte[5];
-                        port.Write(ref ping);
-                        bool answered = port.Read(ref reply, 5) == 5;
-                        port.CloseDevice();
-                        if (answered)
-                        {
-                            return;
-                        }
-                    }
-                    Thread.Sleep(200);
-                }
-                throw new TimeoutException("simulated tuner did not start");
-            }
-
-            public byte[] Segment(int Number)
-            {
-                return File.ReadAllBytes(Path.Combine(Folder, "segments", Number + ".bin"));
-            }
-
-            public void Dispose()
-            {
-                try
-                {
-                    Process.Start("pkill", "-P " + mDevice.Id).WaitForExit();
-                    mDevice.Kill();
-                }
-                catch (Exception)
-                {
-                }
-            }
+            File.WriteAllBytes(tuner.PathOf("segments/5.bin"), config);
+            File.WriteAllBytes(tuner.PathOf("segments/2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
+            return tuner;
         }
 
         private static FTD2DeviceComm Connect()
@@ -128,7 +52,7 @@ namespace DeviceInternetUpdate.Tests
         [Fact]
         public void IdentificationAndStatusAreReadFromTheTuner()
         {
-            using (new SimulatedTuner())
+            using (StartTuner())
             {
                 FTD2DeviceComm comm = Connect();
                 DeviceIdentificationInfoData id = new DeviceIdentificationInfoData();
@@ -163,7 +87,7 @@ namespace DeviceInternetUpdate.Tests
         [InlineData((ushort)0x0410, "OTHER001", false)]
         public void ScanFindsOnlyAPp4TunerWithTheSelectedFtdiSerial(ushort HardwareId, string Serial, bool Found)
         {
-            using (new SimulatedTuner(HardwareId))
+            using (StartTuner(HardwareId))
             {
                 FTD2DeviceComm comm = new FTD2DeviceComm(null);
                 Assert.Equal(Found, comm.ScanForDevice(false, Serial));
@@ -175,7 +99,7 @@ namespace DeviceInternetUpdate.Tests
         [Fact]
         public void ExternalFlashIsReadWhole()
         {
-            using (SimulatedTuner tuner = new SimulatedTuner())
+            using (SimulatedDevice tuner = StartTuner())
             {
                 FTD2DeviceComm comm = Connect();
                 DeviceIdentificationInfoData id = new DeviceIdentificationInfoData();
@@ -185,7 +109,7 @@ namespace DeviceInternetUpdate.Tests
 
                 Assert.True(comm.ReadExternalFlashFromDevice(ref flash, ref file));
 
-                Assert.Equal(tuner.Segment(2), file);
+                Assert.Equal(tuner.ReadFile("segments/2.bin"), file);
                 comm.CloseDevice(0);
             }
         }
@@ -199,7 +123,7 @@ namespace DeviceInternetUpdate.Tests
         [InlineData(true, false)]
         public void LoaderTuneFileIsWrittenToItsSlot(bool CorruptAfterSetup, bool Written)
         {
-            using (SimulatedTuner tuner = new SimulatedTuner())
+            using (SimulatedDevice tuner = StartTuner())
             {
                 FTD2DeviceComm comm = Connect();
                 DeviceSegmentMemoryMap[] slots = new DeviceSegmentMemoryMap[0];
@@ -224,7 +148,7 @@ namespace DeviceInternetUpdate.Tests
                 }
                 Assert.Equal(Written, comm.WriteLoaderTuneFileToDevice(ref tune, 0, "Tune 1", "PCM"));
 
-                byte[] flash = tuner.Segment(2);
+                byte[] flash = tuner.ReadFile("segments/2.bin");
                 Assert.Equal(tune.FullImage, flash.Skip((int)(slot.Address - 0x100000)).Take((int)slot.Size));
                 comm.CloseDevice(0);
             }
@@ -233,7 +157,7 @@ namespace DeviceInternetUpdate.Tests
         [Fact]
         public void WriteFailsWhenTheTunerStopsAnsweringMidWrite()
         {
-            using (SimulatedTuner tuner = new SimulatedTuner(Extra: "StopAnsweringAfterWritePackets=3\n"))
+            using (StartTuner(Extra: "StopAnsweringAfterWritePackets=3\n"))
             {
                 FTD2DeviceComm comm = Connect();
                 DeviceInternetUpdate_Net2.TunerUpdate1.FileDetail file = new DeviceInternetUpdate_Net2.TunerUpdate1.FileDetail();
@@ -260,7 +184,7 @@ namespace DeviceInternetUpdate.Tests
         [InlineData(2, 7u, 0)]
         public void UseCountIsSetAddedOrSubtracted(int OpCode, UInt32 Count, int Expected)
         {
-            using (new SimulatedTuner())
+            using (StartTuner())
             {
                 FTD2DeviceComm comm = Connect();
                 Assert.True(comm.SetUseCount(OpCode, Count));
@@ -272,7 +196,7 @@ namespace DeviceInternetUpdate.Tests
         [Fact]
         public void LoaderSettingsReachTheTuner()
         {
-            using (SimulatedTuner tuner = new SimulatedTuner())
+            using (SimulatedDevice tuner = StartTuner())
             {
                 FTD2DeviceComm comm = Connect();
                 UInt64 seed = 0;
@@ -287,7 +211,7 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Equal("", comm.GetTuneFileNameFromLoader((uint)DownloadFileOpTypes.PCM_TUNE_2));
                 Assert.True(comm.SetAllowBackToStock(false));
                 Assert.True(comm.SetLoaderCalReaderMode(true));
-                Assert.Equal(0x01, tuner.Segment(5)[1028] & 0x03);
+                Assert.Equal(0x01, tuner.ReadFile("segments/5.bin")[1028] & 0x03);
 
                 Assert.Equal(FTD2DeviceComm.GmSdRt.HasSd, comm.GetGmSd(ref seed, 0));
                 Assert.Equal(0x1122334455667788ul, seed);
