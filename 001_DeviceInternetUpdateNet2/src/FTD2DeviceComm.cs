@@ -168,8 +168,8 @@ namespace DeviceInternetUpdate_Net2
         }
 
         /// <summary>
-        /// The data of the tuner's last reply to a failed write, in hex, or "" when the last write
-        /// worked.
+        /// The data of the tuner's last reply to a failed write in hex (EE when it refused, "No
+        /// reply" when it did not answer), or "" when the last write worked.
         /// </summary>
         public string RxDataBufForDebug
         {
@@ -1093,6 +1093,7 @@ namespace DeviceInternetUpdate_Net2
             Array.Copy(all, dataStart, mLastReply, 0, mLastReply.Length);
             if (header[3] == (byte)Cmd.Refused)
             {
+                mLastReply = new byte[] { (byte)Cmd.Refused };
                 return null;
             }
             // A Ping is answered with CA, every other command with its own number.
