@@ -1,7 +1,3 @@
-namespace ReactCommonObjects {
-    // DeviceTunerUpdateForWeb.cs imports this namespace and uses nothing from it.
-}
-
 namespace DeviceInternetUpdate_Net2.TunerUpdate1 {
     using System.Xml.Serialization;
 
