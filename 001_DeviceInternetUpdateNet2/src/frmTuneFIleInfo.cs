@@ -22,7 +22,7 @@ namespace DeviceInternetUpdate_Net2
                     continue;
                 }
 
-                ListViewItem lItem = new ListViewItem(LoaderFiles[i].FileType.ToString());
+                ListViewItem lItem = new ListViewItem(((DownloadFileOpTypes)LoaderFiles[i].FileType).ToString());
                 lItem.SubItems.Add(LoaderFiles[i].TuneNumber.ToString());
                 lItem.SubItems.Add(LoaderFiles[i].EcmType.ToString());
                 lItem.SubItems.Add(LoaderFiles[i].TuneFileName);

@@ -270,7 +270,7 @@ namespace DeviceInternetUpdate.Tests
         public void TuneFileInfo_ListsEachLoaderFileAndSkipsEmptySlots()
         {
             InstalledLoaderFiles lInstalled = new InstalledLoaderFiles();
-            lInstalled.FileType = 5;
+            lInstalled.FileType = (int)DownloadFileOpTypes.TCM_TUNE_2;
             lInstalled.TuneNumber = 2;
             lInstalled.EcmType = EcmTypes.TCM;
             lInstalled.TuneFileName = "TUNE0002.BIN";
@@ -290,7 +290,7 @@ namespace DeviceInternetUpdate.Tests
                 });
 
                 Assert.Single(lRows);
-                Assert.Equal(new[] { "5", "2", "TCM", "TUNE0002.BIN", "Towing", "Yes" }, lRows[0]);
+                Assert.Equal(new[] { "TCM_TUNE_2", "2", "TCM", "TUNE0002.BIN", "Towing", "Yes" }, lRows[0]);
             }
         }
 
