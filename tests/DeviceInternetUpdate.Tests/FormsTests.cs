@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using DeviceInternetUpdate_Net2;
-using DeviceInternetUpdate_Net2.Properties;
 using FtdiCommunitcationsLib;
 using FtdiCommunitcationsLib.DataClasses;
 using Xunit;
@@ -11,36 +10,38 @@ using Xunit;
 namespace DeviceInternetUpdate.Tests
 {
     /// <summary>
+    /// Forms run one at a time: each test runs its dialog's message loop on its own thread.
+    /// </summary>
+    [CollectionDefinition(FormsTests.Collection, DisableParallelization = true)]
+    public class FormsCollection
+    {
+    }
+
+    /// <summary>
     /// The dialogs the main form and frmDeviceInfo open, each shown modally as its caller shows
     /// it, filled in and closed with its own buttons once it is on screen.
     /// </summary>
-    public class FormsTests : IDisposable
+    [Collection(FormsTests.Collection)]
+    public class FormsTests
     {
-        /// <summary>
-        /// xunit calls this after each test: it drops the preference values a test set but did
-        /// not save.
-        /// </summary>
-        public void Dispose()
-        {
-            Preferences.Default.Reload();
-        }
+        public const string Collection = "Forms";
 
         /// <summary>
         /// Shows Dialog with ShowDialog, runs OnShown once it is on screen, and returns what
         /// ShowDialog returns. OnShown must close the dialog (or the test hangs).
         /// </summary>
-        private static DialogResult ShowAndDo(Form Dialog, Action OnShown)
+        internal static DialogResult ShowAndDo(Form Dialog, Action OnShown)
         {
             Dialog.Shown += (s, e) => OnShown();
             return Dialog.ShowDialog();
         }
 
-        private static T Find<T>(Form Dialog, string Name) where T : Control
+        internal static T Find<T>(Form Dialog, string Name) where T : Control
         {
             return (T)Dialog.Controls.Find(Name, true)[0];
         }
 
-        private static List<string[]> Rows(Form Dialog, string ListName)
+        internal static List<string[]> Rows(Form Dialog, string ListName)
         {
             List<string[]> lRows = new List<string[]>();
             foreach (ListViewItem lItem in Find<ListView>(Dialog, ListName).Items)
@@ -54,45 +55,6 @@ namespace DeviceInternetUpdate.Tests
             }
             return lRows;
         }
-
-        #region frmEmailEntry
-
-        [Theory]
-        [InlineData("btnOk", "  owner@example.org ", DialogResult.OK, "owner@example.org")]
-        [InlineData("btnCancel", "owner@example.org", DialogResult.Cancel, "")]
-        public void EmailEntry_GivesTheTypedAddressOnOkOnly(string Button, string Typed, DialogResult Expected, string Address)
-        {
-            Preferences.Default.UseDefaultEmail = false;
-            using (frmEmailEntry lDialog = new frmEmailEntry())
-            {
-                DialogResult lResult = ShowAndDo(lDialog, () =>
-                {
-                    Find<TextBox>(lDialog, "txtEmailAddress").Text = Typed;
-                    Find<Button>(lDialog, Button).PerformClick();
-                });
-
-                Assert.Equal(Expected, lResult);
-                // The callers read EmailAddress.Length, so a cancel gives "", not null.
-                Assert.Equal(Address, lDialog.EmailAddress);
-            }
-        }
-
-        [Theory]
-        [InlineData(true, "saved@example.org")]
-        [InlineData(false, "")]
-        public void EmailEntry_StartsFromTheDefaultAddressWhenItsUseIsSet(bool UseDefault, string Expected)
-        {
-            Preferences.Default.DefaultEmail = "saved@example.org";
-            Preferences.Default.UseDefaultEmail = UseDefault;
-            using (frmEmailEntry lDialog = new frmEmailEntry())
-            {
-                ShowAndDo(lDialog, () => Find<Button>(lDialog, "btnOk").PerformClick());
-
-                Assert.Equal(Expected, lDialog.EmailAddress);
-            }
-        }
-
-        #endregion
 
         #region frmProductSlection
 
@@ -171,95 +133,6 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Equal("Version " + lAssembly.GetName().Version, lVersion);
                 Assert.Equal(DialogResult.OK, lResult);
             }
-        }
-
-        #endregion
-
-        #region frmPreferences
-
-        private static void SetPreferences(bool Value)
-        {
-            Preferences.Default.DefaultEmail = "";
-            Preferences.Default.UseDefaultEmail = Value;
-            Preferences.Default.HideRegistrationPrompt = Value;
-            Preferences.Default.DefaultProxyEnable = Value;
-            Preferences.Default.DefaultProxyUseDefaultCredentials = Value;
-            Preferences.Default.Expect100Continue = Value;
-        }
-
-        private static void Edit(frmPreferences Dialog, bool Value)
-        {
-            Find<TextBox>(Dialog, "txtDefaultEmail").Text = "me@example.org";
-            Find<CheckBox>(Dialog, "chkUseDefaultEmail").Checked = Value;
-            Find<CheckBox>(Dialog, "chkHideRegistrationPrompt").Checked = Value;
-            Find<CheckBox>(Dialog, "chkDefaultProxyEnable").Checked = Value;
-            Find<CheckBox>(Dialog, "chkDefaultProxyUseDefaultCredentials").Checked = Value;
-            Find<CheckBox>(Dialog, "chkExpect100Continue").Checked = Value;
-        }
-
-        [Fact]
-        public void Preferences_OkSavesEachValueAndTellsTheMainForm()
-        {
-            List<string> lChanged = new List<string>();
-            System.ComponentModel.PropertyChangedEventHandler lHandler = (s, e) => lChanged.Add(e.PropertyName);
-            try
-            {
-                SetPreferences(false);
-                Preferences.Default.Save();
-                Preferences.Default.PropertyChanged += lHandler;
-                using (frmPreferences lDialog = new frmPreferences())
-                {
-                    ShowAndDo(lDialog, () =>
-                    {
-                        Edit(lDialog, true);
-                        Find<Button>(lDialog, "btnOk").PerformClick();
-                    });
-                }
-                Preferences.Default.PropertyChanged -= lHandler;
-
-                // Reload reads back what Save wrote.
-                Preferences.Default.Reload();
-                Assert.Equal("me@example.org", Preferences.Default.DefaultEmail);
-                Assert.True(Preferences.Default.UseDefaultEmail);
-                Assert.True(Preferences.Default.HideRegistrationPrompt);
-                Assert.True(Preferences.Default.DefaultProxyEnable);
-                Assert.True(Preferences.Default.DefaultProxyUseDefaultCredentials);
-                Assert.True(Preferences.Default.Expect100Continue);
-                Assert.Contains("HideRegistrationPrompt", lChanged);
-                Assert.Contains("DefaultProxyEnable", lChanged);
-            }
-            finally
-            {
-                Preferences.Default.PropertyChanged -= lHandler;
-                // Leaves the stored settings at their defaults for whatever runs next.
-                Preferences.Default.Reset();
-            }
-        }
-
-        [Fact]
-        public void Preferences_StartFromTheStoredValuesAndCancelKeepsThem()
-        {
-            SetPreferences(true);
-            Preferences.Default.DefaultEmail = "kept@example.org";
-            using (frmPreferences lDialog = new frmPreferences())
-            {
-                bool lShownHide = false;
-                string lShownEmail = null;
-                DialogResult lResult = ShowAndDo(lDialog, () =>
-                {
-                    lShownHide = Find<CheckBox>(lDialog, "chkHideRegistrationPrompt").Checked;
-                    lShownEmail = Find<TextBox>(lDialog, "txtDefaultEmail").Text;
-                    Edit(lDialog, false);
-                    Find<Button>(lDialog, "btnCancel").PerformClick();
-                });
-
-                Assert.True(lShownHide);
-                Assert.Equal("kept@example.org", lShownEmail);
-                Assert.Equal(DialogResult.Cancel, lResult);
-            }
-            Assert.Equal("kept@example.org", Preferences.Default.DefaultEmail);
-            Assert.True(Preferences.Default.HideRegistrationPrompt);
-            Assert.True(Preferences.Default.Expect100Continue);
         }
 
         #endregion
