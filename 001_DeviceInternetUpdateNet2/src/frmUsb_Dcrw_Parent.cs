@@ -118,16 +118,15 @@ namespace DeviceInternetUpdate_Net2
             {
                 for (int i = 0; i < lFtdi.FtdiDevices.Length; i++)
                 {
-                    if (lFtdi.OpenDevice(lFtdi.FtdiDevices[i].SerialNumber))
+                    if (lFtdi.OpenDevice(lFtdi.FtdiDevices[i].SerialNumber) && lFtdi.ResetDevice())
                     {
-                        lFtdi.ResetDevice();
-                        lFtdi.CloseDevice();
                         lResult += "Reset " + lFtdi.FtdiDevices[i].SerialNumber + "\r\n";
                     }
                     else
                     {
-                        lResult += "Could not open " + lFtdi.FtdiDevices[i].SerialNumber + " (in use by another program?)\r\n";
+                        lResult += "Could not reset " + lFtdi.FtdiDevices[i].SerialNumber + "\r\n";
                     }
+                    lFtdi.CloseDevice();
                 }
             }
 
