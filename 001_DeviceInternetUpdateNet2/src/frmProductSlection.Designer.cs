@@ -51,7 +51,6 @@ namespace DeviceInternetUpdate_Net2
             this.lvDevices.UseCompatibleStateImageBehavior = false;
             this.lvDevices.View = System.Windows.Forms.View.Details;
             this.lvDevices.SelectedIndexChanged += new System.EventHandler(this.lvDevices_SelectedIndexChanged);
-            this.lvDevices.DoubleClick += new System.EventHandler(this.lvDevices_DoubleClick);
             // 
             // colDeviceType
             // 

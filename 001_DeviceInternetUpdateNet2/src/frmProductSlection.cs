@@ -53,11 +53,6 @@ namespace DeviceInternetUpdate_Net2
             btnOk.Enabled = (lvDevices.SelectedIndices.Count > 0);
         }
 
-        private void lvDevices_DoubleClick(object sender, EventArgs e)
-        {
-            btnOk.PerformClick();
-        }
-
         private void btnOk_Click(object sender, EventArgs e)
         {
             if (lvDevices.SelectedIndices.Count > 0)
