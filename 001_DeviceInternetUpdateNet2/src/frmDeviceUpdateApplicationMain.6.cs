@@ -6,11 +6,12 @@ using System.Windows.Forms;
 
 using UsbSerialLib;
 using FtdiCommunitcationsLib;
+using Enums = FtdiCommunitcationsLib.Enums;
 using ReactSharedObjects;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography.X509Certificates;
 
-using UsbSerialLib.PcLink_2_0;
+using static UsbSerialLib.PcLink_2_0;
 
 
 
