@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Text;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DeviceInternetUpdate_Net2;
 using Xunit;
@@ -96,6 +100,115 @@ namespace DeviceInternetUpdate.Tests
                 Assert.EndsWith("User canceled update process while looking for a tuner device....\r\n", lStatus);
                 Assert.True(lControlsEnabled);
             }
+        }
+    }
+
+    /// <summary>
+    /// The main form with a simulated device plugged in. The dialogs the form opens on the way are
+    /// noted and closed as they come up (OK, or the first choice); no update service runs here, so
+    /// start-up reports that it could not ask for application updates.
+    /// </summary>
+    [Collection(SimulatedDevice.Collection)]
+    public class MainFormDeviceTests
+    {
+        private static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
+        }
+
+        /// <summary>
+        /// Runs Job once the main form is on screen, closing the dialogs that open meanwhile; what
+        /// a frmDeviceInfo showed goes to DeviceInfo, the captions of the other dialogs to Dialogs.
+        /// </summary>
+        private static void RunMainForm(Action<frmDeviceUpdateApplicationMain> Job, List<string> DeviceInfo, List<string> Dialogs)
+        {
+            using (frmDeviceUpdateApplicationMain lForm = new frmDeviceUpdateApplicationMain())
+            using (Timer lCloser = new Timer { Interval = 200 })
+            {
+                HashSet<Form> lSeen = new HashSet<Form>();
+
+                // A dialog is read and closed on the tick after the one that first sees it, when
+                // it has filled itself in.
+                lCloser.Tick += (s, e) =>
+                {
+                    foreach (Form lOpen in new List<Form>(Application.OpenForms.Cast<Form>()))
+                    {
+                        if (lOpen == lForm || !lOpen.Visible || lSeen.Add(lOpen))
+                        {
+                            continue;
+                        }
+                        if (lOpen is frmDeviceInfo)
+                        {
+                            DeviceInfo.Add(Field<TextBox>(lOpen, "txtStatus").Text);
+                        }
+                        else
+                        {
+                            Dialogs.Add(lOpen.Text);
+                        }
+                        lOpen.Close();
+                    }
+                };
+                lForm.Shown += (s, e) =>
+                {
+                    Job(lForm);
+                    lForm.Close();
+                };
+                lCloser.Start();
+                lForm.ShowDialog();
+            }
+        }
+
+        // "Read Device Info" with a Spectrum programmer: detection hands it to the ME20/Spectrum
+        // loop (lME20UpdateProcessLoop), which opens the link, reads the programmer and shows it.
+        [Fact]
+        public void ReadDeviceInfo_OfASpectrumProgrammer_ShowsItThroughTheMe20Loop()
+        {
+            List<byte> lExtra = new List<byte> { 2, 5, 3, 0 };
+            lExtra.AddRange(Encoding.ASCII.GetBytes("54608\0" + "5.1.7\0"));
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+            string lSerialText = null;
+            string lStatus = null;
+
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0520, "1234567", CoreVersion: 0x0102, AppVersion: 0x0017, InfoExtra: lExtra.ToArray(), ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                // A programmed multi-load tuner: its VIN list, its VIN usage (3 used, 7 left) and a
+                // session record (married and current VIN, one calibration, one preload id, one
+                // error), the newest of the session files by its hex prefix.
+                Directory.CreateDirectory(lDevice.PathOf("files/01/op"));
+                Directory.CreateDirectory(lDevice.PathOf("files/01/sessions"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/vins.bin"), Encoding.ASCII.GetBytes("1G1YY22G965100001\0"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/vinuse.bin"), new byte[] { 3, 0, 0, 0, 7, 0, 0, 0 });
+                List<byte> lSession = new List<byte>();
+                lSession.AddRange(Encoding.ASCII.GetBytes("1G1YY22G965100001\0"));
+                lSession.AddRange(Encoding.ASCII.GetBytes("1G1YY22G965100002\0"));
+                lSession.Add(1);
+                lSession.AddRange(Encoding.ASCII.GetBytes("12612345\0\0\0\0\0\0\0\0"));
+                lSession.AddRange(new byte[] { 0x03, 1, 0, 0 });
+                lSession.AddRange(new byte[] { 1, 0x2A, 0, 0, 0 });
+                lSession.Add(1);
+                lSession.AddRange(Encoding.ASCII.GetBytes("P0300\0Random misfire\0"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/sessions/0002.ses"), lSession.ToArray());
+                File.WriteAllBytes(lDevice.PathOf("files/01/sessions/0001.ses"), new byte[] { 0 });
+
+                RunMainForm(lForm =>
+                {
+                    Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
+                    lSerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
+                }, lDeviceInfo, lDialogs);
+            }
+
+            Assert.Single(lDeviceInfo);
+            Assert.Contains("1234567", lDeviceInfo[0]);
+            Assert.Contains("1G1YY22G965100002", lDeviceInfo[0]);
+            Assert.Contains("12612345", lDeviceInfo[0]);
+            Assert.Contains("P0300: Random misfire", lDeviceInfo[0]);
+            Assert.Matches("Usage Info:\\s*3", lDeviceInfo[0]);
+            Assert.Matches("Remaining Credits:\\s*7", lDeviceInfo[0]);
+            Assert.Equal("Last Connected to Serial Number 1234567", lSerialText);
+            Assert.Contains("Press the Update Tuner button to start the update process.", lStatus);
+            Assert.DoesNotContain("Tuner Not Found", lDialogs);
         }
     }
 }
