@@ -1028,6 +1028,7 @@ namespace DeviceInternetUpdate_Net2
             mHasExeToUpdate = false;
             lME20RestartAfterUpdate = false;
             lME20UpdateResult = null;
+            lME20ProgarmmerInfo = null;
             lME20UpdateActionStep = 0;
             lME20UpdateReadActionStep = 0;
             lME20UpdateWriteActionStep = 0;
@@ -1121,6 +1122,13 @@ namespace DeviceInternetUpdate_Net2
                             else
                             {
                                 mUpdateLoopStatus = lME20GetDeviceInformation();
+                            }
+
+                            // The update server and the restart step tell the two programmers
+                            // apart by IsSpectrum.
+                            if (lME20ProgarmmerInfo != null)
+                            {
+                                lME20ProgarmmerInfo.IsSpectrum = lSpectrumDeviceDetected;
                             }
                             break;
                         }

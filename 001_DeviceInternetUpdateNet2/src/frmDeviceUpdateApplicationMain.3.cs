@@ -177,7 +177,7 @@ namespace DeviceInternetUpdate_Net2
                     mUs.S_HeaderValue = userCredails;
 
                     mUs.Timeout = 20000;
-                    mUs.WriteUpdateSessionRecord(strLog, mDeviceDetailsIn.DeviceSerialNumber, mPclImage);
+                    mUs.WriteUpdateSessionRecord(strLog, lME20ProgarmmerInfo.SerialNumber, mPclImage);
                 }
             }
             catch (Exception ex)

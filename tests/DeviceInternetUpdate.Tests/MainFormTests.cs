@@ -210,5 +210,37 @@ namespace DeviceInternetUpdate.Tests
             Assert.Contains("Press the Update Tuner button to start the update process.", lStatus);
             Assert.DoesNotContain("Tuner Not Found", lDialogs);
         }
+    
+
+        // "Update or Configure Device" with a Spectrum programmer whose image is older than the
+        // service's: the ME20/Spectrum loop sends the programmer's information, downloads the
+        // image package, writes its files to the programmer and reports the update to the service.
+        [Fact]
+        public void Update_OfASpectrumProgrammer_WritesTheServicesImageFiles()
+        {
+            List<byte> lExtra = new List<byte> { 2, 5, 3, 0 };
+            lExtra.AddRange(Encoding.ASCII.GetBytes("52101\0" + "1.9.0\0"));
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+            string lStatus = null;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0520, "610001", CoreVersion: 0x0102, AppVersion: 0x0017, InfoExtra: lExtra.ToArray(), ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                Directory.CreateDirectory(lDevice.PathOf("files/01/op"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/vins.bin"), new byte[] { 0 });
+
+                RunMainForm(lForm =>
+                {
+                    Field<Button>(lForm, "btnCheckForUpdates").PerformClick();
+                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
+                }, lDeviceInfo, lDialogs);
+
+                Assert.Contains("Tuner Update Success", lDialogs);
+                Assert.Contains("The Tuner was successfully updated to version 2.0.0.", lStatus);
+                Assert.True(File.Exists(lDevice.PathOf("files/01/updates/image-2.0.0.txt")));
+                Assert.Contains(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions")), f => Path.GetFileName(f).StartsWith("610001-"));
+            }
+        }
     }
 }
