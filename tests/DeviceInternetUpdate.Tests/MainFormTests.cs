@@ -242,5 +242,50 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions")), f => Path.GetFileName(f).StartsWith("610001-"));
             }
         }
+    
+
+        // "Read Device Info" with an NXCAD module: GetNxcadDeviceInfo connects and shows it.
+        [Fact]
+        public void ReadDeviceInfo_OfAnNxcadModule_ShowsIt()
+        {
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+            string lSerialText = null;
+
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0100, "200001", CoreVersion: 0x0065, AppVersion: 0x0100, ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                RunMainForm(lForm =>
+                {
+                    Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
+                    lSerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                }, lDeviceInfo, lDialogs);
+            }
+
+            Assert.Single(lDeviceInfo);
+            Assert.Contains("200001", lDeviceInfo[0]);
+            Assert.Contains("256", lDeviceInfo[0]);
+            Assert.Equal("Last Connected to Serial Number 200001", lSerialText);
+        }
+
+        // "Update or Configure Device" with an NXCAD module older than the service's application:
+        // UpdateNXCADDevice writes the application into the module, puts its serial number back
+        // and reports the result to the service.
+        [Fact]
+        public void Update_OfAnNxcadModule_WritesTheServicesApplication()
+        {
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0100, "200001", CoreVersion: 0x0065, AppVersion: 0x0100, ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                RunMainForm(lForm => Field<Button>(lForm, "btnCheckForUpdates").PerformClick(), lDeviceInfo, lDialogs);
+
+                Assert.Contains("NXCAD Update Success", lDialogs);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "nxcad-app-260.bin")),
+                    lDevice.ReadFile("program.bin").Take(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "nxcad-app-260.bin")).Length).ToArray());
+                Assert.Contains("NXCAD\t200001\tsuccess", lService.Record("update-results.txt"));
+            }
+        }
     }
 }
