@@ -287,5 +287,33 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("NXCAD\t200001\tsuccess", lService.Record("update-results.txt"));
             }
         }
+    
+
+        // "Read Device Info" with a HASC analog speedometer calibrator (found through its FTDI
+        // entry's COM port): GetHascSpeedoDeviceInfo connects over the port, shows the module and
+        // asks whether to configure it (here: no).
+        [Fact]
+        public void ReadDeviceInfo_OfAHascModule_ShowsItAndAsksToConfigure()
+        {
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+            string lSerialText = null;
+
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0750, "510001", 0x0102, 0x0203, Encoding.ASCII.GetBytes("HASC-2\0" + "01.00\0"),
+                ChipType: "FT_DEVICE_X_SERIES", ComPort: "/dev/ttyUSB57", Link: "/dev/ttyUSB57"))
+            {
+                RunMainForm(lForm =>
+                {
+                    Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
+                    lSerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                }, lDeviceInfo, lDialogs);
+            }
+
+            Assert.Single(lDeviceInfo);
+            Assert.Contains("510001", lDeviceInfo[0]);
+            Assert.Contains("HASC-2", lDeviceInfo[0]);
+            Assert.Contains("Configure Module", lDialogs);
+            Assert.Equal("Last Connected to Serial Number 510001", lSerialText);
+        }
     }
 }
