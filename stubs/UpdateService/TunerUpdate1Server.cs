@@ -518,6 +518,9 @@ namespace UpdateService
             details.DaoLibVersion = DaoLibVersion;
             details.ForcedUpdateValue = long.Parse(mStore.Setting("ForcedUpdateValue", "0"));
             details.ReactUpdateStatusMessage = Check(Device.SerialNumber, "REACT", out device);
+            // The program learns that updates are off from bit 0x80.
+            if (details.ReactUpdateStatusMessage == UpdateStatusMsgs.UpdatesAreDisabled)
+                details.ForcedUpdateValue |= 0x80;
             if (Device.DiagnosticDataBinary != null)
                 mStore.Keep("react/" + Device.SerialNumber + "-eeprom.bin", Device.DiagnosticDataBinary);
             if (Device.CurveDataBinary != null)
@@ -566,21 +569,26 @@ namespace UpdateService
             details.WebSvcVersion = WebSvcVersion;
             details.DaoLibVersion = DaoLibVersion;
             details.ForcedUpdateValue = long.Parse(mStore.Setting("ForcedUpdateValue", "0"));
+            details.AvailabePlatforms = new InterceptorPlatformDetails[0];
             DeviceRecord device;
             details.InterceptorUpdateStatusMessage = Check(Device.SerialNumber, "INTERCEPTOR", out device);
+            // The program learns that updates are off from bit 0x80 (as the other module replies).
+            if (details.InterceptorUpdateStatusMessage == UpdateStatusMsgs.UpdatesAreDisabled)
+                details.ForcedUpdateValue |= 0x80;
             if (device != null && details.InterceptorUpdateStatusMessage == UpdateStatusMsgs.NotSet)
             {
                 int platform = (Device.InstalledPlatformId > 0) ? Device.InstalledPlatformId : device.Platform;
-                List<Release> releases = mStore.Releases("INTERCEPTOR", platform);
+                List<Release> releases = InterceptorReleases(platform, Device);
                 details.PartNumber = device.PartNumber;
                 details.CurrentSwPlatformEnumValue = platform;
+                details.CurrentSwPlatformDecsription = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber && r[1] == platform.ToString()).Select(r => r[2]).FirstOrDefault();
                 details.CurrentApplicationVersion = Version(releases, "application");
                 details.CurrentTuneVersion = Version(releases, "tune");
                 details.HasApplicationUpdate = Pending(releases, "application", Device.ApplicationVersion) != null;
                 details.HasTuneFileUpdate = Pending(releases, "tune", Device.TuneIdVersion) != null;
                 details.AvailabePlatforms = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber).Select(r =>
                 {
-                    List<Release> p = mStore.Releases("INTERCEPTOR", int.Parse(r[1]));
+                    List<Release> p = InterceptorReleases(int.Parse(r[1]), Device);
                     return new InterceptorPlatformDetails
                     {
                         PlatformId = int.Parse(r[1]), SwPlatformId = int.Parse(r[1]), SwPlatformEnumValue = int.Parse(r[1]), PlatformDescription = r[2],
@@ -607,12 +615,30 @@ namespace UpdateService
             InterceptorDeviceDetails d = UpdateDetails.Device;
             int platform = (d.UpdatingToPlatform != null && d.UpdatingToPlatform.PlatformId > 0) ? d.UpdatingToPlatform.PlatformId : (d.InstalledPlatformId > 0 ? d.InstalledPlatformId : device.Platform);
             bool switching = platform != d.InstalledPlatformId;
-            List<Release> releases = mStore.Releases("INTERCEPTOR", platform);
+            List<Release> releases = InterceptorReleases(platform, d);
             Release application = switching ? Store.Latest(releases, "application") : Pending(releases, "application", d.ApplicationVersion);
             Release tune = switching ? Store.Latest(releases, "tune") : Pending(releases, "tune", d.TuneIdVersion);
             UpdateDetails.UpdateServiceFileInfo = new[] { application, tune }.Where(r => r != null).Select(InterceptorFile).ToArray();
+            // What the files are for the platform the module is going to
+            if (UpdateDetails.UpdateService != null)
+            {
+                UpdateDetails.UpdateService.HasApplicationUpdate = application != null;
+                UpdateDetails.UpdateService.HasTuneFileUpdate = tune != null;
+                UpdateDetails.UpdateService.InterceptorUpdateStatusMessage = (UpdateDetails.UpdateServiceFileInfo.Length > 0) ? UpdateStatusMsgs.UpdateIsAvailable : UpdateStatusMsgs.CantUpdateDeviceIsCurrent;
+            }
             UpdateDetails.SuccessFlag = true;
             return UpdateDetails;
+        }
+
+        /// <summary>
+        /// The Interceptor releases of a platform for the connected module: the MAP module
+        /// (ConnectedDeviceStatus 4) takes the MAP files (file types 2 and 4), the APP module the
+        /// APP files (1 and 3).
+        /// </summary>
+        private List<Release> InterceptorReleases(int Platform, InterceptorDeviceDetails Device)
+        {
+            bool map = Device.ConnectedDeviceStatus == 4;
+            return mStore.Releases("INTERCEPTOR", Platform).Where(r => (r.FileType == 2 || r.FileType == 4) == map).ToList();
         }
 
         public void InsertInterceptorUpdateResults(bool Success, uint ErrorCode) { Result("INTERCEPTOR", Success, ErrorCode); }

@@ -22,18 +22,23 @@ namespace DeviceInternetUpdate.Tests
 
         /// <summary>
         /// What one job showed: each dialog as "caption: text" (frmDeviceInfo its status text,
-        /// frmReactModuleInfo its rows as "name = value"), and the main form's status at the end.
+        /// frmReactModuleInfo its rows as "name = value"), the texts of the status bar's label (the
+        /// write progress) and the main form's status at the end.
         /// </summary>
         private sealed class JobRun
         {
             public readonly List<string> Dialogs = new List<string>();
             public string Status = "";
             public string SerialText = "";
-            public int MaxProgress = 0;
+            public readonly List<string> StatusLabels = new List<string>();
 
+            /// <summary>
+            /// The text of the first dialog with this caption; null when none showed.
+            /// </summary>
             public string Dialog(string Caption)
             {
-                return Dialogs.FirstOrDefault(d => d.StartsWith(Caption + ": ")) ?? "";
+                string lDialog = Dialogs.FirstOrDefault(d => d.StartsWith(Caption + ": "));
+                return (lDialog == null) ? null : lDialog.Substring(Caption.Length + 2);
             }
         }
 
@@ -72,11 +77,11 @@ namespace DeviceInternetUpdate.Tests
             using (Timer lAnswer = new Timer { Interval = 150 })
             {
                 HashSet<Form> lSeen = new HashSet<Form>();
-                ToolStripProgressBar lProgress = (ToolStripProgressBar)Member(lForm, "tsPbar");
+                ToolStripStatusLabel lLabel = (ToolStripStatusLabel)Member(lForm, "tsStatusLabel");
 
+                lLabel.TextChanged += (s, e) => lRun.StatusLabels.Add(lLabel.Text);
                 lAnswer.Tick += (s, e) =>
                 {
-                    lRun.MaxProgress = Math.Max(lRun.MaxProgress, lProgress.Value);
                     foreach (Form lOpen in Application.OpenForms.Cast<Form>().ToList())
                     {
                         // A dialog is answered on the tick after the one that first sees it.
@@ -190,24 +195,34 @@ namespace DeviceInternetUpdate.Tests
             Assert.Equal("Connected to Serial Number 400001", lRun.SerialText);
         }
 
-        // "Update or Configure Device" with an Interceptor APP module older than the service's
-        // platform: the service is asked, the platform confirmed, the reprogram flag set, the
-        // application (less its bootloader area) and then the tune written, the result reported.
-        [Fact]
-        public void Update_OfAnInterceptorAppModule_WritesApplicationAndTune()
+        // "Update or Configure Device" with an Interceptor module: the service is asked, the
+        // platform chosen, the application (less its bootloader area) and then the tune written
+        // with their progress shown, the result and the session record sent. The APP module gets
+        // the reprogram flag first and the APP files, the MAP module the MAP files; a module
+        // moved to another platform gets that platform's files though it is current on its own.
+        [Theory]
+        [InlineData(2, "400001", "2.3.0", "21.2", -1, "interceptor-app-21.bin", "interceptor-tune-21.bin")]
+        [InlineData(4, "400002", "2.3.0", "21.2", -1, "interceptor-map-app-21.bin", "interceptor-map-tune-21.bin")]
+        [InlineData(2, "400001", "2.4.0", "21.3", 1, "interceptor-app-22.bin", "interceptor-tune-22.bin")]
+        public void Update_OfAnInterceptorModule_WritesTheApplicationAndTuneOfItsPlatform(byte ModuleType, string SerialNumber,
+            string FirmwareVersion, string TuneId, int PlatformIndex, string Application, string Tune)
         {
             using (UpdateServiceFixture lService = new UpdateServiceFixture())
-            using (SimulatedDevice lDevice = StartInterceptor(2, "400001", "2.3.0", "21.2"))
+            using (SimulatedDevice lDevice = StartInterceptor(ModuleType, SerialNumber, FirmwareVersion, TuneId))
             {
-                JobRun lRun = RunJob("btnCheckForUpdates", "400001");
+                JobRun lRun = RunJob("btnCheckForUpdates", SerialNumber, PlatformIndex);
 
+                byte[] lApplication = ServiceFile(lService, Application).Skip(5376).ToArray();
                 Assert.Contains("Vehicle Platform Selection: ", lRun.Dialogs);
-                Assert.Contains("Interceptor Update Success", lRun.Dialogs.Select(d => d.Split(':')[0]));
-                Assert.Equal(ServiceFile(lService, "interceptor-app-21.bin").Skip(5376).ToArray(), lDevice.ReadFile("program.bin"));
-                Assert.Equal(ServiceFile(lService, "interceptor-tune-21.bin"), lDevice.ReadFile("files/tune.bin"));
-                Assert.Contains("INTERCEPTOR\t400001\tsuccess", lService.Record("update-results.txt"));
+                Assert.StartsWith((ModuleType == 4 ? "MAP" : "APP") + " module was successfully updated", lRun.Dialog("Interceptor Update Success"));
+                Assert.Equal(lApplication, lDevice.ReadFile("program.bin"));
+                Assert.Equal(ServiceFile(lService, Tune), lDevice.ReadFile("files/tune.bin"));
+                Assert.Equal(ModuleType == 2, lDevice.Log.Contains("RX A0 C9 00 81 "));
+                Assert.Contains("Writing " + lApplication.Length + ".0 of " + lApplication.Length + ".0 bytes", lRun.StatusLabels);
+                Assert.Contains("INTERCEPTOR\t" + SerialNumber + "\tsuccess", lService.Record("update-results.txt"));
+                Assert.Contains(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions")), f => Path.GetFileName(f).StartsWith(SerialNumber + "-"));
                 Assert.Contains("Successfully updated Interceptor!", lRun.Status);
-                Assert.Equal("Last Connected to Serial Number 400001", lRun.SerialText);
+                Assert.Equal("Last Connected to Serial Number " + SerialNumber, lRun.SerialText);
             }
         }
 
@@ -246,11 +261,13 @@ namespace DeviceInternetUpdate.Tests
             {
                 JobRun lRun = RunJob("btnCheckForUpdates", "320001");
 
-                Assert.Contains("REACT Update Success", lRun.Dialogs.Select(d => d.Split(':')[0]));
+                Assert.StartsWith("REACT module was successfully updated", lRun.Dialog("REACT Update Success"));
                 byte[] lApplication = ServiceFile(lService, "react-app-515.bin");
                 Assert.Equal(lApplication, lDevice.ReadFile("program.bin").Take(lApplication.Length).ToArray());
                 Assert.Equal(ServiceFile(lService, "react-tune-4.bin"), lDevice.ReadFile("files/curves.bin"));
+                Assert.Contains("Writing 6KB of 6KB", lRun.StatusLabels);
                 Assert.Contains("REACT\t320001\tsuccess", lService.Record("update-results.txt"));
+                Assert.Contains(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions")), f => Path.GetFileName(f).StartsWith("320001-"));
                 Assert.Contains("Successfully updated REACT!", lRun.Status);
             }
         }
