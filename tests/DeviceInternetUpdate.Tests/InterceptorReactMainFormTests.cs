@@ -226,6 +226,28 @@ namespace DeviceInternetUpdate.Tests
             }
         }
 
+        // The service's answer decides: a module current on its platform is told so, one whose
+        // updates are disabled (bit 0x80 of ForcedUpdateValue) is told that; nothing is written
+        // and the result goes to the service.
+        [Theory]
+        [InlineData("400001", "2.4.0", "21.3", "Interceptor Is Up To Date", "There are no updates available for this APP module", "success")]
+        [InlineData("400003", "2.3.0", "21.2", "Interceptor Update Message", "Updates for this serial number are currently disabled", "failure")]
+        public void Update_OfAnInterceptorModule_TheServiceHasNothingToWrite(string SerialNumber, string FirmwareVersion, string TuneId,
+            string Caption, string Message, string Result)
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartInterceptor(2, SerialNumber, FirmwareVersion, TuneId))
+            {
+                JobRun lRun = RunJob("btnCheckForUpdates", SerialNumber);
+
+                Assert.StartsWith(Message, lRun.Dialog(Caption));
+                Assert.Null(lRun.Dialog("Interceptor Update Error"));
+                Assert.False(File.Exists(lDevice.PathOf("program.bin")));
+                Assert.DoesNotContain("RX A0 C9 05 82 ", lDevice.Log);
+                Assert.Contains("INTERCEPTOR\t" + SerialNumber + "\t" + Result, lService.Record("update-results.txt"));
+            }
+        }
+
         #endregion
 
         #region React
@@ -269,6 +291,27 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("REACT\t320001\tsuccess", lService.Record("update-results.txt"));
                 Assert.Contains(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions")), f => Path.GetFileName(f).StartsWith("320001-"));
                 Assert.Contains("Successfully updated REACT!", lRun.Status);
+            }
+        }
+
+        // As for the Interceptor: a React module with the service's application and tune is told
+        // it is up to date, one whose updates are disabled is told that; nothing is written.
+        [Theory]
+        [InlineData("320001", 0x0203, 4, "REACT Is Up To Date", "There are no updates available for this REACT Module", "success")]
+        [InlineData("320002", 0x0200, 3, "REACT Update Message", "Updates for this serial number are currently disabled", "failure")]
+        public void Update_OfAReactModule_TheServiceHasNothingToWrite(string SerialNumber, ushort AppVersion, byte Personality,
+            string Caption, string Message, string Result)
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartReact(SerialNumber, AppVersion, Personality))
+            {
+                JobRun lRun = RunJob("btnCheckForUpdates", SerialNumber);
+
+                Assert.StartsWith(Message, lRun.Dialog(Caption));
+                Assert.Null(lRun.Dialog("REACT Update Error"));
+                Assert.False(File.Exists(lDevice.PathOf("program.bin")));
+                Assert.False(File.Exists(lDevice.PathOf("files/curves.bin")));
+                Assert.Contains("REACT\t" + SerialNumber + "\t" + Result, lService.Record("update-results.txt"));
             }
         }
 
