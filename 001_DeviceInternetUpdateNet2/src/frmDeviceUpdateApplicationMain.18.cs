@@ -758,6 +758,9 @@ namespace DeviceInternetUpdate_Net2
                             lME20ProgarmmerInfo.PreloadTypes = new uint[0];
                             lME20ProgarmmerInfo.DeviceErrors = new Me20Error[0];
                             lME20ProgarmmerInfo.Counter = "0";
+
+                            if (lME20ProgarmmerInfo.IsMultiLoadPart)
+                                ReadVinUsageManifestFromDevice();
                         }
                         
                        

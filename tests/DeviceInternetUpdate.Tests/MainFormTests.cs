@@ -159,9 +159,12 @@ namespace DeviceInternetUpdate.Tests
         }
 
         // "Read Device Info" with a Spectrum programmer: detection hands it to the ME20/Spectrum
-        // loop (lME20UpdateProcessLoop), which opens the link, reads the programmer and shows it.
-        [Fact]
-        public void ReadDeviceInfo_OfASpectrumProgrammer_ShowsItThroughTheMe20Loop()
+        // loop (lME20UpdateProcessLoop), which opens the link, reads the programmer (its newest
+        // session record, when it has one, and the VIN usage of a multi-load part) and shows it.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ReadDeviceInfo_OfASpectrumProgrammer_ShowsItThroughTheMe20Loop(bool WithSessionRecord)
         {
             List<byte> lExtra = new List<byte> { 2, 5, 3, 0 };
             lExtra.AddRange(Encoding.ASCII.GetBytes("54608\0" + "5.1.7\0"));
@@ -188,8 +191,11 @@ namespace DeviceInternetUpdate.Tests
                 lSession.AddRange(new byte[] { 1, 0x2A, 0, 0, 0 });
                 lSession.Add(1);
                 lSession.AddRange(Encoding.ASCII.GetBytes("P0300\0Random misfire\0"));
-                File.WriteAllBytes(lDevice.PathOf("files/01/sessions/0002.ses"), lSession.ToArray());
-                File.WriteAllBytes(lDevice.PathOf("files/01/sessions/0001.ses"), new byte[] { 0 });
+                if (WithSessionRecord)
+                {
+                    File.WriteAllBytes(lDevice.PathOf("files/01/sessions/0002.ses"), lSession.ToArray());
+                    File.WriteAllBytes(lDevice.PathOf("files/01/sessions/0001.ses"), new byte[] { 0 });
+                }
 
                 RunMainForm(lForm =>
                 {
@@ -201,9 +207,16 @@ namespace DeviceInternetUpdate.Tests
 
             Assert.Single(lDeviceInfo);
             Assert.Contains("1234567", lDeviceInfo[0]);
-            Assert.Contains("1G1YY22G965100002", lDeviceInfo[0]);
-            Assert.Contains("12612345", lDeviceInfo[0]);
-            Assert.Contains("P0300: Random misfire", lDeviceInfo[0]);
+            if (WithSessionRecord)
+            {
+                Assert.Contains("1G1YY22G965100002", lDeviceInfo[0]);
+                Assert.Contains("12612345", lDeviceInfo[0]);
+                Assert.Contains("P0300: Random misfire", lDeviceInfo[0]);
+            }
+            else
+            {
+                Assert.Matches("Last Read VIN:\\s*NA", lDeviceInfo[0]);
+            }
             Assert.Matches("Usage Info:\\s*3", lDeviceInfo[0]);
             Assert.Matches("Remaining Credits:\\s*7", lDeviceInfo[0]);
             Assert.Equal("Last Connected to Serial Number 1234567", lSerialText);
