@@ -11,8 +11,6 @@ namespace DeviceInternetUpdate_Net2
         [STAThread]
         static void Main()
         {
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new frmDeviceUpdateApplicationMain());
         }
     }

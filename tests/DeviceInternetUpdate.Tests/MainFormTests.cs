@@ -313,7 +313,7 @@ namespace DeviceInternetUpdate.Tests
             string lSerialText = null;
 
             using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0750, "510001", 0x0102, 0x0203, Encoding.ASCII.GetBytes("HASC-2\0" + "01.00\0"),
-                ChipType: "FT_DEVICE_X_SERIES", ComPort: "/dev/ttyUSB57", Link: "/dev/ttyUSB57"))
+                ChipType: "FT_DEVICE_X_SERIES", ComPort: "/dev/ttyUSB59", Link: "/dev/ttyUSB59"))
             {
                 RunMainForm(lForm =>
                 {
