@@ -580,6 +580,7 @@ namespace UpdateService
                 int platform = (Device.InstalledPlatformId > 0) ? Device.InstalledPlatformId : device.Platform;
                 List<Release> releases = InterceptorReleases(platform, Device);
                 details.PartNumber = device.PartNumber;
+                details.PartNumberDescription = device.Description;
                 details.CurrentSwPlatformEnumValue = platform;
                 details.CurrentSwPlatformDecsription = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber && r[1] == platform.ToString()).Select(r => r[2]).FirstOrDefault();
                 details.CurrentApplicationVersion = Version(releases, "application");
