@@ -1295,7 +1295,7 @@ namespace DeviceInternetUpdate_Net2
 								WriteError(mErrorCode, null);
 							}
 
-							SendReactUpdateResult(false, mErrorCode);
+							SendTpmsRepeaterUpdateResult(false, mErrorCode);
 
 							strTemp += "\r\n\r\nIt is now safe to disconnect the TPMS Repeater module from the computer.";
 

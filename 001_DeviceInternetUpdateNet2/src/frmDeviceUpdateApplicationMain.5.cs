@@ -789,7 +789,7 @@ namespace DeviceInternetUpdate_Net2
                                     WriteError(mErrorCode, null);
                                 }
 
-                                SendReactUpdateResult(false, mErrorCode);
+                                SendPowerStayV1UpdateResult(false, mErrorCode);
 
                                 StrMsg += "\r\n\r\nIt is now safe to disconnect the Power Stay module from the computer.";
                                 MessageBox.Show(this, StrMsg,

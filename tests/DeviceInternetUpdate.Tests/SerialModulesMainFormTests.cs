@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using DeviceInternetUpdate_Net2;
+using Xunit;
+
+namespace DeviceInternetUpdate.Tests
+{
+    /// <summary>
+    /// The main form's "Read Device Info" and "Update or Configure Device" with a simulated
+    /// serial-port module plugged in: the TPMS repeater and PowerStay (PcLink 2.0), the inline
+    /// speedometer calibrator (ISC) and the analog speedometer calibrator (HASC). The modules sit
+    /// at /dev/ttyUSB69-74, where detection finds them in Mono's port list.
+    /// </summary>
+    [Collection(SimulatedDevice.Collection)]
+    public class SerialModulesMainFormTests
+    {
+        private const string Link = "/dev/ttyUSB69";
+
+        private static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
+        }
+
+        /// <summary>
+        /// The dialogs the main form opened while a job ran: their captions, the text of each
+        /// frmDeviceInfo and the main form's status text at the end.
+        /// </summary>
+        private class Run
+        {
+            public readonly List<string> Dialogs = new List<string>();
+            public readonly List<string> DeviceInfo = new List<string>();
+            public string Status;
+            public string SerialText;
+
+            public bool Saw(string Caption)
+            {
+                return Dialogs.Contains(Caption);
+            }
+        }
+
+        /// <summary>
+        /// Presses StartButton on the main form and works each dialog that opens: Answer gets it
+        /// first (true: it has dealt with it); any other dialog is read and closed.
+        /// </summary>
+        private static Run PressOnMainForm(string StartButton, Func<Form, bool> Answer = null)
+        {
+            Run lRun = new Run();
+
+            using (frmDeviceUpdateApplicationMain lForm = new frmDeviceUpdateApplicationMain())
+            using (Timer lCloser = new Timer { Interval = 200 })
+            {
+                HashSet<Form> lSeen = new HashSet<Form>();
+
+                // A dialog is worked on the tick after the one that first sees it, when it has
+                // filled itself in; the one on top first.
+                lCloser.Tick += (s, e) =>
+                {
+                    List<Form> lOpen = Application.OpenForms.Cast<Form>().Where(f => f != lForm && f.Visible).ToList();
+                    Form lTop = lOpen.LastOrDefault();
+                    if (lTop == null || lSeen.Add(lTop))
+                    {
+                        return;
+                    }
+                    lSeen.Remove(lTop);
+                    lRun.Dialogs.Add(lTop.Text);
+                    if (lTop is frmDeviceInfo)
+                    {
+                        lRun.DeviceInfo.Add(Field<TextBox>(lTop, "txtStatus").Text);
+                    }
+                    if (Answer == null || !Answer(lTop))
+                    {
+                        lTop.Close();
+                    }
+                };
+                lForm.Shown += (s, e) =>
+                {
+                    Field<Button>(lForm, StartButton).PerformClick();
+                    lRun.Status = Field<TextBox>(lForm, "txtMainStatus").Text;
+                    lRun.SerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                    lForm.Close();
+                };
+                lCloser.Start();
+                lForm.ShowDialog();
+            }
+            return lRun;
+        }
+
+        /// <summary>
+        /// Presses the button of a message box (or any form) whose text is Text ("Yes", "No").
+        /// </summary>
+        private static bool Press(Form Dialog, string Text)
+        {
+            Button lButton = AllControls(Dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == Text);
+            if (lButton == null)
+            {
+                return false;
+            }
+            lButton.PerformClick();
+            return true;
+        }
+
+        private static IEnumerable<Control> AllControls(Control Parent)
+        {
+            foreach (Control lChild in Parent.Controls)
+            {
+                yield return lChild;
+                foreach (Control lGrandChild in AllControls(lChild))
+                {
+                    yield return lGrandChild;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A PcLink 2.0, ISC or HASC module: info.bin goes on with the part number and the board
+        /// id; not in the FTDI list, so detection finds it on the serial ports.
+        /// </summary>
+        private static SimulatedDevice StartModule(ushort HardwareId, string SerialNumber, string PartNumber, string BoardId, ushort AppVersion)
+        {
+            return SimulatedDevice.Start(HardwareId, SerialNumber, 0x0102, AppVersion,
+                Encoding.ASCII.GetBytes(PartNumber + "\0" + BoardId + "\0"), Link: Link, Ftdi: false);
+        }
+
+        #region TPMS repeater
+
+        // "Read Device Info" with a TPMS repeater: GetTpmsRepeaterDeviceInfo connects on the port
+        // detection found it on and shows the module.
+        [Fact]
+        public void ReadDeviceInfo_OfATpmsRepeater_ShowsIt()
+        {
+            Run lRun;
+
+            using (StartModule(0x0630, "300001", "66001", "RPTR-B2", 32))
+            {
+                lRun = PressOnMainForm("btnReadDeviceInfo");
+            }
+
+            Assert.Single(lRun.DeviceInfo);
+            Assert.Contains("300001", lRun.DeviceInfo[0]);
+            Assert.Contains("66001", lRun.DeviceInfo[0]);
+            Assert.Equal("Last Connected to Serial Number 300001", lRun.SerialText);
+            Assert.Contains("It is safe to disconnect the TPMS Repeater module from the PC", lRun.Status);
+        }
+
+        // "Update or Configure Device" with a TPMS repeater older than the service's application:
+        // UpdateTpmsRepeater writes it into the module and reports the result to the service.
+        [Fact]
+        public void Update_OfATpmsRepeater_WritesTheServicesApplication()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(0x0630, "300001", "66001", "RPTR-B2", 32))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates");
+
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "tpms-app-33.bin")), lDevice.ReadFile("program.bin"));
+                Assert.Contains("TPMS\t300001\tsuccess", lService.Record("update-results.txt"));
+                Assert.Contains("TPMS Repeater Update Success", lRun.Dialogs);
+            }
+        }
+
+        // A TPMS repeater already at the service's version: nothing is written, the module is
+        // reported up to date, and that counts as a success.
+        [Fact]
+        public void Update_OfACurrentTpmsRepeater_WritesNothing()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(0x0630, "300001", "66001", "RPTR-B2", 33))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates");
+
+                Assert.False(File.Exists(lDevice.PathOf("program.bin")));
+                Assert.Contains("TPMS Repeater module is Up To Date", lRun.Dialogs);
+                Assert.Contains("TPMS\t300001\tsuccess", lService.Record("update-results.txt"));
+            }
+        }
+
+        #endregion
+
+        #region PowerStay
+
+        // "Read Device Info" with a PowerStay: GetPowerStayV1DeviceInfo connects and shows it.
+        [Fact]
+        public void ReadDeviceInfo_OfAPowerStay_ShowsIt()
+        {
+            Run lRun;
+
+            using (StartModule(0x0631, "310001", "66101", "PS-A", 11))
+            {
+                lRun = PressOnMainForm("btnReadDeviceInfo");
+            }
+
+            Assert.Single(lRun.DeviceInfo);
+            Assert.Contains("310001", lRun.DeviceInfo[0]);
+            Assert.Contains("66101", lRun.DeviceInfo[0]);
+            Assert.Equal("Last Connected to Serial Number 310001", lRun.SerialText);
+        }
+
+        // "Update or Configure Device" with a PowerStay older than the service's application:
+        // UpdatePowerStayV1 writes it into the module and reports the result.
+        [Fact]
+        public void Update_OfAPowerStay_WritesTheServicesApplication()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(0x0631, "310001", "66101", "PS-A", 11))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates");
+
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "powerstay-app-12.bin")), lDevice.ReadFile("program.bin"));
+                Assert.Contains("Power Stay Update Success", lRun.Dialogs);
+                Assert.Contains("POWERSTAY\t310001\tsuccess", lService.Record("update-results.txt"));
+            }
+        }
+
+        #endregion
+
+        // A PcLink 2.0 module that refuses the application write: the update ends in its error
+        // state, which reports the failure under the module's own family.
+        [Theory]
+        [InlineData((ushort)0x0630, "300001", "66001", "TPMS", "TPMS Repeater module Update Error")]
+        [InlineData((ushort)0x0631, "310001", "66101", "POWERSTAY", "Power Stay module Update Error")]
+        public void Update_RefusedByTheModule_IsReportedAsItsFamilysFailure(ushort HardwareId, string SerialNumber, string PartNumber, string Family, string ErrorDialog)
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(HardwareId, SerialNumber, PartNumber, "B1", 1))
+            {
+                // The module cannot keep the file it is sent.
+                Directory.CreateDirectory(lDevice.PathOf("program.bin.new"));
+
+                Run lRun = PressOnMainForm("btnCheckForUpdates");
+
+                Assert.Contains(ErrorDialog, lRun.Dialogs);
+                Assert.Contains(Family + "\t" + SerialNumber + "\tfailure", lService.Record("update-results.txt"));
+                Assert.DoesNotContain("REACT", lService.Record("update-results.txt"));
+            }
+        }
+    }
+}
