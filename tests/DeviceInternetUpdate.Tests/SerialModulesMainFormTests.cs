@@ -45,7 +45,7 @@ namespace DeviceInternetUpdate.Tests
 
         /// <summary>
         /// Presses StartButton on the main form and works each dialog that opens: Answer gets it
-        /// first (true: it has dealt with it); any other dialog is read and closed.
+        /// first (true: leave it open, ask again on the next tick); otherwise it is closed.
         /// </summary>
         private static Run PressOnMainForm(string StartButton, Func<Form, bool> Answer = null)
         {
@@ -55,9 +55,11 @@ namespace DeviceInternetUpdate.Tests
             using (Timer lCloser = new Timer { Interval = 200 })
             {
                 HashSet<Form> lSeen = new HashSet<Form>();
+                HashSet<Form> lRead = new HashSet<Form>();
 
                 // A dialog is worked on the tick after the one that first sees it, when it has
-                // filled itself in; the one on top first.
+                // filled itself in; the one on top first. Answer is asked again each tick while it
+                // says it is still working on the dialog.
                 lCloser.Tick += (s, e) =>
                 {
                     List<Form> lOpen = Application.OpenForms.Cast<Form>().Where(f => f != lForm && f.Visible).ToList();
@@ -66,11 +68,13 @@ namespace DeviceInternetUpdate.Tests
                     {
                         return;
                     }
-                    lSeen.Remove(lTop);
-                    lRun.Dialogs.Add(lTop.Text);
-                    if (lTop is frmDeviceInfo)
+                    if (lRead.Add(lTop))
                     {
-                        lRun.DeviceInfo.Add(Field<TextBox>(lTop, "txtStatus").Text);
+                        lRun.Dialogs.Add(lTop.Text);
+                        if (lTop is frmDeviceInfo)
+                        {
+                            lRun.DeviceInfo.Add(Field<TextBox>(lTop, "txtStatus").Text);
+                        }
                     }
                     if (Answer == null || !Answer(lTop))
                     {
@@ -214,6 +218,78 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("Power Stay Update Success", lRun.Dialogs);
                 Assert.Contains("POWERSTAY\t310001\tsuccess", lService.Record("update-results.txt"));
             }
+        }
+
+        #endregion
+
+        #region Inline speedometer calibrator (ISC)
+
+        // "Read Device Info" with an ISC: GetInlineSpeedoDeviceInfo connects on the port detection
+        // found it on, shows the module and asks whether to configure it (here: no).
+        [Fact]
+        public void ReadDeviceInfo_OfAnIsc_ShowsItAndAsksToConfigure()
+        {
+            Run lRun;
+
+            using (StartModule(0x0740, "500001", "84001", "02.01", 0x0203))
+            {
+                lRun = PressOnMainForm("btnReadDeviceInfo", f => f.Text == "Configure Module" && Press(f, "No"));
+            }
+
+            Assert.Single(lRun.DeviceInfo);
+            Assert.Contains("500001", lRun.DeviceInfo[0]);
+            Assert.Contains("84001", lRun.DeviceInfo[0]);
+            Assert.Contains("Configure Module", lRun.Dialogs);
+            Assert.DoesNotContain(lRun.Dialogs, d => d.StartsWith("Speedometer Calibrator"));
+            Assert.Equal("Last Connected to Serial Number 500001", lRun.SerialText);
+        }
+
+        // "Update or Configure Device" with an ISC whose application is older than the service's:
+        // the calibrator configuration screen updates its firmware, then programs the chosen
+        // vehicle's configuration (the master parameter file) into it.
+        [Fact]
+        public void Update_OfAnIsc_UpdatesItsFirmwareAndProgramsAConfiguration()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(0x0740, "500001", "84001", "02.01", 100))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates", f => f is frmSpeedometerCalibratorCfg ? Configure(f, "500001") : Press(f, "Yes"));
+
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "isc-app-120.bin")), lDevice.ReadFile("program.bin"));
+                Assert.Contains("Inline Update Process Completed", lRun.Dialogs);
+                Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.IscComm.MasterParm(lDevice.ReadFile("params.bin"), true).GetName());
+                Assert.Single(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "programmed"), "500001-*.xml"));
+                Assert.Equal("Last Connected to Serial Number 500001", lRun.SerialText);
+            }
+        }
+
+        /// <summary>
+        /// Works a calibrator configuration screen once it has read the module SerialNumber: the
+        /// first year, make and model of the service's tables, gears changed from 3.73 to 4.10,
+        /// then Program (posted, so the dialogs it opens are worked meanwhile); closes it after.
+        /// </summary>
+        private static bool Configure(Form Screen, string SerialNumber)
+        {
+            if (Screen.Tag as string == "programmed")
+            {
+                return false;
+            }
+            if (Screen.Tag == null && Field<Label>(Screen, "lblSerialNumberFromDevice").Text == SerialNumber)
+            {
+                Screen.Tag = "programming";
+                Screen.BeginInvoke((Action)(() =>
+                {
+                    Field<ComboBox>(Screen, "cmbYears").SelectedIndex = 1;
+                    Field<ComboBox>(Screen, "cmbMakes").SelectedIndex = 1;
+                    Field<ComboBox>(Screen, "cmbModels").SelectedIndex = 1;
+                    Field<CheckBox>(Screen, "chkGearsNonStock").Checked = true;
+                    Field<TextBox>(Screen, "txtOldGearRatio").Text = "3.73";
+                    Field<TextBox>(Screen, "txtNewGearRatio").Text = "4.10";
+                    Field<Button>(Screen, "btnProgramModule").PerformClick();
+                    Screen.Tag = "programmed";
+                }));
+            }
+            return true;
         }
 
         #endregion
