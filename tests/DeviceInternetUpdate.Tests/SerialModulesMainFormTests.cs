@@ -294,6 +294,29 @@ namespace DeviceInternetUpdate.Tests
 
         #endregion
 
+        #region Analog speedometer calibrator (HASC)
+
+        // "Update or Configure Device" with a HASC (found through its FTDI entry's COM port) whose
+        // application is older than the service's: frmHascCfg updates its firmware through
+        // frmUpdateHascSpeedo, then programs the chosen vehicle's configuration into it.
+        [Fact]
+        public void Update_OfAHasc_UpdatesItsFirmwareAndProgramsAConfiguration()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0750, "510001", 0x0102, 40, Encoding.ASCII.GetBytes("84101\0" + "01.00\0"),
+                ChipType: "FT_DEVICE_X_SERIES", ComPort: "/dev/ttyUSB70", Link: "/dev/ttyUSB70"))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates", f => f is frmHascCfg ? Configure(f, "510001") : Press(f, "Yes"));
+
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "hasc-app-45.bin")), lDevice.ReadFile("program.bin"));
+                Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.AnalogSpeedometerDeviceComm.MasterParm(lDevice.ReadFile("params.bin"), true).Name);
+                Assert.Contains("HASC\t510001\tsuccess", lService.Record("update-results.txt"));
+                Assert.Equal("Last Connected to Serial Number 510001", lRun.SerialText);
+            }
+        }
+
+        #endregion
+
         // A PcLink 2.0 module that refuses the application write: the update ends in its error
         // state, which reports the failure under the module's own family.
         [Theory]
