@@ -259,16 +259,65 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("Inline Update Process Completed", lRun.Dialogs);
                 Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.IscComm.MasterParm(lDevice.ReadFile("params.bin"), true).GetName());
                 Assert.Single(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "programmed"), "500001-*.xml"));
+                Assert.Contains("ISC\t500001\tsuccess", lService.Record("update-results.txt"));
                 Assert.Equal("Last Connected to Serial Number 500001", lRun.SerialText);
+            }
+        }
+
+        // A configuration whose correction factor (3.73 / 2.00 = 1.865) is above the selected
+        // vehicle's maximum (1.5) is not programmed: the screen says so and the module keeps its
+        // master parameter file.
+        [Fact]
+        public void Configure_AnIscBeyondTheVehiclesRatioLimit_IsNotProgrammed()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(0x0740, "500001", "84001", "02.01", 120))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates", f => f is frmSpeedometerCalibratorCfg ? Configure(f, "500001", "2.00") : Press(f, "Yes"));
+
+                Assert.Contains("Overall Ratio Set Too High", lRun.Dialogs);
+                Assert.False(File.Exists(lDevice.PathOf("params.bin")));
+                Assert.DoesNotMatch("RX A0 C9 [0-9A-F]{2} 71 ", lDevice.Log);
+            }
+        }
+
+        // "Read Device Info" answered Yes to "Configure Module": the family's configuration
+        // screen opens on the module's port.
+        [Theory]
+        [InlineData((ushort)0x0740, false, typeof(frmSpeedometerCalibratorCfg))]
+        [InlineData((ushort)0x0750, true, typeof(frmHascCfg))]
+        public void ReadDeviceInfo_AnsweredYes_OpensTheConfigurationScreen(ushort HardwareId, bool Ftdi, Type Screen)
+        {
+            string lShownSerial = null;
+            int lTicks = 0;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice.Start(HardwareId, "500001", 0x0102, 0x0203, Encoding.ASCII.GetBytes("84001\0" + "02.01\0"),
+                ChipType: "FT_DEVICE_X_SERIES", ComPort: Link, Link: Link, Ftdi: Ftdi))
+            {
+                Run lRun = PressOnMainForm("btnReadDeviceInfo", f =>
+                {
+                    if (f.GetType() == Screen)
+                    {
+                        // Left open until it has read the module (or 20 s have passed).
+                        lShownSerial = Field<Label>(f, "lblSerialNumberFromDevice").Text;
+                        return lShownSerial != "500001" && ++lTicks < 100;
+                    }
+                    return f.Text == "Configure Module" && Press(f, "Yes");
+                });
+
+                Assert.Single(lRun.DeviceInfo);
+                Assert.Equal("500001", lShownSerial);
             }
         }
 
         /// <summary>
         /// Works a calibrator configuration screen once it has read the module SerialNumber: the
-        /// first year, make and model of the service's tables, gears changed from 3.73 to 4.10,
+        /// first year, make and model of the service's tables, gears changed from 3.73 to 4.10 (or
+        /// NewGearRatio),
         /// then Program (posted, so the dialogs it opens are worked meanwhile); closes it after.
         /// </summary>
-        private static bool Configure(Form Screen, string SerialNumber)
+        private static bool Configure(Form Screen, string SerialNumber, string NewGearRatio = "4.10")
         {
             if (Screen.Tag as string == "programmed")
             {
@@ -284,7 +333,7 @@ namespace DeviceInternetUpdate.Tests
                     Field<ComboBox>(Screen, "cmbModels").SelectedIndex = 1;
                     Field<CheckBox>(Screen, "chkGearsNonStock").Checked = true;
                     Field<TextBox>(Screen, "txtOldGearRatio").Text = "3.73";
-                    Field<TextBox>(Screen, "txtNewGearRatio").Text = "4.10";
+                    Field<TextBox>(Screen, "txtNewGearRatio").Text = NewGearRatio;
                     Field<Button>(Screen, "btnProgramModule").PerformClick();
                     Screen.Tag = "programmed";
                 }));
