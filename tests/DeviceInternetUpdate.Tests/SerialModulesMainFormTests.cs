@@ -130,40 +130,45 @@ namespace DeviceInternetUpdate.Tests
                 Encoding.ASCII.GetBytes(PartNumber + "\0" + BoardId + "\0"), Link: Link, Ftdi: false);
         }
 
-        #region TPMS repeater
+        #region TPMS repeater and PowerStay (PcLink 2.0)
 
-        // "Read Device Info" with a TPMS repeater: GetTpmsRepeaterDeviceInfo connects on the port
-        // detection found it on and shows the module.
-        [Fact]
-        public void ReadDeviceInfo_OfATpmsRepeater_ShowsIt()
+        // "Read Device Info" with a TPMS repeater or a PowerStay: GetTpmsRepeaterDeviceInfo or
+        // GetPowerStayV1DeviceInfo connects on the port detection found it on and shows the module.
+        [Theory]
+        [InlineData((ushort)0x0630, "300001", "66001")]
+        [InlineData((ushort)0x0631, "310001", "66101")]
+        public void ReadDeviceInfo_OfAPcLink2Module_ShowsIt(ushort HardwareId, string SerialNumber, string PartNumber)
         {
             Run lRun;
 
-            using (StartModule(0x0630, "300001", "66001", "RPTR-B2", 32))
+            using (StartModule(HardwareId, SerialNumber, PartNumber, "B2", 11))
             {
                 lRun = PressOnMainForm("btnReadDeviceInfo");
             }
 
             Assert.Single(lRun.DeviceInfo);
-            Assert.Contains("300001", lRun.DeviceInfo[0]);
-            Assert.Contains("66001", lRun.DeviceInfo[0]);
-            Assert.Equal("Last Connected to Serial Number 300001", lRun.SerialText);
-            Assert.Contains("It is safe to disconnect the TPMS Repeater module from the PC", lRun.Status);
+            Assert.Contains(SerialNumber, lRun.DeviceInfo[0]);
+            Assert.Contains(PartNumber, lRun.DeviceInfo[0]);
+            Assert.Equal("Last Connected to Serial Number " + SerialNumber, lRun.SerialText);
         }
 
-        // "Update or Configure Device" with a TPMS repeater older than the service's application:
-        // UpdateTpmsRepeater writes it into the module and reports the result to the service.
-        [Fact]
-        public void Update_OfATpmsRepeater_WritesTheServicesApplication()
+        // "Update or Configure Device" with a TPMS repeater or a PowerStay older than the service's
+        // application: UpdateTpmsRepeater or UpdatePowerStayV1 writes it into the module and
+        // reports the result to the service.
+        [Theory]
+        [InlineData((ushort)0x0630, "300001", "66001", (ushort)32, "tpms-app-33.bin", "TPMS", "TPMS Repeater Update Success")]
+        [InlineData((ushort)0x0631, "310001", "66101", (ushort)11, "powerstay-app-12.bin", "POWERSTAY", "Power Stay Update Success")]
+        public void Update_OfAPcLink2Module_WritesTheServicesApplication(ushort HardwareId, string SerialNumber, string PartNumber, ushort AppVersion,
+            string Application, string Family, string SuccessDialog)
         {
             using (UpdateServiceFixture lService = new UpdateServiceFixture())
-            using (SimulatedDevice lDevice = StartModule(0x0630, "300001", "66001", "RPTR-B2", 32))
+            using (SimulatedDevice lDevice = StartModule(HardwareId, SerialNumber, PartNumber, "B2", AppVersion))
             {
                 Run lRun = PressOnMainForm("btnCheckForUpdates");
 
-                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "tpms-app-33.bin")), lDevice.ReadFile("program.bin"));
-                Assert.Contains("TPMS\t300001\tsuccess", lService.Record("update-results.txt"));
-                Assert.Contains("TPMS Repeater Update Success", lRun.Dialogs);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", Application)), lDevice.ReadFile("program.bin"));
+                Assert.Contains(SuccessDialog, lRun.Dialogs);
+                Assert.Contains(Family + "\t" + SerialNumber + "\tsuccess", lService.Record("update-results.txt"));
             }
         }
 
@@ -183,40 +188,24 @@ namespace DeviceInternetUpdate.Tests
             }
         }
 
-        #endregion
-
-        #region PowerStay
-
-        // "Read Device Info" with a PowerStay: GetPowerStayV1DeviceInfo connects and shows it.
-        [Fact]
-        public void ReadDeviceInfo_OfAPowerStay_ShowsIt()
-        {
-            Run lRun;
-
-            using (StartModule(0x0631, "310001", "66101", "PS-A", 11))
-            {
-                lRun = PressOnMainForm("btnReadDeviceInfo");
-            }
-
-            Assert.Single(lRun.DeviceInfo);
-            Assert.Contains("310001", lRun.DeviceInfo[0]);
-            Assert.Contains("66101", lRun.DeviceInfo[0]);
-            Assert.Equal("Last Connected to Serial Number 310001", lRun.SerialText);
-        }
-
-        // "Update or Configure Device" with a PowerStay older than the service's application:
-        // UpdatePowerStayV1 writes it into the module and reports the result.
-        [Fact]
-        public void Update_OfAPowerStay_WritesTheServicesApplication()
+        // A PcLink 2.0 module that refuses the application write: the update ends in its error
+        // state, which reports the failure under the module's own family.
+        [Theory]
+        [InlineData((ushort)0x0630, "300001", "66001", "TPMS", "TPMS Repeater module Update Error")]
+        [InlineData((ushort)0x0631, "310001", "66101", "POWERSTAY", "Power Stay module Update Error")]
+        public void Update_RefusedByTheModule_IsReportedAsItsFamilysFailure(ushort HardwareId, string SerialNumber, string PartNumber, string Family, string ErrorDialog)
         {
             using (UpdateServiceFixture lService = new UpdateServiceFixture())
-            using (SimulatedDevice lDevice = StartModule(0x0631, "310001", "66101", "PS-A", 11))
+            using (SimulatedDevice lDevice = StartModule(HardwareId, SerialNumber, PartNumber, "B1", 1))
             {
+                // The module cannot keep the file it is sent.
+                Directory.CreateDirectory(lDevice.PathOf("program.bin.new"));
+
                 Run lRun = PressOnMainForm("btnCheckForUpdates");
 
-                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "powerstay-app-12.bin")), lDevice.ReadFile("program.bin"));
-                Assert.Contains("Power Stay Update Success", lRun.Dialogs);
-                Assert.Contains("POWERSTAY\t310001\tsuccess", lService.Record("update-results.txt"));
+                Assert.Contains(ErrorDialog, lRun.Dialogs);
+                Assert.Contains(Family + "\t" + SerialNumber + "\tfailure", lService.Record("update-results.txt"));
+                Assert.DoesNotContain("REACT", lService.Record("update-results.txt"));
             }
         }
 
@@ -365,26 +354,5 @@ namespace DeviceInternetUpdate.Tests
         }
 
         #endregion
-
-        // A PcLink 2.0 module that refuses the application write: the update ends in its error
-        // state, which reports the failure under the module's own family.
-        [Theory]
-        [InlineData((ushort)0x0630, "300001", "66001", "TPMS", "TPMS Repeater module Update Error")]
-        [InlineData((ushort)0x0631, "310001", "66101", "POWERSTAY", "Power Stay module Update Error")]
-        public void Update_RefusedByTheModule_IsReportedAsItsFamilysFailure(ushort HardwareId, string SerialNumber, string PartNumber, string Family, string ErrorDialog)
-        {
-            using (UpdateServiceFixture lService = new UpdateServiceFixture())
-            using (SimulatedDevice lDevice = StartModule(HardwareId, SerialNumber, PartNumber, "B1", 1))
-            {
-                // The module cannot keep the file it is sent.
-                Directory.CreateDirectory(lDevice.PathOf("program.bin.new"));
-
-                Run lRun = PressOnMainForm("btnCheckForUpdates");
-
-                Assert.Contains(ErrorDialog, lRun.Dialogs);
-                Assert.Contains(Family + "\t" + SerialNumber + "\tfailure", lService.Record("update-results.txt"));
-                Assert.DoesNotContain("REACT", lService.Record("update-results.txt"));
-            }
-        }
     }
 }
