@@ -759,6 +759,18 @@ namespace DeviceInternetUpdate_Net2
             }
         }
 
+        /// <summary>
+        /// Opens a file or link with the program the desktop has for it: the Windows shell, or
+        /// xdg-open where Mono's shell start finds no handler (it throws on Linux).
+        /// </summary>
+        private static void OpenWithShell(string Target)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + Target.Replace('\\', '/') + "\"") { UseShellExecute = false });
+            else
+                System.Diagnostics.Process.Start(Target);
+        }
+
         private void OpenErrorLog()
         {
             string path = "";
@@ -769,7 +781,7 @@ namespace DeviceInternetUpdate_Net2
 
                 if (File.Exists(path))
                 {
-                    System.Diagnostics.Process.Start(path);
+                    OpenWithShell(path);
                 }
                 else
                 {
@@ -792,7 +804,7 @@ namespace DeviceInternetUpdate_Net2
 
                 if (File.Exists(path))
                 {
-                    System.Diagnostics.Process.Start(path);
+                    OpenWithShell(path);
                 }
                 else
                 {
@@ -916,6 +928,9 @@ namespace DeviceInternetUpdate_Net2
 
         private void mnuHelpCheckForUpdates_Click(object sender, EventArgs e)
         {
+            // Asked for by the user, so the check answers with its dialogs (start-up set the
+            // automatic mode).
+            mAutoUpdate = false;
             CheckForApplicationUpdate();
         }
         #endregion
@@ -955,6 +970,7 @@ namespace DeviceInternetUpdate_Net2
 
         private void checkForUpdatesToThisApplicationToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            mAutoUpdate = false;
             CheckForApplicationUpdate();
         }
 

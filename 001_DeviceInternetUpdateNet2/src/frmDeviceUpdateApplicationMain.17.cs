@@ -219,9 +219,8 @@ namespace DeviceInternetUpdate_Net2
 
         private void onlineDocumentationToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // The link is passed as the file name, so the shell opens it with its default handler.
-            var p1 = new Process { StartInfo = { FileName = mInlineDocumentationLink } };
-            p1.Start();
+            // The link goes to the desktop's default handler (the browser).
+            OpenWithShell(mInlineDocumentationLink);
         }
 
         private void tmr100milisec_Tick(object sender, EventArgs e)

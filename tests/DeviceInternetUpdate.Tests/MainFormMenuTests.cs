@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DeviceInternetUpdate_Net2;
+using DeviceInternetUpdate_Net2.Properties;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+namespace DeviceInternetUpdate.Tests
+{
+    /// <summary>
+    /// The main form's menu and context-menu items, clicked once the form is on screen (after
+    /// its start-up check against the update service stand-in).
+    /// </summary>
+    [Collection("UpdateService")]
+    public class MainFormMenuTests : IDisposable
+    {
+        private const string PressUpdate = "Press the Update or Configure Device button to start the update process or to configure the device.";
+
+        public MainFormMenuTests(UpdateServiceFixture Service)
+        {
+        }
+
+        /// <summary>xunit calls this after each test: the stored preferences go back to their defaults.</summary>
+        public void Dispose()
+        {
+            Preferences.Default.Reset();
+        }
+
+        private static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
+        }
+
+        /// <summary>
+        /// Clicks the item Item of the main form once it is on screen; each dialog that opens
+        /// meanwhile is handed to OnDialog (by default closed) and its caption kept in the list
+        /// returned. After returns what the form shows once the click is done.
+        /// </summary>
+        private static List<string> Click(string Item, Action<frmDeviceUpdateApplicationMain> Before = null, Action<frmDeviceUpdateApplicationMain> After = null, Action<Form> OnDialog = null)
+        {
+            List<string> lDialogs = new List<string>();
+            using (frmDeviceUpdateApplicationMain lForm = new frmDeviceUpdateApplicationMain())
+            using (Timer lCloser = new Timer { Interval = 200 })
+            {
+                HashSet<Form> lSeen = new HashSet<Form>();
+                lCloser.Tick += (s, e) =>
+                {
+                    foreach (Form lOpen in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (lOpen != lForm && lOpen.Visible && lSeen.Add(lOpen))
+                        {
+                            lDialogs.Add(lOpen.Text);
+                            (OnDialog ?? (f => f.Close()))(lOpen);
+                        }
+                    }
+                };
+                lForm.Shown += (s, e) =>
+                {
+                    Before?.Invoke(lForm);
+                    lCloser.Start();
+                    Field<ToolStripMenuItem>(lForm, Item).PerformClick();
+                    After?.Invoke(lForm);
+                    lForm.Close();
+                };
+                lForm.ShowDialog();
+            }
+            return lDialogs;
+        }
+
+        // Help > Check For Updates (and the notify menu's item) ask the service; it has a newer
+        // version, so the user is asked whether to update (a check of one's own answers with
+        // dialogs, unlike the start-up one); No leaves the form as it was.
+        [Theory]
+        [InlineData("mnuHelpCheckForUpdates")]
+        [InlineData("checkForUpdatesToThisApplicationToolStripMenuItem")]
+        public void CheckForApplicationUpdates_OffersTheServicesNewerVersion(string Item)
+        {
+            string lStatus = null;
+            bool lLinkShown = true;
+            List<string> lDialogs = Click(Item, After: f =>
+            {
+                lStatus = Field<TextBox>(f, "txtMainStatus").Text;
+                lLinkShown = Field<ToolStripMenuItem>(f, "mnuTuaUpdate").Available;
+            });
+
+            Assert.Equal(new[] { "Update Available" }, lDialogs);
+            Assert.StartsWith(PressUpdate, lStatus);
+            Assert.False(lLinkShown);
+        }
+
+        // Tools > Test Internet Connection (and the notify menu's item): the service answers, or
+        // (at an address where none listens) the failure is told; the status is reset either way.
+        [Theory]
+        [InlineData("mnuToolTestInternetConnection", true, "Internet Connection Success")]
+        [InlineData("internetConnectionToolStripMenuItem", true, "Internet Connection Success")]
+        [InlineData("mnuToolTestInternetConnection", false, "Internet Connection Failure")]
+        public void TestInternetConnection_TellsWhetherTheServiceAnswers(string Item, bool ServiceThere, string Expected)
+        {
+            string lStatus = null;
+            bool lControlsBack = false;
+            List<string> lDialogs = Click(Item,
+                Before: f =>
+                {
+                    if (!ServiceThere)
+                        Field<DeviceInternetUpdate_Net2.TunerUpdate1.TunerUpdate1Service>(f, "mUs").Url = "http://127.0.0.1:9/TunerUpdate1.asmx";
+                },
+                After: f =>
+                {
+                    lStatus = Field<TextBox>(f, "txtMainStatus").Text;
+                    lControlsBack = Field<Button>(f, "btnCheckForUpdates").Enabled && Field<Button>(f, "btnReadDeviceInfo").Enabled;
+                });
+
+            Assert.Equal(new[] { Expected }, lDialogs);
+            Assert.StartsWith(PressUpdate, lStatus);
+            Assert.True(lControlsBack);
+        }
+
+        // Preferences > Hide Prompt To Register Device: a click flips the item, stores the
+        // choice at once, and the form's registration rule follows it.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void HideRegistrationPrompt_StoresTheToggledChoice(bool Hidden)
+        {
+            Preferences.Default.HideRegistrationPrompt = Hidden;
+            Preferences.Default.Save();
+            bool lIgnoreRegistration = Hidden;
+            bool lChecked = Hidden;
+
+            Click("promptToRegisterProgrammerToolStripMenuItem", After: f =>
+            {
+                lIgnoreRegistration = Field<bool>(f, "mIgnoreRegistration");
+                lChecked = Field<ToolStripMenuItem>(f, "promptToRegisterProgrammerToolStripMenuItem").Checked;
+            });
+            Preferences.Default.Reload();
+
+            Assert.Equal(!Hidden, Preferences.Default.HideRegistrationPrompt);
+            Assert.Equal(!Hidden, lIgnoreRegistration);
+            Assert.Equal(!Hidden, lChecked);
+        }
+
+        // Preferences > Application Preferences: what OK saves reaches the main form through
+        // the settings' PropertyChanged (its menu check and registration rule).
+        [Fact]
+        public void ApplicationPreferences_SavedChangeReachesTheMainForm()
+        {
+            Preferences.Default.HideRegistrationPrompt = false;
+            Preferences.Default.Save();
+            bool lIgnoreRegistration = false;
+            bool lChecked = false;
+
+            List<string> lDialogs = Click("applicationPreferencesToolStripMenuItem",
+                After: f =>
+                {
+                    lIgnoreRegistration = Field<bool>(f, "mIgnoreRegistration");
+                    lChecked = Field<ToolStripMenuItem>(f, "promptToRegisterProgrammerToolStripMenuItem").Checked;
+                },
+                OnDialog: d =>
+                {
+                    FormsTests.Find<CheckBox>(d, "chkHideRegistrationPrompt").Checked = true;
+                    FormsTests.Find<Button>(d, "btnOk").PerformClick();
+                });
+            Preferences.Default.Reload();
+
+            Assert.Single(lDialogs);
+            Assert.True(Preferences.Default.HideRegistrationPrompt);
+            Assert.True(lIgnoreRegistration);
+            Assert.True(lChecked);
+        }
+
+        // Logs > View ... Log (and the notify menu's two items): the log beside the program is
+        // handed to the desktop's opener (xdg-open here, a stand-in on PATH that notes what it
+        // is given); with no log, the user is told so.
+        [Theory]
+        [InlineData("mnuToolViewErrorLog", "error_log.txt", "Could Not Find Error Log")]
+        [InlineData("viewTunerUpdateErrorLogToolStripMenuItem", "error_log.txt", "Could Not Find Error Log")]
+        [InlineData("viewUpdateStatusLogToolStripMenuItem", "status_log.txt", "Could Not Find Status Log")]
+        [InlineData("viewUpdateHistoryStatusLogToolStripMenuItem", "status_log.txt", "Could Not Find Status Log")]
+        public void ViewLog_OpensTheLogOrSaysThereIsNone(string Item, string Log, string NoLogCaption)
+        {
+            string lLog = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Logs", Log);
+            string lBin = Path.Combine(Path.GetTempPath(), "xdg-open-" + Guid.NewGuid().ToString("N"));
+            string lOpened = Path.Combine(lBin, "opened.txt");
+            string lPath = Environment.GetEnvironmentVariable("PATH");
+            string lKept = File.Exists(lLog) ? lLog + ".kept-" + Guid.NewGuid().ToString("N") : null;
+            Directory.CreateDirectory(lBin);
+            File.WriteAllText(Path.Combine(lBin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + lOpened + "\"\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(lBin, "xdg-open") + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", lBin + ":" + lPath);
+            try
+            {
+                if (lKept != null)
+                    File.Move(lLog, lKept);
+                Assert.Equal(new[] { NoLogCaption }, Click(Item));
+
+                Directory.CreateDirectory(Path.GetDirectoryName(lLog));
+                File.WriteAllText(lLog, "a line\r\n");
+                Assert.Empty(Click(Item));
+                for (int i = 0; i < 50 && !File.Exists(lOpened); i++)
+                    Thread.Sleep(100);
+                Assert.Equal(lLog, File.ReadAllText(lOpened).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", lPath);
+                File.Delete(lLog);
+                if (lKept != null)
+                    File.Move(lKept, lLog);
+                Directory.Delete(lBin, true);
+            }
+        }
+    }
+}
