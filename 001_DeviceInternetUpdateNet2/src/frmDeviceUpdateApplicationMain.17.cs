@@ -106,6 +106,7 @@ namespace DeviceInternetUpdate_Net2
                 this.tmrFlash.Stop();
                 this.txtMainStatus.Text += "User canceled update process while looking for a tuner device....\r\n";
                 EnableControls();
+                restartProgrammerViaUSBToolStripMenuItem.Enabled = true;
             }
             else //update was not canceled
             {

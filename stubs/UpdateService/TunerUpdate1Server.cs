@@ -145,9 +145,11 @@ namespace UpdateService
                 reply.UpdateStatus = ApplicaionUpdateStatus.UpdateAvailabeForApp;
             if (reply.UpdateStatus != ApplicaionUpdateStatus.NoUpdate)
             {
+                // FileName lists the installer's files; the URL and bytes are the first one's (the
+                // program fetches each listed name from the URL's folder).
                 reply.FileName = mStore.Setting("ApplicationInstaller");
-                reply.FullUrlAndFileName = FileUrl(reply.FileName);
-                reply.File = mStore.FileBytes(reply.FileName);
+                reply.FullUrlAndFileName = FileUrl(reply.FileName.Split(',')[0]);
+                reply.File = mStore.FileBytes(reply.FileName.Split(',')[0]);
             }
             return reply;
         }

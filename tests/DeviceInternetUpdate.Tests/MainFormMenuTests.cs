@@ -121,6 +121,38 @@ namespace DeviceInternetUpdate.Tests
             Assert.True(lControlsBack);
         }
 
+        // Tools > Restart Device Via USB with nothing plugged in: it looks for a tuner until
+        // Cancel is pressed, then gives the controls and the item itself back.
+        [Fact]
+        public void RestartDeviceViaUsb_LooksForATunerUntilCanceled()
+        {
+            string lStatus = null;
+            bool lItemEnabled = false;
+            bool lControlsBack = false;
+            Timer lCancel = new Timer { Interval = 300 };
+            Click("restartProgrammerViaUSBToolStripMenuItem",
+                Before: f =>
+                {
+                    lCancel.Tick += (s, e) =>
+                    {
+                        lCancel.Stop();
+                        Field<Button>(f, "btnCancel").PerformClick();
+                    };
+                    lCancel.Start();
+                },
+                After: f =>
+                {
+                    lStatus = Field<TextBox>(f, "txtMainStatus").Text;
+                    lItemEnabled = Field<ToolStripMenuItem>(f, "restartProgrammerViaUSBToolStripMenuItem").Enabled;
+                    lControlsBack = Field<Button>(f, "btnCheckForUpdates").Enabled;
+                });
+            lCancel.Dispose();
+
+            Assert.Equal("Looking for a connected tuner device....\r\nUser canceled update process while looking for a tuner device....\r\n", lStatus);
+            Assert.True(lItemEnabled);
+            Assert.True(lControlsBack);
+        }
+
         // Preferences > Hide Prompt To Register Device: a click flips the item, stores the
         // choice at once, and the form's registration rule follows it.
         [Theory]
