@@ -130,7 +130,8 @@ namespace DeviceInternetUpdate_Net2
                     else // Transtar 4
                     {
 
-                        // find new device
+                        // find new device (a fresh PP4 link, as each update session makes one)
+                        mPP4FtdiComm = new FTD2DeviceComm(this);
                         ReScanForDevice(false);
                         DoEvents();
 

@@ -32,17 +32,17 @@ namespace DeviceInternetUpdate.Tests
             Preferences.Default.Reset();
         }
 
-        private static T Field<T>(object Owner, string Name)
+        internal static T Field<T>(object Owner, string Name)
         {
             return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
         }
 
         /// <summary>
         /// Clicks the item Item of the main form once it is on screen; each dialog that opens
-        /// meanwhile is handed to OnDialog (by default closed) and its caption kept in the list
-        /// returned. After returns what the form shows once the click is done.
+        /// (start-up's too) is handed to OnDialog (by default closed), and the captions of those
+        /// the click opened are returned. After reads the form once the click is done.
         /// </summary>
-        private static List<string> Click(string Item, Action<frmDeviceUpdateApplicationMain> Before = null, Action<frmDeviceUpdateApplicationMain> After = null, Action<Form> OnDialog = null)
+        internal static List<string> Click(string Item, Action<frmDeviceUpdateApplicationMain> Before = null, Action<frmDeviceUpdateApplicationMain> After = null, Action<Form> OnDialog = null)
         {
             List<string> lDialogs = new List<string>();
             using (frmDeviceUpdateApplicationMain lForm = new frmDeviceUpdateApplicationMain())
@@ -60,14 +60,16 @@ namespace DeviceInternetUpdate.Tests
                         }
                     }
                 };
+                // Runs after the form's own Shown handler (start-up); what start-up showed is not kept.
                 lForm.Shown += (s, e) =>
                 {
+                    lDialogs.Clear();
                     Before?.Invoke(lForm);
-                    lCloser.Start();
                     Field<ToolStripMenuItem>(lForm, Item).PerformClick();
                     After?.Invoke(lForm);
                     lForm.Close();
                 };
+                lCloser.Start();
                 lForm.ShowDialog();
             }
             return lDialogs;
@@ -245,6 +247,38 @@ namespace DeviceInternetUpdate.Tests
                 if (lKept != null)
                     File.Move(lKept, lLog);
                 Directory.Delete(lBin, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Menu items that talk to a simulated device (no update service here: start-up only notes
+    /// that it could not ask for application updates).
+    /// </summary>
+    [Collection(SimulatedDevice.Collection)]
+    public class MainFormMenuDeviceTests
+    {
+        // Tools > Restart Device Via USB with a PP4 tuner plugged in: it is found, opened on a
+        // fresh link, reset by its hardware lines and closed (its session ended), and the form
+        // is given back with a clear status.
+        [Fact]
+        public void RestartDeviceViaUsb_ResetsAndClosesAPp4Tuner()
+        {
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0410, "PP400001"))
+            {
+                string lStatus = null;
+                bool lItemEnabled = false;
+                MainFormMenuTests.Click("restartProgrammerViaUSBToolStripMenuItem", After: f =>
+                {
+                    lStatus = MainFormMenuTests.Field<TextBox>(f, "txtMainStatus").Text;
+                    lItemEnabled = MainFormMenuTests.Field<ToolStripMenuItem>(f, "restartProgrammerViaUSBToolStripMenuItem").Enabled;
+                });
+                string[] lCommands = File.ReadAllLines(lDevice.PathOf("log.txt")).Where(l => l.StartsWith("RX ")).Select(l => l.Split(' ')[4]).ToArray();
+
+                Assert.Equal("", lStatus);
+                Assert.True(lItemEnabled);
+                Assert.Equal(new[] { "30", "31" }, lCommands.Where(c => c == "30" || c == "31").ToArray());
+                Assert.Equal("31", lCommands.Last());
             }
         }
     }
