@@ -106,6 +106,7 @@ namespace DeviceInternetUpdate_Net2
                 this.tmrFlash.Stop();
                 this.txtMainStatus.Text += "User canceled update process while looking for a tuner device....\r\n";
                 EnableControls();
+                restartProgrammerViaUSBToolStripMenuItem.Enabled = true;
             }
             else //update was not canceled
             {
@@ -129,7 +130,8 @@ namespace DeviceInternetUpdate_Net2
                     else // Transtar 4
                     {
 
-                        // find new device
+                        // find new device (a fresh PP4 link, as each update session makes one)
+                        mPP4FtdiComm = new FTD2DeviceComm(this);
                         ReScanForDevice(false);
                         DoEvents();
 
@@ -219,9 +221,8 @@ namespace DeviceInternetUpdate_Net2
 
         private void onlineDocumentationToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // The link is passed as the file name, so the shell opens it with its default handler.
-            var p1 = new Process { StartInfo = { FileName = mInlineDocumentationLink } };
-            p1.Start();
+            // The link goes to the desktop's default handler (the browser).
+            OpenWithShell(mInlineDocumentationLink);
         }
 
         private void tmr100milisec_Tick(object sender, EventArgs e)
