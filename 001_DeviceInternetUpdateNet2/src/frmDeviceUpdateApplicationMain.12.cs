@@ -96,8 +96,8 @@ namespace DeviceInternetUpdate_Net2
                             if (mErrorCode == 0)
                             {
                                 mErrorCode = 267;
-                                mFlashState = ReadFlashStates.Error;
                             }
+                            mFlashState = ReadFlashStates.Error;
                         }
                         else
                         {
@@ -146,8 +146,8 @@ namespace DeviceInternetUpdate_Net2
                             if (mErrorCode == 0)
                             {
                                 mErrorCode = 270;
-                                mFlashState = ReadFlashStates.Error;
                             }
+                            mFlashState = ReadFlashStates.Error;
                         }
                         else
                         {
@@ -392,8 +392,8 @@ namespace DeviceInternetUpdate_Net2
                             if (mErrorCode == 0)
                             {
                                 mErrorCode = 331;
-                                mFlashState = ReadFlashStates.Error;
                             }
+                            mFlashState = ReadFlashStates.Error;
                         }
                         else
                         {

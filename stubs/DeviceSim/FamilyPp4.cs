@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 
 namespace DeviceSim
 {
@@ -26,6 +27,8 @@ namespace DeviceSim
         #region Fields
         private const ushort HARDWARE_ID = 0x0410;
         private const int LOADER_CONFIG_TYPE = 12;
+        private const int CORE_TYPE = 9;
+        private const int RESTART_DELAY_MS = 1000;
         private const int LOADER_FLAGS_OFFSET = 1028;
         private const int PART_NUMBER_OFFSET = 0x480;
         private static readonly uint[] BaudRateTable = { 9600, 19200, 38400, 57600, 115200, 230400, 460800, 921600 };
@@ -117,6 +120,7 @@ namespace DeviceSim
                     break;
                 case 0x3D: // MemoryWriteEnd [segment, checksum(4)] -> status(2)
                     reply = WriteEnd(settings, Image, Data);
+                    changed = reply != null;
                     break;
                 case 0x3E: // Acknowledge: drops an unfinished write
                     mWriting = false;
@@ -388,7 +392,30 @@ namespace DeviceSim
                 }
             }
             Image.Log("PP4 wrote segment " + segment.Number + " type " + mWriteFileType + " at 0x" + mWriteAddress.ToString("X") + ", " + mWriteLength + " bytes, status " + status);
+            if (status == 0 && segment.Type == CORE_TYPE && mWriteLength >= 4)
+            {
+                Restart(Settings, Image, GetBigEndian(bytes, mWriteAddress - segment.Start));
+            }
             return new byte[] { (byte)status, (byte)(status >> 8) };
+        }
+
+        /// <summary>
+        /// A new core (its image starts with its version, big-endian 32-bit) is run: the tuner
+        /// restarts, which takes RESTART_DELAY_MS, and announces itself unframed with D2 B4 and the
+        /// upper 16 bits of the new core version.
+        /// </summary>
+        private static void Restart(Dictionary<string, string> Settings, DeviceImage Image, uint CoreVersion)
+        {
+            Settings["CoreVersion"] = "0x" + CoreVersion.ToString("X8");
+            byte[] boot = { 0xD2, 0xB4, (byte)(CoreVersion >> 24), (byte)(CoreVersion >> 16) };
+            new Thread(() =>
+            {
+                Thread.Sleep(RESTART_DELAY_MS);
+                Stream output = Console.OpenStandardOutput();
+                output.Write(boot, 0, boot.Length);
+                output.Flush();
+                Image.Log("PP4 restarted with core 0x" + CoreVersion.ToString("X8") + " | TX D2 B4 " + boot[2].ToString("X2") + " " + boot[3].ToString("X2"));
+            }) { IsBackground = true }.Start();
         }
 
         private static byte[] SetLoaderOption(DeviceImage Image, byte[] Data)
@@ -570,6 +597,11 @@ namespace DeviceSim
                 value |= (uint)Data[Index + i] << (8 * i);
             }
             return value;
+        }
+
+        private static uint GetBigEndian(byte[] Data, uint Index)
+        {
+            return (uint)(Data[Index] << 24 | Data[Index + 1] << 16 | Data[Index + 2] << 8 | Data[Index + 3]);
         }
 
         private static ulong GetULong(byte[] Data, int Index)

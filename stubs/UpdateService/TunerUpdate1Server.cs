@@ -230,7 +230,7 @@ namespace UpdateService
             reply.Updates = updates.Select(r => new UpdateDetailStruct { FileId = r.Id, FileType = r.FileType, FileSize = mStore.FileBytes(r.FileName).Length }).ToArray();
             reply.NumberOfUpdates = updates.Count;
 
-            Release core = Pending(releases, "core", reply.CoreVersionUint.ToString());
+            Release core = Pending(releases, "core", reply.CoreVersionUintShort.ToString());
             if (core != null)
             {
                 reply.HasCCUpdate = true;

@@ -63,8 +63,8 @@ namespace DeviceInternetUpdate.Tests
             TunerUpdate1Service us = mService.Proxy();
             DeviceDetails device = new DeviceDetails
             {
-                DeviceSerialNumber = 100001, DeviceApplicationVersion = "3.1.9", KamDataFileVersion = "7",
-                DeviceBootLoaderVersion = "1.0", CoreVersionUint = 530,
+                DeviceSerialNumber = 100001, DeviceApplicationVersion = "12.530.341.7", KamDataFileVersion = "7",
+                DeviceBootLoaderVersion = "1.0", CoreVersionUint = 0x02120000, CoreVersionUintShort = 530,
             };
             DeviceDetails reply = us.GetDeviceUpdateDetails(device);
             Assert.True(reply.SuccessFlag);
@@ -80,15 +80,15 @@ namespace DeviceInternetUpdate.Tests
         }
 
         [Theory]
-        [InlineData(999999UL, "3.1.9", UpdateStatusMsgs.CantUpdateInvalidSerialNumber)]
-        [InlineData(100002UL, "3.1.9", UpdateStatusMsgs.CantUpdateNotRegistered)]
-        [InlineData(100003UL, "3.1.9", UpdateStatusMsgs.UpdatesAreDisabled)]
-        [InlineData(100001UL, "3.2.0", UpdateStatusMsgs.CantUpdateDeviceIsCurrent)]
+        [InlineData(999999UL, "12.530.341.7", UpdateStatusMsgs.CantUpdateInvalidSerialNumber)]
+        [InlineData(100002UL, "12.530.341.7", UpdateStatusMsgs.CantUpdateNotRegistered)]
+        [InlineData(100003UL, "12.530.341.7", UpdateStatusMsgs.UpdatesAreDisabled)]
+        [InlineData(100001UL, "12.540.342.7", UpdateStatusMsgs.CantUpdateDeviceIsCurrent)]
         public void TunerStatusFromItsRecord(ulong Serial, string Version, UpdateStatusMsgs Expected)
         {
             DeviceDetails device = new DeviceDetails
             {
-                DeviceSerialNumber = Serial, DeviceApplicationVersion = Version, KamDataFileVersion = "7", DeviceBootLoaderVersion = "1.0", CoreVersionUint = 540,
+                DeviceSerialNumber = Serial, DeviceApplicationVersion = Version, KamDataFileVersion = "7", DeviceBootLoaderVersion = "1.0", CoreVersionUint = 0x021C0000, CoreVersionUintShort = 540,
             };
             DeviceDetails reply = mService.Proxy().GetDeviceUpdateDetails(device);
             Assert.True(reply.SuccessFlag);
