@@ -96,6 +96,8 @@ namespace UpdateService
             {
                 FileName = R.FileName, FileTransferName = R.FileName, FileType = R.FileType, File = file, FileSize = (ulong)file.Length,
                 FileChecksum = Checksum(file), FullUrlAndFileName = FileUrl(R.FileName), IsPreloadOrTunedFile = PreloadOrTune,
+                LoaderFileName = PreloadOrTune ? R.FileName : null,
+                LoaderCustomFileName = PreloadOrTune ? Path.GetFileNameWithoutExtension(R.FileName) : null,
             };
         }
 
@@ -224,9 +226,11 @@ namespace UpdateService
             updates.Add(Pending(releases, "application", reply.DeviceApplicationVersion));
             updates.Add(Pending(releases, "flash", reply.DeviceBootLoaderVersion));
             updates.Add(Pending(releases, "kam", reply.KamDataFileVersion));
-            if (platform != device.Platform)
-                updates.AddRange(releases.Where(r => r.Kind == "tune"));
             updates.RemoveAll(r => r == null);
+            // A new platform's tunes go to the loader (GetPreloadFileDownLoadDetailsForLoader).
+            reply.NumberOfLoaderTunedFileUpdates = LoaderTunes(releases, platform, device).Count;
+            reply.IsLoaderDeliveryDevice = reply.NumberOfLoaderTunedFileUpdates > 0;
+            reply.LoaderCalReaderMode = -1;
             reply.Updates = updates.Select(r => new UpdateDetailStruct { FileId = r.Id, FileType = r.FileType, FileSize = mStore.FileBytes(r.FileName).Length }).ToArray();
             reply.NumberOfUpdates = updates.Count;
 
@@ -236,7 +240,7 @@ namespace UpdateService
                 reply.HasCCUpdate = true;
                 reply.CcUpdates = new CcUpdateDetailStruct { FileId = core.Id, FileType = core.FileType, FileSize = mStore.FileBytes(core.FileName).Length };
             }
-            reply.UpdateStatus = (updates.Count > 0 || core != null) ? UpdateStatusMsgs.UpdateIsAvailable : UpdateStatusMsgs.CantUpdateDeviceIsCurrent;
+            reply.UpdateStatus = (updates.Count > 0 || core != null || reply.NumberOfLoaderTunedFileUpdates > 0) ? UpdateStatusMsgs.UpdateIsAvailable : UpdateStatusMsgs.CantUpdateDeviceIsCurrent;
             return reply;
         }
 
@@ -256,14 +260,20 @@ namespace UpdateService
             return files.ToArray();
         }
 
-        /// <summary>The preload files of the tuner's platform.</summary>
+        /// <summary>The loader tune files GetDeviceUpdateDetails counted.</summary>
         public FileDetail[] GetPreloadFileDownLoadDetailsForLoader(DeviceDetails Device)
         {
             DeviceRecord device;
             if (Device == null || Check(Device.DeviceSerialNumber.ToString(), "PP4", out device) != UpdateStatusMsgs.NotSet)
                 return new FileDetail[0];
             int platform = (Device.UpdatingToPlatform > 0) ? Device.UpdatingToPlatform : device.Platform;
-            return mStore.Releases("PP4", platform).Where(r => r.Kind == "preload").Select(r => DownloadFile(r, true)).ToArray();
+            return LoaderTunes(mStore.Releases("PP4", platform), platform, device).Select(r => DownloadFile(r, true)).ToArray();
+        }
+
+        /// <summary>The tunes of the platform a tuner switches to; none when it stays.</summary>
+        private static List<Release> LoaderTunes(List<Release> Releases, int Platform, DeviceRecord Device)
+        {
+            return (Platform != Device.Platform) ? Releases.Where(r => r.Kind == "tune").ToList() : new List<Release>();
         }
 
         public CcFileDetail GetCCDownloadFileDetails(DeviceDetails Device)

@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using DeviceInternetUpdate_Net2;
+using Xunit;
+
+namespace DeviceInternetUpdate.Tests
+{
+    /// <summary>
+    /// The main form's jobs with a simulated PP4 tuner (stubs/DeviceSim, FamilyPp4) plugged in:
+    /// detection finds it as a CTS tuner and StartUpdateProcess runs UpdateProcessLoop. The dialogs
+    /// the form opens on the way are noted and closed as they come up (OK, or the first choice).
+    /// </summary>
+    [Collection(SimulatedDevice.Collection)]
+    public class Pp4MainFormTests
+    {
+        private static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
+        }
+
+        /// <summary>
+        /// A tuner with the serial number and core version: flash in segment 2 (tune slots at
+        /// 0x100000, 0x101000, 0x102000), the loader configuration in segment 5 (part number at
+        /// 0x480), the KAM database in segment 7; firmware 341 on platform 12, data file 7.
+        /// </summary>
+        private static SimulatedDevice StartTuner(string SerialNumber, uint CoreVersion, string Extra = "")
+        {
+            SimulatedDevice tuner = SimulatedDevice.Start(0x0410, SerialNumber, 0x022A, 0x0155);
+            Directory.CreateDirectory(tuner.PathOf("segments"));
+            File.WriteAllText(tuner.PathOf("pp4.txt"),
+                "InfoVersion=1\nInitializationFlag=1\nHardwareVersion=P52\nSoftwareVersion=2.42.1\nCommSpeedMask=0x18\n" +
+                "MaxPacketSize=128\nFirmwareVersion=341\nProductType=3\nPlatform=12\nCoreVersion=0x" + CoreVersion.ToString("X8") + "\n" +
+                "DataFileVersion=7\nDeviceType=1\nUseCount=5\nStatusVersion=1\nStatusMask=0x0004\nVin=1GCHK23U12F123456\n" +
+                "PcmFlags=0\nTcmFlags=0\n" + Extra);
+            File.WriteAllText(tuner.PathOf("memmap.txt"),
+                "0 8 0x0 0x4000\n1 9 0x4000 0x1000\n2 2 0x100000 0x8000\n3 10 0x200000 0x2000\n4 14 0x300000 0x1400\n" +
+                "5 12 0x400000 0x2000\n6 0 0x500000 0x100\n7 13 0x600000 0x1000\n");
+            File.WriteAllText(tuner.PathOf("segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
+            File.WriteAllText(tuner.PathOf("cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
+            byte[] config = Enumerable.Repeat((byte)0xFF, 0x2000).ToArray();
+            Array.Copy(Encoding.ASCII.GetBytes("38500\0"), 0, config, 0x480, 6);
+            File.WriteAllBytes(tuner.PathOf("segments/5.bin"), config);
+            File.WriteAllBytes(tuner.PathOf("segments/2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
+            return tuner;
+        }
+
+        /// <summary>
+        /// Presses the button once the main form is on screen. Each dialog that opens meanwhile
+        /// is noted in Dialogs (its caption) on the tick after the one that first sees it, then
+        /// given to Answer; one that Answer does not take (false) is closed, but in a device
+        /// selection the tuner with the Serial number is chosen. Returns the main status text.
+        /// </summary>
+        private static string RunMainForm(string Button, string Serial, List<string> Dialogs, Func<Form, bool> Answer = null)
+        {
+            string lStatus = null;
+            using (frmDeviceUpdateApplicationMain lForm = new frmDeviceUpdateApplicationMain())
+            using (Timer lCloser = new Timer { Interval = 200 })
+            {
+                HashSet<Form> lSeen = new HashSet<Form>();
+                HashSet<Form> lDone = new HashSet<Form>();
+                lCloser.Tick += (s, e) =>
+                {
+                    foreach (Form lOpen in new List<Form>(Application.OpenForms.Cast<Form>()))
+                    {
+                        if (lOpen == lForm || !lOpen.Visible || lSeen.Add(lOpen) || !lDone.Add(lOpen))
+                        {
+                            continue;
+                        }
+                        Dialogs.Add(lOpen.Text);
+                        if (Answer != null && Answer(lOpen))
+                        {
+                            continue;
+                        }
+                        if (lOpen is frmProductSlection)
+                        {
+                            // Devices of tests running beside these are listed too: take the tuner.
+                            ListViewItem lTuner = Field<ListView>(lOpen, "lvDevices").Items.Cast<ListViewItem>()
+                                .FirstOrDefault(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(t => t.Text == Serial));
+                            if (lTuner != null)
+                            {
+                                lTuner.Selected = true;
+                                lOpen.BeginInvoke((Action)(() => Field<Button>(lOpen, "btnOk").PerformClick()));
+                                continue;
+                            }
+                        }
+                        lOpen.Close();
+                    }
+                };
+                lForm.Shown += (s, e) =>
+                {
+                    Field<Button>(lForm, Button).PerformClick();
+                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
+                    lForm.Close();
+                };
+                lCloser.Start();
+                lForm.ShowDialog();
+            }
+            return lStatus;
+        }
+
+        /// <summary>
+        /// Chooses the platform in the platform selection and presses OK.
+        /// </summary>
+        private static Func<Form, bool> ChoosePlatform(int Platform)
+        {
+            return f =>
+            {
+                if (!(f is frmPlatformSelection))
+                {
+                    return false;
+                }
+                Field<ListBox>(f, "lbPlatforms").SelectedValue = Platform;
+                f.BeginInvoke((Action)(() => Field<Button>(f, "btnOk").PerformClick()));
+                return true;
+            };
+        }
+
+        // "Read Device Info": UpdateProcessLoop reads the tuner (identification, status, versions,
+        // the loader's installed tunes) and frmDeviceInfo shows it; its "View Tune File Info"
+        // opens frmTuneFIleInfo with the tune slots as the loader reports them.
+        [Fact]
+        public void ReadDeviceInfo_OfAPp4Tuner_ShowsItAndItsTuneFiles()
+        {
+            List<string> lDialogs = new List<string>();
+            string lInfo = null;
+            List<string> lTunes = new List<string>();
+            string lStatus;
+
+            using (StartTuner("100001", 0x021C0000, "PcmFlags=1\nFileName.512=economy.tun\nCustomName.0=Economy\n"))
+            {
+                lStatus = RunMainForm("btnReadDeviceInfo", "100001", lDialogs, f =>
+                {
+                    if (f is frmDeviceInfo)
+                    {
+                        lInfo = Field<TextBox>(f, "txtStatus").Text;
+                        LinkLabel lLink = Field<LinkLabel>(f, "lnkViewTuneFileInfo");
+                        if (lLink.Visible)
+                        {
+                            MethodInfo lClick = typeof(frmDeviceInfo).GetMethod("lnkViewTuneFileInfo_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic);
+                            f.BeginInvoke((Action)(() => lClick.Invoke(f, new object[] { lLink, null })));
+                            return true;
+                        }
+                    }
+                    else if (f is frmTuneFIleInfo)
+                    {
+                        foreach (ListViewItem lItem in Field<ListView>(f, "lvTuneFiles").Items)
+                        {
+                            lTunes.Add(string.Join("|", lItem.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text)));
+                        }
+                        f.Close();
+                        f.Owner.Close();
+                        return true;
+                    }
+                    return false;
+                });
+            }
+
+            Assert.Contains("Serial Number: 100001", lInfo);
+            Assert.Contains("Part Number: 38500", lInfo);
+            Assert.Contains("Firmware Version: 12.540.341.7", lInfo);
+            Assert.Contains("1GCHK23U12F123456", lInfo);
+            Assert.Contains("PCM_TUNE_1|1|PCM|economy.tun|Economy|Yes", lTunes);
+            Assert.Contains("PCM_TUNE_2|2|PCM|NA|NA|No", lTunes);
+            Assert.Contains("Press the Update or Configure Device button", lStatus);
+        }
+
+        // "Update or Configure Device" of a tuner with an older core, application and no KAM
+        // database: the core goes first (the tuner restarts and reports the new core), then the
+        // application and the KAM database merged into the tuner's; the result reaches the service.
+        [Fact]
+        public void Update_OfAPp4Tuner_WritesCoreApplicationAndKamDatabase()
+        {
+            List<string> lDialogs = new List<string>();
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lTuner = StartTuner("100001", 0x02160000))
+            {
+                lStatus = RunMainForm("btnCheckForUpdates", "100001", lDialogs);
+
+                byte[] lCore = File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "pp4-core-540.bin"));
+                byte[] lApplication = File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "pp4-app-3.2.0.bin"));
+                Assert.Equal(lCore, lTuner.ReadFile("segments/1.bin").Take(lCore.Length));
+                Assert.Equal(lApplication, lTuner.ReadFile("segments/0.bin").Take(lApplication.Length));
+                Assert.Contains("PP4 wrote segment 7 type 13", lTuner.Log);
+                Assert.Contains("CoreVersion=0x021C0000", File.ReadAllText(lTuner.PathOf("pp4.txt")));
+                Assert.Contains("PP4\t100001\tsuccess", lService.Record("update-results.txt"));
+            }
+            Assert.Contains("Tuner Update Success", lDialogs);
+            Assert.Contains("Core successfully updated...", lStatus);
+            Assert.Contains("new version is 12.540.342.7", lStatus);
+        }
+
+        // Switching the tuner to another platform brings that platform's loader tune: the loader
+        // tune-file actions set it up, write it to its slot and name it, and set the PCM flags.
+        [Fact]
+        public void Update_ToAnotherPlatform_WritesItsLoaderTune()
+        {
+            List<string> lDialogs = new List<string>();
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lTuner = StartTuner("100001", 0x021C0000))
+            {
+                lStatus = RunMainForm("btnCheckForUpdates", "100001", lDialogs, ChoosePlatform(14));
+                byte[] lTune = File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "pp4-tune-14-pcm1.bin"));
+                Assert.Equal(lTune, lTuner.ReadFile("segments/2.bin").Skip(0x1000).Take(lTune.Length));
+                string lLoader = File.ReadAllText(lTuner.PathOf("pp4.txt"));
+                Assert.Contains("FileName.512=pp4-tune-14-pcm1.bin", lLoader);
+                Assert.Contains("CustomName.0=pp4-tune-14-pcm1", lLoader);
+                Assert.Contains("PcmFlags=1", lLoader);
+                Assert.Contains("PP4\t100001\tsuccess", lService.Record("update-results.txt"));
+            }
+            Assert.Contains("Tuner Update Success", lDialogs);
+            Assert.Contains("Loader Tune File(s)\r\n\t\tTune 1", lStatus);
+        }
+    }
+}
