@@ -26,15 +26,15 @@ namespace DeviceInternetUpdate.Tests
         /// <summary>
         /// A tuner with the serial number and core version: flash in segment 2 (tune slots at
         /// 0x100000, 0x101000, 0x102000), the loader configuration in segment 5 (part number at
-        /// 0x480), the KAM database in segment 7; firmware 341 on platform 12, data file 7.
+        /// 0x480), the KAM database in segment 7; firmware 341 on the platform, data file 7.
         /// </summary>
-        private static SimulatedDevice StartTuner(string SerialNumber, uint CoreVersion, string Extra = "")
+        private static SimulatedDevice StartTuner(string SerialNumber, uint CoreVersion, string Extra = "", int Platform = 12, string PartNumber = "38500")
         {
             SimulatedDevice tuner = SimulatedDevice.Start(0x0410, SerialNumber, 0x022A, 0x0155);
             Directory.CreateDirectory(tuner.PathOf("segments"));
             File.WriteAllText(tuner.PathOf("pp4.txt"),
                 "InfoVersion=1\nInitializationFlag=1\nHardwareVersion=P52\nSoftwareVersion=2.42.1\nCommSpeedMask=0x18\n" +
-                "MaxPacketSize=128\nFirmwareVersion=341\nProductType=3\nPlatform=12\nCoreVersion=0x" + CoreVersion.ToString("X8") + "\n" +
+                "MaxPacketSize=128\nFirmwareVersion=341\nProductType=3\nPlatform=" + Platform + "\nCoreVersion=0x" + CoreVersion.ToString("X8") + "\n" +
                 "DataFileVersion=7\nDeviceType=1\nUseCount=5\nStatusVersion=1\nStatusMask=0x0004\nVin=1GCHK23U12F123456\n" +
                 "PcmFlags=0\nTcmFlags=0\n" + Extra);
             File.WriteAllText(tuner.PathOf("memmap.txt"),
@@ -43,7 +43,7 @@ namespace DeviceInternetUpdate.Tests
             File.WriteAllText(tuner.PathOf("segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
             File.WriteAllText(tuner.PathOf("cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
             byte[] config = Enumerable.Repeat((byte)0xFF, 0x2000).ToArray();
-            Array.Copy(Encoding.ASCII.GetBytes("38500\0"), 0, config, 0x480, 6);
+            Array.Copy(Encoding.ASCII.GetBytes(PartNumber + "\0"), 0, config, 0x480, PartNumber.Length + 1);
             File.WriteAllBytes(tuner.PathOf("segments/5.bin"), config);
             File.WriteAllBytes(tuner.PathOf("segments/2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
             return tuner;
@@ -218,6 +218,36 @@ namespace DeviceInternetUpdate.Tests
             }
             Assert.Contains("Tuner Update Success", lDialogs);
             Assert.Contains("Loader Tune File(s)\r\n\t\tTune 1", lStatus);
+        }
+
+        // On platform 419 the KAM database from the service takes over the KAM values the loader
+        // holds (VerifyKamDatabase, KamDbUpdate) before it is written to the tuner.
+        [Fact]
+        public void Update_OnPlatform419_KeepsTheLoadersKamValues()
+        {
+            List<string> lDialogs = new List<string>();
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lTuner = StartTuner("100005", 0x021C0000, Platform: 419, PartNumber: "38700"))
+            {
+                // The loader's database: strategy STRAT1, gas 14.7 and alternate 12.5 (the
+                // service's has 14.1 and 11.0), big-endian floats at 320 and 324.
+                byte[] lKam = File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "pp4-kam-419-8.bin"));
+                byte[] lLoaderKam = (byte[])lKam.Clone();
+                lLoaderKam[1] = 3;
+                Array.Copy(BitConverter.GetBytes(14.7f).Reverse().ToArray(), 0, lLoaderKam, 320, 4);
+                Array.Copy(BitConverter.GetBytes(12.5f).Reverse().ToArray(), 0, lLoaderKam, 324, 4);
+                File.WriteAllBytes(lTuner.PathOf("segments/7.bin"), lLoaderKam);
+
+                lStatus = RunMainForm("btnCheckForUpdates", "100005", lDialogs);
+
+                byte[] lWritten = lTuner.ReadFile("segments/7.bin");
+                Assert.Equal(14.7f, BitConverter.ToSingle(lWritten.Skip(320).Take(4).Reverse().ToArray(), 0));
+                Assert.Equal(12.5f, BitConverter.ToSingle(lWritten.Skip(324).Take(4).Reverse().ToArray(), 0));
+                Assert.Contains("PP4\t100005\tsuccess", lService.Record("update-results.txt"));
+            }
+            Assert.Contains("KAM Database Updated with Loader Values...", lStatus);
         }
     }
 }
