@@ -47,7 +47,6 @@ namespace IxnoRix
         private const byte FRAME_START_1 = 0xA0;
         private const byte FRAME_START_2 = 0xC9;
         private const byte PING_REPLY = 0xCA;
-        private const byte REFUSED_REPLY = 0xEE;
 
         // Bytes skipped while looking for the start of a reply.
         private const int FRAME_SYNC_BYTES = 10;
@@ -101,7 +100,7 @@ namespace IxnoRix
             return this.lReadReply(Command);
         }
 
-        protected bool lSendMessage(Cmd Command, byte[] Data)
+        private bool lSendMessage(Cmd Command, byte[] Data)
         {
             if (this.mCommPort == null || Data.Length > MAX_DATA_PAYLOAD)
                 return false;
@@ -121,16 +120,13 @@ namespace IxnoRix
         /// <summary>
         /// Reads one reply frame for Command and checks its start, command byte and checksum.
         /// </summary>
-        protected byte[] lReadReply(Cmd Command)
+        private byte[] lReadReply(Cmd Command)
         {
             byte[] lHeader = new byte[4];
             byte[] lByte = new byte[1];
             int lSkipped = 0;
 
             this.mLastError = PCCommNevReturnCodes.ErrorLinkRx;
-
-            if (this.mCommPort == null)
-                return null;
 
             // Find A0 C9 within the first bytes that come in.
             while (true)
@@ -184,7 +180,7 @@ namespace IxnoRix
             byte lExpected = (Command == Cmd.Ping) ? PING_REPLY : (byte)Command;
 
             // A refusal, or a reply to some other command.
-            if (lHeader[3] == REFUSED_REPLY || lHeader[3] != lExpected || (lSkip == 1 && lRest[0] != PING_REPLY))
+            if (lHeader[3] != lExpected || (lSkip == 1 && lRest[0] != PING_REPLY))
                 return null;
 
             byte[] lData = new byte[lHeader[2]];
@@ -198,7 +194,7 @@ namespace IxnoRix
         /// <summary>
         /// True when all Count bytes came in within the port's receive time-out.
         /// </summary>
-        private bool lRecv(ref byte[] Buffer, uint Count)
+        protected bool lRecv(ref byte[] Buffer, uint Count)
         {
             return this.mCommPort.RecvBuffer(ref Buffer, 0, Count) && this.mCommPort.LastError == HTError.HTERR_NONE;
         }

@@ -260,9 +260,7 @@ namespace IxnoRix
         /// </summary>
         public bool lReadDataDirect(ref byte[] Data)
         {
-            return this.mCommPort != null
-                && this.mCommPort.RecvBuffer(ref Data, 0, (uint)Data.Length)
-                && this.mCommPort.LastError == HTError.HTERR_NONE;
+            return this.mCommPort != null && this.lRecv(ref Data, (uint)Data.Length);
         }
 
         #endregion

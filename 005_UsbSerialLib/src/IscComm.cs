@@ -725,13 +725,9 @@ namespace UsbSerialLib
 
         internal static string NameFromBytes(byte[] Name)
         {
-            StringBuilder lText = new StringBuilder();
+            int lIndex = 0;
 
-            for (int i = 0; (i < Name.Length) && (Name[i] != 0); i++)
-            {
-                lText.Append((char)Name[i]);
-            }
-            return lText.ToString();
+            return PcLink_2_0.ReadZeroEndedString(Name, ref lIndex);
         }
 
         private void HandleDoApplicationEvents()

@@ -223,11 +223,7 @@ namespace UsbSerialLib
 
             if (mPort == null)
             {
-                if (!IsInComportList)
-                {
-                    mLastErrorCode = ErrorCodes.PortNameNotInList;
-                    return false;
-                }
+                // The port's constructor checks the port list and throws for a port not in it.
                 try
                 {
                     mPort = new UsbSerialPort(mComPortName, mProductType);
@@ -393,8 +389,6 @@ namespace UsbSerialLib
         {
             byte[] lData;
             byte[] lReply;
-            int lOffset = 0;
-            int lLength = 0;
             uint lSum = 0;
 
             lData = new byte[5];
@@ -405,19 +399,9 @@ namespace UsbSerialLib
                 return false;
             }
 
-            while (lOffset < FileIn.Length)
+            if (!WriteSegments(Cmd.WriteFileSegment, (byte)WriteType, FileIn, true))
             {
-                lLength = Math.Min(FILE_SEGMENT_SIZE, FileIn.Length - lOffset);
-                lData = new byte[5 + lLength];
-                lData[0] = (byte)WriteType;
-                PutUInt32(lData, 1, (uint)lOffset);
-                Array.Copy(FileIn, lOffset, lData, 5, lLength);
-                if (!Exchange(Cmd.WriteFileSegment, lData, out lReply))
-                {
-                    return false;
-                }
-                lOffset += lLength;
-                HandlePacketWritten(new PacketWrittenEventArgs(lOffset, FileIn.Length, lLength));
+                return false;
             }
 
             for (int i = 0; i < FileIn.Length; i++)
@@ -489,23 +473,36 @@ namespace UsbSerialLib
         /// </summary>
         internal bool WriteMemory(byte Region, byte[] DataIn)
         {
+            return WriteSegments(Cmd.WriteMemory, Region, DataIn, false);
+        }
+
+        /// <summary>
+        /// Sends Data from offset 0, FILE_SEGMENT_SIZE bytes a packet, each packet led by Lead and its
+        /// offset; stops at the first packet that fails.
+        /// </summary>
+        private bool WriteSegments(Cmd Command, byte Lead, byte[] Data, bool ReportPackets)
+        {
             byte[] lData;
             byte[] lReply;
             int lOffset = 0;
             int lLength = 0;
 
-            while (lOffset < DataIn.Length)
+            while (lOffset < Data.Length)
             {
-                lLength = Math.Min(FILE_SEGMENT_SIZE, DataIn.Length - lOffset);
+                lLength = Math.Min(FILE_SEGMENT_SIZE, Data.Length - lOffset);
                 lData = new byte[5 + lLength];
-                lData[0] = Region;
+                lData[0] = Lead;
                 PutUInt32(lData, 1, (uint)lOffset);
-                Array.Copy(DataIn, lOffset, lData, 5, lLength);
-                if (!Exchange(Cmd.WriteMemory, lData, out lReply))
+                Array.Copy(Data, lOffset, lData, 5, lLength);
+                if (!Exchange(Command, lData, out lReply))
                 {
                     return false;
                 }
                 lOffset += lLength;
+                if (ReportPackets)
+                {
+                    HandlePacketWritten(new PacketWrittenEventArgs(lOffset, Data.Length, lLength));
+                }
             }
             return true;
         }
@@ -684,7 +681,7 @@ namespace UsbSerialLib
                 return ErrorCodes.ChecksumError;
             }
 
-            if ((lHeader[3] == REFUSED_REPLY) && (lExpected != REFUSED_REPLY))
+            if (lHeader[3] == REFUSED_REPLY)
             {
                 return ErrorCodes.CommandRefused;
             }
@@ -725,7 +722,7 @@ namespace UsbSerialLib
             return BitConverter.ToUInt32(Data, Offset);
         }
 
-        private static string ReadZeroEndedString(byte[] Data, ref int Index)
+        internal static string ReadZeroEndedString(byte[] Data, ref int Index)
         {
             StringBuilder lText = new StringBuilder();
 
