@@ -673,7 +673,7 @@ namespace DeviceInternetUpdate_Net2
         public bool WriteFileToDevice(ref TunerUpdate1.FileDetail File, bool GetStatusCode, ref UInt32 StatusCode)
         {
             UInt32 status = 0;
-            bool result = WriteMemory((byte)File.SegmentNumber, (UInt32)File.FileType, (UInt32)File.StartAddress, File.File, (UInt32)File.FileSize, CalculateChecksum(File.File), "Writing File...", ref status);
+            bool result = WriteMemory((byte)File.SegmentNumber, (UInt32)File.FileType, (UInt32)File.StartAddress, File.File, (UInt32)File.FileSize, frmDeviceUpdateApplicationMain.CalculateFileChecksums(File.File), "Writing File...", ref status);
             if (GetStatusCode)
             {
                 StatusCode = status;
@@ -684,7 +684,7 @@ namespace DeviceInternetUpdate_Net2
         public bool WriteFileToDevice(ref TunerUpdate1.CcFileDetail File)
         {
             UInt32 status = 0;
-            return WriteMemory((byte)File.SegmentNumber, (UInt32)File.FileType, (UInt32)File.StartAddress, File.File, (UInt32)File.FileSize, CalculateChecksum(File.File), "Writing Core Update...", ref status);
+            return WriteMemory((byte)File.SegmentNumber, (UInt32)File.FileType, (UInt32)File.StartAddress, File.File, (UInt32)File.FileSize, frmDeviceUpdateApplicationMain.CalculateFileChecksums(File.File), "Writing Core Update...", ref status);
         }
 
         /// <summary>
@@ -1116,20 +1116,6 @@ namespace DeviceInternetUpdate_Net2
                 sum += Frame[i];
             }
             return (byte)(-sum & 0xFF);
-        }
-
-        /// <summary>
-        /// The sum of the data read as big-endian 32-bit words, as the server and the tuner count
-        /// a file's checksum.
-        /// </summary>
-        private UInt32 CalculateChecksum(byte[] Data)
-        {
-            UInt32 sum = 0;
-            for (int i = 0; i < Data.Length; i++)
-            {
-                sum += (UInt32)Data[i] << ((3 - (i % 4)) * 8);
-            }
-            return sum;
         }
 
         private static byte[] GetBytes(UInt32 Value)

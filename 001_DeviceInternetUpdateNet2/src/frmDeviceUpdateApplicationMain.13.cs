@@ -429,7 +429,7 @@ namespace DeviceInternetUpdate_Net2
         /// is a no-op on uint. A trailing partial word counts as if zero padded. Example: bytes 01
         /// 02 03 04 05 give 0x01020304 + 0x05000000 = 0x06020304. An empty array gives 0.
         /// </summary>
-        uint CalculateFileChecksums(byte[] File)
+        internal static uint CalculateFileChecksums(byte[] File)
         {
             uint rc = 0;
 

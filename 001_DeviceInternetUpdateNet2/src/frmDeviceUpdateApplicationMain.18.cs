@@ -747,9 +747,6 @@ namespace DeviceInternetUpdate_Net2
                                 lME20ProgarmmerInfo.LastConnectedVehicle.Calibrations = new Me20CalibrationInfo[0];
                                 lME20ProgarmmerInfo.DeviceErrors = new Me20Error[0];
                             }
-
-                            if (lME20ProgarmmerInfo.IsMultiLoadPart)
-                                ReadVinUsageManifestFromDevice();                            
                         }
                         else
                         {
@@ -758,10 +755,10 @@ namespace DeviceInternetUpdate_Net2
                             lME20ProgarmmerInfo.PreloadTypes = new uint[0];
                             lME20ProgarmmerInfo.DeviceErrors = new Me20Error[0];
                             lME20ProgarmmerInfo.Counter = "0";
-
-                            if (lME20ProgarmmerInfo.IsMultiLoadPart)
-                                ReadVinUsageManifestFromDevice();
                         }
+
+                        if (lME20ProgarmmerInfo.IsMultiLoadPart)
+                            ReadVinUsageManifestFromDevice();
                         
                        
                     }

@@ -55,11 +55,6 @@ namespace FtdiCommunitcationsLib
             get { return mPortIsOpen; }
         }
 
-        public SharpFTD2XX FtdiPort
-        {
-            get { return mFtdiPort; }
-        }
-
         #endregion
 
         #region Open and Close
@@ -332,10 +327,7 @@ namespace FtdiCommunitcationsLib
 
             if (lSeed != null && lSeed.Length == 3)
             {
-                byte[] lKey = new byte[3];
-                lKey[0] = (byte)(lSeed[0] * lSeed[2] + lSeed[1]);
-                lKey[1] = (byte)(lSeed[0] >> 2 | lSeed[1] << 6);
-                lKey[2] = (byte)(0xA5 ^ lSeed[2]);
+                byte[] lKey = NxcadFtdiComm.GenerateKeyFromSeed(ref lSeed);
 
                 return Transact(CMD_KEY_REQUEST, lKey) != null;
             }
@@ -392,7 +384,7 @@ namespace FtdiCommunitcationsLib
             lPacket[2] = (byte)DataIn.Length;
             lPacket[3] = Cmd;
             DataIn.CopyTo(lPacket, 4);
-            lPacket[lPacket.Length - 1] = CalculateChecksum(lPacket, lPacket.Length - 1);
+            lPacket[lPacket.Length - 1] = NxcadFtdiComm.CalculateRxChecksum(ref lPacket);
 
             // A write of zero bytes gets one purge, a 25 ms pause and a second attempt.
             int lWritten = (int)mFtdiPort.Write(ref lPacket);
@@ -451,7 +443,7 @@ namespace FtdiCommunitcationsLib
             byte[] lFrame = new byte[lHeader.Length + lBody.Length];
             lHeader.CopyTo(lFrame, 0);
             lBody.CopyTo(lFrame, lHeader.Length);
-            if (lFrame[lFrame.Length - 1] != CalculateChecksum(lFrame, lFrame.Length - 1))
+            if (lFrame[lFrame.Length - 1] != NxcadFtdiComm.CalculateRxChecksum(ref lFrame))
             {
                 mFtdiPort.PurgeBuffers(SharpFTD2XX.FtPurge.PURGE_RX);
                 return null;
@@ -467,16 +459,6 @@ namespace FtdiCommunitcationsLib
             byte[] lData = new byte[lHeader[2]];
             Array.Copy(lBody, lMarker, lData, 0, lData.Length);
             return lData;
-        }
-
-        private static byte CalculateChecksum(byte[] Data, int Count)
-        {
-            int lSum = 0;
-            for (int i = 0; i < Count; i++)
-            {
-                lSum += Data[i];
-            }
-            return (byte)(-lSum & 0xFF);
         }
 
         private void HandleDoApplicationEvents()

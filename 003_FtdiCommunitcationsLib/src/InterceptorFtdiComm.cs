@@ -57,6 +57,8 @@ namespace FtdiCommunitcationsLib
         private bool mConnectedToDevice = false;
         private string mFtdiSerialNumber = "";
         private ConnectedDeviceTypes mConnectedDeviceType = ConnectedDeviceTypes.NotSet;
+        // The record read at the last connect, which sets mConnectedDeviceType.
+        private ProductionData mConnectProductionData = new ProductionData();
 
         #endregion
 
@@ -115,7 +117,6 @@ namespace FtdiCommunitcationsLib
                     lReturnCode = ConnectToDevice(lFtdi.FtdiDevices[i].SerialNumber);
                     if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
                     {
-                        mFtdiSerialNumber = lFtdi.FtdiDevices[i].SerialNumber;
                         break;
                     }
                 }
@@ -215,7 +216,7 @@ namespace FtdiCommunitcationsLib
 
             if (ConnectToDevice(FtdiSerialNumber) == ConnectToDeviceReturnCodes.Connected)
             {
-                ProductionDataOut = ReadProductionDataFromDevice();
+                ProductionDataOut = mConnectProductionData;
                 if (ProductionDataOut.ReturnCode == ReadProductionDataReturnCodes.Success)
                 {
                     lType = ProductionDataOut.ConnectedDeviceType;
@@ -243,7 +244,8 @@ namespace FtdiCommunitcationsLib
                 HandleDeviceConnectionStatus("Connected to device");
                 mConnectedToDevice = true;
                 mFtdiSerialNumber = FtdiSerialNumber;
-                mConnectedDeviceType = ReadProductionDataFromDevice().ConnectedDeviceType;
+                mConnectProductionData = ReadProductionDataFromDevice();
+                mConnectedDeviceType = mConnectProductionData.ConnectedDeviceType;
             }
             else
             {

@@ -3118,7 +3118,7 @@ namespace FtdiCommunitcationsLib
     /// (3&lt;&lt;6), cut to a byte) and 0xA1 (0xA5 XOR 0x04). Each byte is truncated to 8 bits, so
     /// overflow simply wraps.
     /// </summary>
-    private byte[] GenerateKeyFromSeed(ref byte[] Seed)
+    internal static byte[] GenerateKeyFromSeed(ref byte[] Seed)
     {
       byte[] Key = new byte[3];
 
@@ -3156,7 +3156,7 @@ namespace FtdiCommunitcationsLib
     /// Same sum as CalculateChecksum, but it skips the last byte, because in a received packet that
     /// byte already holds the checksum being verified.
     /// </summary>
-    private byte CalculateRxChecksum(ref byte[] byteData)
+    internal static byte CalculateRxChecksum(ref byte[] byteData)
     {
       int sum = 0;
 
