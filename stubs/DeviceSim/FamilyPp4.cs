@@ -116,7 +116,7 @@ namespace DeviceSim
                     reply = WriteStart(Image, Data);
                     break;
                 case 0x3C: // MemoryWrite [segment, address(4), data]
-                    reply = WritePacket(settings, Image, Data);
+                    reply = WritePacket(Image, Data);
                     break;
                 case 0x3D: // MemoryWriteEnd [segment, checksum(4)] -> status(2)
                     reply = WriteEnd(settings, Image, Data);
@@ -344,7 +344,7 @@ namespace DeviceSim
             return new byte[0];
         }
 
-        private static byte[] WritePacket(Dictionary<string, string> Settings, DeviceImage Image, byte[] Data)
+        private static byte[] WritePacket(DeviceImage Image, byte[] Data)
         {
             if (!mWriting || Data.Length < 6 || Data[0] != mWriteSegment)
             {

@@ -241,8 +241,9 @@ namespace DeviceSim
         private static bool InBootloaderMode(DeviceImage Image)
         {
             // Mode byte: after the serial number's zero byte, the three version bytes.
-            int end = Array.IndexOf(Image.Info, (byte)0, 6);
-            return end >= 0 && end + 4 < Image.Info.Length && Image.Info[end + 4] == 1;
+            byte[] info = Image.Info;
+            int end = Array.IndexOf(info, (byte)0, 6);
+            return end >= 0 && end + 4 < info.Length && info[end + 4] == 1;
         }
 
         private static string Text(byte[] Data, int Offset)

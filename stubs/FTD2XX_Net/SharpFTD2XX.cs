@@ -168,8 +168,6 @@ namespace FTD2XX_Net
         private UInt32 mDeviceCount = 0;
         private UInt32 mRxTimeOut = 500;
         private UInt32 mTxTimeOut = 500;
-        private int mBaudRate = 9600;
-        private bool mRts = false;
         private bool mDebugMode = false;
         private string mDebugMsg = "";
         private ReturnCodes mLastReturnCode = ReturnCodes.FT_OK;
@@ -500,7 +498,6 @@ namespace FTD2XX_Net
             }
             close(mFd);
             mFd = -1;
-            mRts = false;
             mLastReturnCode = ReturnCodes.FT_OK;
             return true;
         }
@@ -536,35 +533,24 @@ namespace FTD2XX_Net
         }
 
         /// <summary>
-        /// A pseudo-terminal has no line speed; the rate is kept.
+        /// A pseudo-terminal has no line speed: only the open device is checked.
         /// </summary>
         public bool SetBaudRate(int BaudRate)
         {
-            mBaudRate = BaudRate;
             return CheckOpen();
         }
 
         /// <summary>
-        /// A pseudo-terminal has no modem lines; the RTS state is kept.
+        /// A pseudo-terminal has no modem lines: only the open device is checked.
         /// </summary>
         public bool SetRts()
         {
-            if (!CheckOpen())
-            {
-                return false;
-            }
-            mRts = true;
-            return true;
+            return CheckOpen();
         }
 
         public bool ClearRts()
         {
-            if (!CheckOpen())
-            {
-                return false;
-            }
-            mRts = false;
-            return true;
+            return CheckOpen();
         }
 
         public bool PurgeBuffers(FtPurge Mask)

@@ -23,11 +23,6 @@ namespace DeviceInternetUpdate.Tests
             mService = Service;
         }
 
-        private static T Field<T>(Form MainForm, string Name)
-        {
-            return (T)typeof(frmDeviceUpdateApplicationMain).GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(MainForm);
-        }
-
         // Start-up (Load, then Shown): the application-update check asks the service, which has a
         // newer version than this build, so the status tells of it and the update menu item
         // appears; the device controls stay enabled, and the driver check follows.
@@ -43,9 +38,9 @@ namespace DeviceInternetUpdate.Tests
                 // Runs after the form's own Shown handler, which does the start-up work.
                 lForm.Shown += (s, e) =>
                 {
-                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
-                    lUpdateItemShown = Field<ToolStripMenuItem>(lForm, "mnuTuaUpdate").Available;
-                    lControlsEnabled = Field<Button>(lForm, "btnCheckForUpdates").Enabled;
+                    lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
+                    lUpdateItemShown = MainFormMenuTests.Field<ToolStripMenuItem>(lForm, "mnuTuaUpdate").Available;
+                    lControlsEnabled = MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").Enabled;
                     lForm.Close();
                 };
                 lForm.ShowDialog();
@@ -77,19 +72,19 @@ namespace DeviceInternetUpdate.Tests
 
                 lCancelWhenNoneFound.Tick += (s, e) =>
                 {
-                    if (Field<TextBox>(lForm, "txtMainStatus").Text.Contains("No Tuner devices found..."))
+                    if (MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text.Contains("No Tuner devices found..."))
                     {
                         lCancelWhenNoneFound.Stop();
-                        Field<Button>(lForm, "btnCancel").PerformClick();
+                        MainFormMenuTests.Field<Button>(lForm, "btnCancel").PerformClick();
                     }
                 };
                 lForm.Shown += (s, e) =>
                 {
                     lCancelWhenNoneFound.Start();
                     // Returns once the search has ended.
-                    Field<Button>(lForm, StartButton).PerformClick();
-                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
-                    lControlsEnabled = Field<Button>(lForm, "btnReadDeviceInfo").Enabled && Field<Button>(lForm, "btnCheckForUpdates").Enabled;
+                    MainFormMenuTests.Field<Button>(lForm, StartButton).PerformClick();
+                    lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
+                    lControlsEnabled = MainFormMenuTests.Field<Button>(lForm, "btnReadDeviceInfo").Enabled && MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").Enabled;
                     lForm.Close();
                 };
                 lForm.ShowDialog();
@@ -111,11 +106,6 @@ namespace DeviceInternetUpdate.Tests
     [Collection(SimulatedDevice.Collection)]
     public class MainFormDeviceTests
     {
-        private static T Field<T>(object Owner, string Name)
-        {
-            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
-        }
-
         /// <summary>
         /// Runs Job once the main form is on screen, closing the dialogs that open meanwhile; what
         /// a frmDeviceInfo showed goes to DeviceInfo, the captions of the other dialogs to Dialogs.
@@ -139,7 +129,7 @@ namespace DeviceInternetUpdate.Tests
                         }
                         if (lOpen is frmDeviceInfo)
                         {
-                            DeviceInfo.Add(Field<TextBox>(lOpen, "txtStatus").Text);
+                            DeviceInfo.Add(MainFormMenuTests.Field<TextBox>(lOpen, "txtStatus").Text);
                         }
                         else
                         {
@@ -199,9 +189,9 @@ namespace DeviceInternetUpdate.Tests
 
                 RunMainForm(lForm =>
                 {
-                    Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
-                    lSerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
-                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
+                    MainFormMenuTests.Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
+                    lSerialText = MainFormMenuTests.Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                    lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
                 }, lDeviceInfo, lDialogs);
             }
 
@@ -245,8 +235,8 @@ namespace DeviceInternetUpdate.Tests
 
                 RunMainForm(lForm =>
                 {
-                    Field<Button>(lForm, "btnCheckForUpdates").PerformClick();
-                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
+                    MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").PerformClick();
+                    lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
                 }, lDeviceInfo, lDialogs);
 
                 Assert.Contains("Tuner Update Success", lDialogs);
@@ -269,8 +259,8 @@ namespace DeviceInternetUpdate.Tests
             {
                 RunMainForm(lForm =>
                 {
-                    Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
-                    lSerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                    MainFormMenuTests.Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
+                    lSerialText = MainFormMenuTests.Field<TextBox>(lForm, "txtConnectedSerial").Text;
                 }, lDeviceInfo, lDialogs);
             }
 
@@ -292,7 +282,7 @@ namespace DeviceInternetUpdate.Tests
             using (UpdateServiceFixture lService = new UpdateServiceFixture())
             using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0100, "200001", CoreVersion: 0x0065, AppVersion: 0x0100, ChipType: "FT_DEVICE_X_SERIES"))
             {
-                RunMainForm(lForm => Field<Button>(lForm, "btnCheckForUpdates").PerformClick(), lDeviceInfo, lDialogs);
+                RunMainForm(lForm => MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").PerformClick(), lDeviceInfo, lDialogs);
 
                 Assert.Contains("NXCAD Update Success", lDialogs);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "nxcad-app-260.bin")),
@@ -317,8 +307,8 @@ namespace DeviceInternetUpdate.Tests
             {
                 RunMainForm(lForm =>
                 {
-                    Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
-                    lSerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                    MainFormMenuTests.Field<Button>(lForm, "btnReadDeviceInfo").PerformClick();
+                    lSerialText = MainFormMenuTests.Field<TextBox>(lForm, "txtConnectedSerial").Text;
                 }, lDeviceInfo, lDialogs);
             }
 

@@ -18,11 +18,6 @@ namespace DeviceInternetUpdate.Tests
     [Collection(SimulatedDevice.Collection)]
     public class Pp4MainFormTests
     {
-        private static T Field<T>(object Owner, string Name)
-        {
-            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
-        }
-
         /// <summary>
         /// A tuner with the serial number and core version: flash in segment 2 (tune slots at
         /// 0x100000, 0x101000, 0x102000), the loader configuration in segment 5 (part number at
@@ -79,12 +74,12 @@ namespace DeviceInternetUpdate.Tests
                         if (lOpen is frmProductSlection)
                         {
                             // Devices of tests running beside these are listed too: take the tuner.
-                            ListViewItem lTuner = Field<ListView>(lOpen, "lvDevices").Items.Cast<ListViewItem>()
+                            ListViewItem lTuner = MainFormMenuTests.Field<ListView>(lOpen, "lvDevices").Items.Cast<ListViewItem>()
                                 .FirstOrDefault(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(t => t.Text == Serial));
                             if (lTuner != null)
                             {
                                 lTuner.Selected = true;
-                                lOpen.BeginInvoke((Action)(() => Field<Button>(lOpen, "btnOk").PerformClick()));
+                                lOpen.BeginInvoke((Action)(() => MainFormMenuTests.Field<Button>(lOpen, "btnOk").PerformClick()));
                                 continue;
                             }
                         }
@@ -93,8 +88,8 @@ namespace DeviceInternetUpdate.Tests
                 };
                 lForm.Shown += (s, e) =>
                 {
-                    Field<Button>(lForm, Button).PerformClick();
-                    lStatus = Field<TextBox>(lForm, "txtMainStatus").Text;
+                    MainFormMenuTests.Field<Button>(lForm, Button).PerformClick();
+                    lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
                     lForm.Close();
                 };
                 lCloser.Start();
@@ -114,8 +109,8 @@ namespace DeviceInternetUpdate.Tests
                 {
                     return false;
                 }
-                Field<ListBox>(f, "lbPlatforms").SelectedValue = Platform;
-                f.BeginInvoke((Action)(() => Field<Button>(f, "btnOk").PerformClick()));
+                MainFormMenuTests.Field<ListBox>(f, "lbPlatforms").SelectedValue = Platform;
+                f.BeginInvoke((Action)(() => MainFormMenuTests.Field<Button>(f, "btnOk").PerformClick()));
                 return true;
             };
         }
@@ -137,8 +132,8 @@ namespace DeviceInternetUpdate.Tests
                 {
                     if (f is frmDeviceInfo)
                     {
-                        lInfo = Field<TextBox>(f, "txtStatus").Text;
-                        LinkLabel lLink = Field<LinkLabel>(f, "lnkViewTuneFileInfo");
+                        lInfo = MainFormMenuTests.Field<TextBox>(f, "txtStatus").Text;
+                        LinkLabel lLink = MainFormMenuTests.Field<LinkLabel>(f, "lnkViewTuneFileInfo");
                         if (lLink.Visible)
                         {
                             MethodInfo lClick = typeof(frmDeviceInfo).GetMethod("lnkViewTuneFileInfo_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -148,7 +143,7 @@ namespace DeviceInternetUpdate.Tests
                     }
                     else if (f is frmTuneFIleInfo)
                     {
-                        foreach (ListViewItem lItem in Field<ListView>(f, "lvTuneFiles").Items)
+                        foreach (ListViewItem lItem in MainFormMenuTests.Field<ListView>(f, "lvTuneFiles").Items)
                         {
                             lTunes.Add(string.Join("|", lItem.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text)));
                         }

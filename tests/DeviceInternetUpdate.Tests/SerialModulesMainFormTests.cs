@@ -21,11 +21,6 @@ namespace DeviceInternetUpdate.Tests
     {
         private const string Link = "/dev/ttyUSB69";
 
-        private static T Field<T>(object Owner, string Name)
-        {
-            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Owner);
-        }
-
         /// <summary>
         /// The dialogs the main form opened while a job ran: their captions, the text of each
         /// frmDeviceInfo and the main form's status text at the end.
@@ -73,7 +68,7 @@ namespace DeviceInternetUpdate.Tests
                         lRun.Dialogs.Add(lTop.Text);
                         if (lTop is frmDeviceInfo)
                         {
-                            lRun.DeviceInfo.Add(Field<TextBox>(lTop, "txtStatus").Text);
+                            lRun.DeviceInfo.Add(MainFormMenuTests.Field<TextBox>(lTop, "txtStatus").Text);
                         }
                     }
                     if (Answer == null || !Answer(lTop))
@@ -83,9 +78,9 @@ namespace DeviceInternetUpdate.Tests
                 };
                 lForm.Shown += (s, e) =>
                 {
-                    Field<Button>(lForm, StartButton).PerformClick();
-                    lRun.Status = Field<TextBox>(lForm, "txtMainStatus").Text;
-                    lRun.SerialText = Field<TextBox>(lForm, "txtConnectedSerial").Text;
+                    MainFormMenuTests.Field<Button>(lForm, StartButton).PerformClick();
+                    lRun.Status = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
+                    lRun.SerialText = MainFormMenuTests.Field<TextBox>(lForm, "txtConnectedSerial").Text;
                     lForm.Close();
                 };
                 lCloser.Start();
@@ -289,7 +284,7 @@ namespace DeviceInternetUpdate.Tests
                     if (f.GetType() == Screen)
                     {
                         // Left open until it has read the module (or 20 s have passed).
-                        lShownSerial = Field<Label>(f, "lblSerialNumberFromDevice").Text;
+                        lShownSerial = MainFormMenuTests.Field<Label>(f, "lblSerialNumberFromDevice").Text;
                         return lShownSerial != "500001" && ++lTicks < 100;
                     }
                     return f.Text == "Configure Module" && Press(f, "Yes");
@@ -312,18 +307,18 @@ namespace DeviceInternetUpdate.Tests
             {
                 return false;
             }
-            if (Screen.Tag == null && Field<Label>(Screen, "lblSerialNumberFromDevice").Text == SerialNumber)
+            if (Screen.Tag == null && MainFormMenuTests.Field<Label>(Screen, "lblSerialNumberFromDevice").Text == SerialNumber)
             {
                 Screen.Tag = "programming";
                 Screen.BeginInvoke((Action)(() =>
                 {
-                    Field<ComboBox>(Screen, "cmbYears").SelectedIndex = 1;
-                    Field<ComboBox>(Screen, "cmbMakes").SelectedIndex = 1;
-                    Field<ComboBox>(Screen, "cmbModels").SelectedIndex = 1;
-                    Field<CheckBox>(Screen, "chkGearsNonStock").Checked = true;
-                    Field<TextBox>(Screen, "txtOldGearRatio").Text = "3.73";
-                    Field<TextBox>(Screen, "txtNewGearRatio").Text = NewGearRatio;
-                    Field<Button>(Screen, "btnProgramModule").PerformClick();
+                    MainFormMenuTests.Field<ComboBox>(Screen, "cmbYears").SelectedIndex = 1;
+                    MainFormMenuTests.Field<ComboBox>(Screen, "cmbMakes").SelectedIndex = 1;
+                    MainFormMenuTests.Field<ComboBox>(Screen, "cmbModels").SelectedIndex = 1;
+                    MainFormMenuTests.Field<CheckBox>(Screen, "chkGearsNonStock").Checked = true;
+                    MainFormMenuTests.Field<TextBox>(Screen, "txtOldGearRatio").Text = "3.73";
+                    MainFormMenuTests.Field<TextBox>(Screen, "txtNewGearRatio").Text = NewGearRatio;
+                    MainFormMenuTests.Field<Button>(Screen, "btnProgramModule").PerformClick();
                     Screen.Tag = "programmed";
                 }));
             }

@@ -23,7 +23,7 @@ namespace DeviceInternetUpdate.Tests
         public UpdateServiceFixture()
         {
             Uri url = new Uri(new TunerUpdate1Service().Url);
-            string project = Path.Combine(RepositoryRoot(), "stubs", "UpdateService");
+            string project = Path.Combine(SimulatedDevice.RepoRoot, "stubs", "UpdateService");
             string dll = ServiceDll(project);
             if (dll == null)
             {
@@ -95,14 +95,6 @@ namespace DeviceInternetUpdate.Tests
             {
                 return false;
             }
-        }
-
-        private static string RepositoryRoot()
-        {
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "DeviceInternetUpdate.sln")))
-                folder = Path.GetDirectoryName(folder);
-            return folder;
         }
 
         private static string ServiceDll(string Project)
