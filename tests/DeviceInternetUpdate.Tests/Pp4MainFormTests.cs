@@ -26,21 +26,11 @@ namespace DeviceInternetUpdate.Tests
         private static SimulatedDevice StartTuner(string SerialNumber, uint CoreVersion, string Extra = "", int Platform = 12, string PartNumber = "38500")
         {
             SimulatedDevice tuner = SimulatedDevice.Start(0x0410, SerialNumber, 0x022A, 0x0155);
-            Directory.CreateDirectory(tuner.PathOf("segments"));
-            File.WriteAllText(tuner.PathOf("pp4.txt"),
+            Pp4TunerLinkTests.WriteImage(tuner,
                 "InfoVersion=1\nInitializationFlag=1\nHardwareVersion=P52\nSoftwareVersion=2.42.1\nCommSpeedMask=0x18\n" +
                 "MaxPacketSize=128\nFirmwareVersion=341\nProductType=3\nPlatform=" + Platform + "\nCoreVersion=0x" + CoreVersion.ToString("X8") + "\n" +
                 "DataFileVersion=7\nDeviceType=1\nUseCount=5\nStatusVersion=1\nStatusMask=0x0004\nVin=1GCHK23U12F123456\n" +
-                "PcmFlags=0\nTcmFlags=0\n" + Extra);
-            File.WriteAllText(tuner.PathOf("memmap.txt"),
-                "0 8 0x0 0x4000\n1 9 0x4000 0x1000\n2 2 0x100000 0x8000\n3 10 0x200000 0x2000\n4 14 0x300000 0x1400\n" +
-                "5 12 0x400000 0x2000\n6 0 0x500000 0x100\n7 13 0x600000 0x1000\n");
-            File.WriteAllText(tuner.PathOf("segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
-            File.WriteAllText(tuner.PathOf("cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
-            byte[] config = Enumerable.Repeat((byte)0xFF, 0x2000).ToArray();
-            Array.Copy(Encoding.ASCII.GetBytes(PartNumber + "\0"), 0, config, 0x480, PartNumber.Length + 1);
-            File.WriteAllBytes(tuner.PathOf("segments/5.bin"), config);
-            File.WriteAllBytes(tuner.PathOf("segments/2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
+                "PcmFlags=0\nTcmFlags=0\n" + Extra, PartNumber);
             return tuner;
         }
 

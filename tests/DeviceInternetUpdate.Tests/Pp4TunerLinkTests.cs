@@ -24,22 +24,30 @@ namespace DeviceInternetUpdate.Tests
         private static SimulatedDevice StartTuner(ushort HardwareId = 0x0410, string Extra = "")
         {
             SimulatedDevice tuner = SimulatedDevice.Start(HardwareId, "123456789", 0x022A, 0x0155, FtdiSerialNumber: FtdiSerial);
-            Directory.CreateDirectory(tuner.PathOf("segments"));
-            File.WriteAllText(tuner.PathOf("pp4.txt"),
-                "InfoVersion=1\nInitializationFlag=1\nHardwareVersion=P52\nSoftwareVersion=2.42.1\nCommSpeedMask=0x18\n" +
+            WriteImage(tuner, "InfoVersion=1\nInitializationFlag=1\nHardwareVersion=P52\nSoftwareVersion=2.42.1\nCommSpeedMask=0x18\n" +
                 "MaxPacketSize=128\nFirmwareVersion=0x155\nProductType=3\nPlatform=491\nCoreVersion=0x022A0000\n" +
                 "DataFileVersion=7\nDeviceType=1\nUseCount=5\nStatusVersion=1\nStatusMask=0x0004\nVin=1GCHK23U12F123456\n" +
-                "PcmFlags=1\nTcmFlags=0\nGmSeed.0=0x1122334455667788\n" + Extra);
-            File.WriteAllText(tuner.PathOf("memmap.txt"),
+                "PcmFlags=1\nTcmFlags=0\nGmSeed.0=0x1122334455667788\n" + Extra, "PP4-1234");
+            return tuner;
+        }
+
+        /// <summary>
+        /// Writes a PP4 image into the tuner's folder: Info as pp4.txt, the memory map, the tune
+        /// slots and calibrations, the loader configuration with PartNumber at 0x480, and flash.
+        /// </summary>
+        internal static void WriteImage(SimulatedDevice Tuner, string Info, string PartNumber)
+        {
+            Directory.CreateDirectory(Tuner.PathOf("segments"));
+            File.WriteAllText(Tuner.PathOf("pp4.txt"), Info);
+            File.WriteAllText(Tuner.PathOf("memmap.txt"),
                 "0 8 0x0 0x4000\n1 9 0x4000 0x1000\n2 2 0x100000 0x8000\n3 10 0x200000 0x2000\n4 14 0x300000 0x1400\n" +
                 "5 12 0x400000 0x2000\n6 0 0x500000 0x100\n7 13 0x600000 0x1000\n");
-            File.WriteAllText(tuner.PathOf("segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
-            File.WriteAllText(tuner.PathOf("cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
+            File.WriteAllText(Tuner.PathOf("segmap.txt"), "256 2 0x100000 0x800\n512 2 0x101000 0x800\n514 2 0x102000 0x800\n");
+            File.WriteAllText(Tuner.PathOf("cals.txt"), "1 1 2 0x104000 0x200 12345678\n0 1 2 0x104200 0x100 87654321\n");
             byte[] config = Enumerable.Repeat((byte)0xFF, 0x2000).ToArray();
-            Array.Copy(Encoding.ASCII.GetBytes("PP4-1234\0"), 0, config, 0x480, 9);
-            File.WriteAllBytes(tuner.PathOf("segments/5.bin"), config);
-            File.WriteAllBytes(tuner.PathOf("segments/2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
-            return tuner;
+            Array.Copy(Encoding.ASCII.GetBytes(PartNumber + "\0"), 0, config, 0x480, PartNumber.Length + 1);
+            File.WriteAllBytes(Tuner.PathOf("segments/5.bin"), config);
+            File.WriteAllBytes(Tuner.PathOf("segments/2.bin"), Enumerable.Range(0, 0x8000).Select(i => (byte)(i * 7)).ToArray());
         }
 
         private static FTD2DeviceComm Connect()
