@@ -965,7 +965,7 @@ namespace DeviceInternetUpdate_Net2
         }
 
         /// <summary>
-        /// Opens only the first FTDI device in the list. On failure the link is closed quietly and
+        /// Opens the FTDI device that was picked (mSelectedDeviceInfo). On failure the link is closed quietly and
         /// the port released, so a later scan can reopen it.
         /// </summary>
         bool lME20TestForConnectedDevice()
@@ -979,7 +979,7 @@ namespace DeviceInternetUpdate_Net2
             {
                 ftdilink = new FTDISerial();
 
-                if (ftdilink.OpenPort(asz[0]))
+                if (ftdilink.OpenPort(mSelectedDeviceInfo.FtdiSerialNumber))
                 {
                     PCCommLink link = new PCCommLink(ftdilink, false);
 

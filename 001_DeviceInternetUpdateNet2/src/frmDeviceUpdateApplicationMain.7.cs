@@ -77,11 +77,8 @@ namespace DeviceInternetUpdate_Net2
 				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tSerial #: " + mReactUpdateDetails.Device.SerialNumber.ToString() + "\r\n";
 				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tPart # (db): " + mReactUpdateDetails.UpdateService.PartNumber.ToString() + "\r\n";
 				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tPart # (module): " + mReactFtdiComm.ConnectedDeviceinfo.PartNumber.ToString() + "\r\n";
-				// The labels on this line and the next do not match the values they print. This
-				// one writes DataLogging under the LED label, and the next writes LedSetting under
-				// the data logging label, so read old logs with that in mind.
-				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tLED Mode Status: " + mReactFtdiComm.ConnectedDeviceinfo.DataLogging.ToString() + "\r\n";
-				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tData Logging Status: " + mReactUpdateDetails.Device.LedSetting.ToString() + "\r\n";
+				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tLED Mode Status: " + mReactUpdateDetails.Device.LedSetting.ToString() + "\r\n";
+				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tData Logging Status: " + mReactFtdiComm.ConnectedDeviceinfo.DataLogging.ToString() + "\r\n";
 				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tPersonality Raw Value: " + mReactFtdiComm.ConnectedDeviceinfo.RawPersonalityTypeValue.ToString() + "\r\n";
 				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tPersonality: " + mReactFtdiComm.ConnectedDeviceinfo.Personality.ToString() + "\r\n";
 				strContentsOfStatusLog = strContentsOfStatusLog + "\t\tPersonality Desc.: " + mReactFtdiComm.ConnectedDeviceinfo.PersonalityDescription.ToString() + "\r\n";

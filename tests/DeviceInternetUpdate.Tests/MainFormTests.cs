@@ -215,6 +215,42 @@ namespace DeviceInternetUpdate.Tests
         }
     
 
+        // Two programmers plugged in, an NXCAD first in the FTDI list: the Spectrum picked from the
+        // list (the second) is the one the ME20/Spectrum loop opens and reads.
+        [Fact]
+        public void ReadDeviceInfo_OfThePickedSpectrumListedSecond_ReadsIt()
+        {
+            List<byte> lExtra = new List<byte> { 2, 5, 3, 0 };
+            lExtra.AddRange(Encoding.ASCII.GetBytes("54608\0" + "5.1.7\0"));
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+
+            using (SimulatedDevice lNxcad = SimulatedDevice.Start(0x0100, "200001", CoreVersion: 0x0065, AppVersion: 0x0100, ChipType: "FT_DEVICE_X_SERIES"))
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0520, "1234567", CoreVersion: 0x0102, AppVersion: 0x0017, InfoExtra: lExtra.ToArray(), ChipType: "FT_DEVICE_X_SERIES"))
+            using (Timer lPicker = new Timer { Interval = 50 })
+            {
+                Directory.CreateDirectory(lDevice.PathOf("files/01/op"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/vins.bin"), new byte[] { 0 });
+                // Picks the second device before RunMainForm would close the list.
+                lPicker.Tick += (s, e) =>
+                {
+                    frmProductSlection lPick = Application.OpenForms.OfType<frmProductSlection>().FirstOrDefault();
+                    if (lPick != null && lPick.Visible)
+                    {
+                        MainFormMenuTests.Field<ListView>(lPick, "lvDevices").Items[1].Selected = true;
+                        MainFormMenuTests.Field<Button>(lPick, "btnOk").PerformClick();
+                    }
+                };
+                lPicker.Start();
+                RunMainForm(lForm => MainFormMenuTests.Field<Button>(lForm, "btnReadDeviceInfo").PerformClick(), lDeviceInfo, lDialogs);
+            }
+
+            Assert.Single(lDeviceInfo);
+            Assert.Contains("1234567", lDeviceInfo[0]);
+            Assert.DoesNotContain("Tuner Not Found", lDialogs);
+        }
+    
+
         // "Update or Configure Device" with a Spectrum programmer whose image is older than the
         // service's: the ME20/Spectrum loop sends the programmer's information, downloads the
         // image package, writes its files to the programmer and reports the update to the service.
