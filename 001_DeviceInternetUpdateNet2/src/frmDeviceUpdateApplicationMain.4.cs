@@ -17,7 +17,7 @@ namespace DeviceInternetUpdate_Net2
 	{
 		#region "Nxcad Update Related Code"
 
-		private void WriteNxcadStatusLog()
+		private void WriteNxcadStatusLog(bool CoreWritten, bool AppWritten)
 		{
 			string strWorkingLogFile = System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\Logs\\status_log.txt";
 			string strLogEntry = "";
@@ -81,13 +81,13 @@ namespace DeviceInternetUpdate_Net2
 
 				strLogEntry += "\t\tUpdates Applied:\r\n ";
 
-				if (mNxcadUpdateDetails.UpdateService.HasApplicationUpdate)
+				if (AppWritten)
 				{
 					strLogEntry += "\t\tApplication File Updated - ";
 					strLogEntry += "From Version " + mNxcadFtdiComm.NxCadDevice.AppVersionString + " to version " + mNxcadUpdateDetails.UpdateService.CurrentApplicationVersion + "\r\n";
 				}
 
-				if (mNxcadUpdateDetails.UpdateService.HasCoreFileUpdate)
+				if (CoreWritten)
 				{
 					strLogEntry += "\t\tCore File Updated - ";
 					strLogEntry += "From Version " + mNxcadFtdiComm.NxCadDevice.CoreVersionString + " to version " + mNxcadUpdateDetails.UpdateService.CurrentCoreVersion + "\r\n";
@@ -467,6 +467,7 @@ namespace DeviceInternetUpdate_Net2
 			int intFileToLoadIndex = 0;
 			bool boolCoreWritten = false;
 			bool boolAppWritten = false;
+			bool boolSucceeded = false;
 			string strSerialNumber = "";
 			txtMainStatus.Text = "Getting NXCAD Information..." + Environment.NewLine;
 			Application.DoEvents();
@@ -717,6 +718,7 @@ namespace DeviceInternetUpdate_Net2
 							strTemp += "\r\n\r\nIt is now safe to disconnect the NXCAD module from the computer.";
 
 							SendNxcadUpdateResult(true, mErrorCode);
+							boolSucceeded = true;
 
 							MessageBox.Show(this, strTemp, "NXCAD module is Up To Date", MessageBoxButtons.OK, MessageBoxIcon.Information);
 							AddStatusMsg("No updates available, NXCAD is up to date" + Environment.NewLine);
@@ -737,6 +739,7 @@ namespace DeviceInternetUpdate_Net2
 							strTemp += "\r\nIt is now safe to disconnect the NXCAD module from the computer.";
 
 							SendNxcadUpdateResult(true, mErrorCode);
+							boolSucceeded = true;
 
 							AddStatusMsg("Successfully updated NXCAD!" + Environment.NewLine + strTemp);
 							MessageBox.Show(this, strTemp, "NXCAD Update Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -777,7 +780,8 @@ namespace DeviceInternetUpdate_Net2
 
 							if (mNxcadUpdateDetails != null && mNxcadUpdateDetails.Device != null && mNxcadUpdateDetails.UpdateService != null)
 							{
-								WriteNxcadStatusLog();
+								mNxcadUpdateDetails.Device.SuccessFlag = boolSucceeded;
+								WriteNxcadStatusLog(boolCoreWritten, boolAppWritten);
 							}
 
 							AddStatusMsg("Finished" + Environment.NewLine + "It is safe to disconnect the NXCAD module from the PC" + Environment.NewLine);

@@ -2,9 +2,11 @@
 // and reads them. Hardware id 0x0100. Parameter memory is 720 bytes (params.bin), program memory
 // 0x74000 bytes of flash (program.bin; erased = FF, a write only clears bits). Everything but
 // Seed/Key/Reset needs the module unlocked by the seed/key exchange; Reset locks it again.
+// A core updater written whole into program memory is run as the module runs it (RunCoreUpdater).
 using System;
 using System.IO;
 using System.Text;
+using System.Threading;
 
 namespace DeviceSim
 {
@@ -13,6 +15,10 @@ namespace DeviceSim
         public const ushort NxcadHardwareId = 0x0100;
         public const int ParameterSize = 720;
         public const int ProgramSize = 0x74000;
+        public const int CoreUpdaterRunMs = 1000;
+
+        // While a core updater that ran reports its end (RunCoreUpdater); the next command ends it.
+        public static volatile bool CoreUpdaterReporting = false;
 
         private const byte SeedRequest = 0x02;
         private const byte KeyRequest = 0x03;
@@ -36,6 +42,7 @@ namespace DeviceSim
 
         public byte[] Handle(byte Command, byte[] Data, DeviceImage Image)
         {
+            CoreUpdaterReporting = false;
             switch (Command)
             {
                 case SeedRequest:
@@ -135,6 +142,12 @@ namespace DeviceSim
                             Memory[Address + i - 4] &= Data[i];
                         }
                         File.WriteAllBytes(Image.PathOf("program.bin"), Memory);
+                        int CoreVersion = CoreUpdaterVersion(Memory, Address + Data.Length - 4);
+                        if (CoreVersion >= 0)
+                        {
+                            mUnlocked = false;
+                            RunCoreUpdater(Image, CoreVersion);
+                        }
                         return new byte[0];
                     }
 
@@ -150,6 +163,49 @@ namespace DeviceSim
                     return DeviceImage.NoReply;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The core version that a core updater of Length bytes installs, or -1 when Bytes do not
+        /// start with one: ASCII "CORE", the core version (2, big-endian, as info.bin holds it),
+        /// then the updater's length (4, big-endian).
+        /// </summary>
+        public static int CoreUpdaterVersion(byte[] Bytes, long Length)
+        {
+            if (Bytes.Length < 10 || Encoding.ASCII.GetString(Bytes, 0, 4) != "CORE"
+                || ((long)Bytes[6] << 24 | (long)Bytes[7] << 16 | (long)Bytes[8] << 8 | Bytes[9]) != Length)
+            {
+                return -1;
+            }
+            return Bytes[4] << 8 | Bytes[5];
+        }
+
+        /// <summary>
+        /// Runs a core updater: the core version in info.bin becomes CoreVersion, and from
+        /// CoreUpdaterRunMs on the updater reports its end unframed with D2 B4, every
+        /// CoreUpdaterRunMs until the next command comes (the PC's reset line, which starts the
+        /// updater on the device, does not reach a simulated one).
+        /// </summary>
+        public static void RunCoreUpdater(DeviceImage Image, int CoreVersion)
+        {
+            byte[] Info = Image.Info;
+            Info[0] = (byte)(CoreVersion >> 8);
+            Info[1] = (byte)CoreVersion;
+            Image.Info = Info;
+            Image.Log("core updater run, core " + CoreVersion);
+            CoreUpdaterReporting = true;
+            new Thread(() =>
+            {
+                Thread.Sleep(CoreUpdaterRunMs);
+                while (CoreUpdaterReporting)
+                {
+                    Stream Output = Console.OpenStandardOutput();
+                    Output.Write(new byte[] { 0xD2, 0xB4 }, 0, 2);
+                    Output.Flush();
+                    Image.Log("core updater done | TX D2 B4");
+                    Thread.Sleep(CoreUpdaterRunMs);
+                }
+            }) { IsBackground = true }.Start();
         }
 
         /// <summary>

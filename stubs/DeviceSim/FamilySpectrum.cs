@@ -6,7 +6,8 @@
 // version, mode (0 = application, 1 = bootloader), each one byte, then the part id and the SD
 // image version, each ASCII and zero-terminated.
 // Files on the device ("0:\dir\name", names matched without regard to case as on the card) are
-// the image's files/ folder. In bootloader mode the files are not served; the LPC commands are,
+// the image's files/ folder; an OS updater written as 01\updates\m2capp.bin runs when it is
+// closed. In bootloader mode the files are not served; the LPC commands are,
 // over program.bin as the flash (512 KB, 0xFF = erased).
 using System;
 using System.Collections.Generic;
@@ -36,6 +37,7 @@ namespace DeviceSim
         public byte[] Handle(byte Command, byte[] Data, DeviceImage Image)
         {
             bool bootloader = InBootloaderMode(Image);
+            FamilyNxcad.CoreUpdaterReporting = false;
 
             switch (Command)
             {
@@ -98,6 +100,12 @@ namespace DeviceSim
                     if (mOpenFile != null && mOpenForWrite)
                     {
                         Image.Log("file written: " + mOpenFile + " (" + new FileInfo(mOpenFile).Length + " bytes)");
+                        // The OS updater, written as the application, runs (FamilyNxcad.RunCoreUpdater).
+                        int coreVersion = FamilyNxcad.CoreUpdaterVersion(File.ReadAllBytes(mOpenFile), new FileInfo(mOpenFile).Length);
+                        if (coreVersion >= 0 && string.Equals(Path.GetFileName(mOpenFile), "m2capp.bin", StringComparison.OrdinalIgnoreCase))
+                        {
+                            FamilyNxcad.RunCoreUpdater(Image, coreVersion);
+                        }
                     }
                     mOpenFile = null;
                     return new byte[0];

@@ -245,6 +245,33 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions")), f => Path.GetFileName(f).StartsWith("610001-"));
             }
         }
+
+        // A Spectrum programmer whose core is older than the service's: the core package's OS
+        // updater is written as the application and run, and once it reports back the package's
+        // application is written.
+        [Fact]
+        public void Update_OfASpectrumProgrammerWithAnOlderCore_RunsTheOsUpdater()
+        {
+            List<byte> lExtra = new List<byte> { 2, 5, 3, 0 };
+            lExtra.AddRange(Encoding.ASCII.GetBytes("52101\0" + "2.0.0\0"));
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0520, "610001", CoreVersion: 0x0101, AppVersion: 0x0017, InfoExtra: lExtra.ToArray(), ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                Directory.CreateDirectory(lDevice.PathOf("files/01/op"));
+                Directory.CreateDirectory(lDevice.PathOf("files/01/updates"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/vins.bin"), new byte[] { 0 });
+
+                RunMainForm(lForm => MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").PerformClick(), lDeviceInfo, lDialogs);
+
+                Assert.Contains("Important Information - Please Read", lDialogs);
+                Assert.Contains("Tuner Update Success", lDialogs);
+                Assert.Equal(new byte[] { 0x01, 0x02 }, lDevice.ReadFile("info.bin").Take(2).ToArray());
+                Assert.Equal("stand-in file m2capp.bin\n", File.ReadAllText(lDevice.PathOf("files/01/updates/m2capp.bin")));
+            }
+        }
     
 
         // "Read Device Info" with an NXCAD module: GetNxcadDeviceInfo connects and shows it.
@@ -287,6 +314,33 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("NXCAD Update Success", lDialogs);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "nxcad-app-260.bin")),
                     lDevice.ReadFile("program.bin").Take(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "nxcad-app-260.bin")).Length).ToArray());
+                Assert.Contains("NXCAD\t200001\tsuccess", lService.Record("update-results.txt"));
+            }
+        }
+
+        // The same with the module's core one release behind: the module runs the core updater
+        // written first (it then reports the new core), and the application follows.
+        [Fact]
+        public void Update_OfAnNxcadModuleWithAnOlderCore_WritesCoreAndApplication()
+        {
+            List<string> lDeviceInfo = new List<string>();
+            List<string> lDialogs = new List<string>();
+            string lStatus = null;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0100, "200001", CoreVersion: 0x0064, AppVersion: 0x0103, ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                RunMainForm(lForm =>
+                {
+                    MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").PerformClick();
+                    lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
+                }, lDeviceInfo, lDialogs);
+
+                Assert.Contains("NXCAD Update Success", lDialogs);
+                Assert.Contains("\tCore File", lStatus);
+                Assert.Contains("\tApplication File", lStatus);
+                Assert.Equal(new byte[] { 0x00, 0x65 }, lDevice.ReadFile("info.bin").Take(2).ToArray());
+                Assert.StartsWith("stand-in file nxcad-app-260.bin", Encoding.ASCII.GetString(lDevice.ReadFile("program.bin")));
                 Assert.Contains("NXCAD\t200001\tsuccess", lService.Record("update-results.txt"));
             }
         }
