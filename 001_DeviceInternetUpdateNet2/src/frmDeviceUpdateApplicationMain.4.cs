@@ -90,7 +90,7 @@ namespace DeviceInternetUpdate_Net2
 				if (CoreWritten)
 				{
 					strLogEntry += "\t\tCore File Updated - ";
-					strLogEntry += "From Version " + mNxcadFtdiComm.NxCadDevice.CoreVersionString + " to version " + mNxcadUpdateDetails.UpdateService.CurrentCoreVersion + "\r\n";
+					strLogEntry += "From Version " + mNxcadUpdateDetails.Device.CoreVersion.ToString() + " to version " + mNxcadUpdateDetails.UpdateService.CurrentCoreVersion + "\r\n";
 				}
 
 				strLogEntry += "\r\n";
