@@ -52,6 +52,7 @@ namespace UpdateService
             if (Device == null || Device.Family != Family)
             {
                 Device = null;
+                Session.Serial = null;
                 return UpdateStatusMsgs.CantUpdateInvalidSerialNumber;
             }
             Session.Family = Family;
@@ -424,10 +425,14 @@ namespace UpdateService
             Release image = Store.Latest(releases, "image");
             reply.ImageVersion = (image == null) ? null : image.Version;
             reply.SessionId = (string)mContext.Items[SessionCookie];
+            // The program writes a file that is not a zip to ImagePath + FileName on the card: the
+            // application goes to 01\updates\ under the programmer's application name.
+            string application = (family == "SPECTRUM") ? "m2capp.bin" : "me2app.bin";
             reply.UpdateActions = updates.Select(r => new Me20UpdateAction
             {
-                FileAction = FileActions.Write, FileName = r.FileName, HttpUrl = FileUrl(r.FileName), FileType = r.FileType,
+                FileAction = FileActions.Write, FileName = (r.Kind == "application") ? application : r.FileName, HttpUrl = FileUrl(r.FileName), FileType = r.FileType,
                 IsZipped = r.FileName.EndsWith(".zip", StringComparison.OrdinalIgnoreCase), DbId = r.Id.ToString(),
+                ImagePath = (r.Kind == "application") ? "01/updates/" : null,
             }).ToArray();
             reply.HasUpdates = updates.Count > 0;
             reply.HasCoreUpdate = updates.Any(r => r.Kind == "core");

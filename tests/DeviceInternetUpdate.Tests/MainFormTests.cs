@@ -247,6 +247,48 @@ namespace DeviceInternetUpdate.Tests
         }
     
 
+        // "Update or Configure Device" with an ME20 programmer whose main program is older than the
+        // service's: the application, a file that is not a zip, is written to the programmer as
+        // 01\updates\me2app.bin, and the programmer is restarted and found again.
+        [Fact]
+        public void Update_OfAnMe20Programmer_WritesTheServicesApplication()
+        {
+            List<byte> lExtra = new List<byte> { 8, 1, 3, 0 };
+            lExtra.AddRange(Encoding.ASCII.GetBytes("52001\0" + "8.1.0\0"));
+            List<string> lDialogs = new List<string>();
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0521, "600001", CoreVersion: 0x0102, AppVersion: 0x0001, InfoExtra: lExtra.ToArray(), ChipType: "FT_DEVICE_X_SERIES"))
+            {
+                Directory.CreateDirectory(lDevice.PathOf("files/01/op"));
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/vins.bin"), new byte[] { 0 });
+                File.WriteAllBytes(lDevice.PathOf("files/01/op/cursess.bin"), Encoding.ASCII.GetBytes("0:\\01\\sessions\\0001.ses\0"));
+
+                RunMainForm(lForm =>
+                {
+                    // The simulated programmer is back at once: the 30 s the program gives it
+                    // after the restart are cut short.
+                    Timer lReconnect = MainFormMenuTests.Field<Timer>(lForm, "tmrMe20ReconnectTimeOut");
+                    using (Timer lHurry = new Timer { Interval = 200 })
+                    {
+                        lHurry.Tick += (s, e) =>
+                        {
+                            if (lReconnect.Interval > 10000)
+                            {
+                                lReconnect.Interval = 100;
+                            }
+                        };
+                        lHurry.Start();
+                        MainFormMenuTests.Field<Button>(lForm, "btnCheckForUpdates").PerformClick();
+                    }
+                }, new List<string>(), lDialogs);
+
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "me20-main-8.1.2.bin")), lDevice.ReadFile("files/01/updates/me2app.bin"));
+                Assert.Contains("Tuner Update Success", lDialogs);
+            }
+        }
+    
+
         // "Read Device Info" with an NXCAD module: GetNxcadDeviceInfo connects and shows it.
         [Fact]
         public void ReadDeviceInfo_OfAnNxcadModule_ShowsIt()

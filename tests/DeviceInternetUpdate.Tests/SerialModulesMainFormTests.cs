@@ -119,9 +119,9 @@ namespace DeviceInternetUpdate.Tests
         /// A PcLink 2.0, ISC or HASC module: info.bin goes on with the part number and the board
         /// id; not in the FTDI list, so detection finds it on the serial ports.
         /// </summary>
-        private static SimulatedDevice StartModule(ushort HardwareId, string SerialNumber, string PartNumber, string BoardId, ushort AppVersion)
+        private static SimulatedDevice StartModule(ushort HardwareId, string SerialNumber, string PartNumber, string BoardId, ushort AppVersion, ushort CoreVersion = 0x0102)
         {
-            return SimulatedDevice.Start(HardwareId, SerialNumber, 0x0102, AppVersion,
+            return SimulatedDevice.Start(HardwareId, SerialNumber, CoreVersion, AppVersion,
                 Encoding.ASCII.GetBytes(PartNumber + "\0" + BoardId + "\0"), Link: Link, Ftdi: false);
         }
 
@@ -245,6 +245,22 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Single(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "programmed"), "500001-*.xml"));
                 Assert.Contains("ISC\t500001\tsuccess", lService.Record("update-results.txt"));
                 Assert.Equal("Last Connected to Serial Number 500001", lRun.SerialText);
+            }
+        }
+
+        // An ISC whose core is older than the service's too: the service's core, whose version word
+        // at 0x10400 matches the application's at 16, is written, then the application.
+        [Fact]
+        public void Update_OfAnIscWithAnOlderCore_WritesTheCoreAndTheApplication()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = StartModule(0x0740, "500001", "84001", "02.01", 100, 14))
+            {
+                Run lRun = PressOnMainForm("btnCheckForUpdates", f => f is frmSpeedometerCalibratorCfg ? Configure(f, "500001") : Press(f, "Yes"));
+
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "isc-core-15.bin")), lDevice.ReadFile("files/core.bin"));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "isc-app-120.bin")), lDevice.ReadFile("program.bin"));
+                Assert.Contains("Inline Update Process Completed", lRun.Dialogs);
             }
         }
 

@@ -151,7 +151,7 @@ namespace DeviceInternetUpdate.Tests
             DataSet tables = mService.Proxy().GetIscTables(true);
             DataRow link = tables.Tables["YearsToModelsToEparamFiles"].Select("Isc_YearsToModelsToEparamFileId = '3'")[0];
             DataRow image = tables.Tables["EparamFiles"].Select("Isc_EparamFileId = '" + link["Isc_EparamFileId"] + "'")[0];
-            Assert.Equal(File.ReadAllBytes(Path.Combine(mService.DataFolder, "files", "eparam-2.bin")), (byte[])image["EpramFileImage"]);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(mService.DataFolder, "files", "eparam-3.bin")), (byte[])image["EpramFileImage"]);
             Assert.Empty(tables.Tables["MODELS"].Select("Model = 'Colorado'"));
             Assert.Single(mService.Proxy().GetHascTables(false).Tables["MODELS"].Select("Model = 'Colorado'"));
         }
