@@ -198,8 +198,9 @@ namespace UpdateService
 
         /// <summary>
         /// Compares the tuner's versions with the releases of its platform (or the platform it
-        /// switches to) and lists what it lacks: application, flash and KAM files in Updates, tunes
-        /// of a new platform, and the core as the separate CC update.
+        /// switches to) and lists what it lacks: application, flash, preload and KAM files in
+        /// Updates, tunes of a new platform, and the core as the separate CC update; a calibration
+        /// the service does not support stops the update instead.
         /// </summary>
         public DeviceDetails GetDeviceUpdateDetails(DeviceDetails Device)
         {
@@ -210,6 +211,7 @@ namespace UpdateService
             reply.Updates = new UpdateDetailStruct[0];
             reply.NumberOfUpdates = 0;
             reply.HasCCUpdate = false;
+            reply.DeviceLoadsUpdate = reply.DeviceLoadsUpdate ?? new DeviceLoadInfo[0];
             DeviceRecord device;
             reply.UpdateStatus = Check(reply.DeviceSerialNumber.ToString(), "PP4", out device);
             if (reply.UpdateStatus != UpdateStatusMsgs.NotSet)
@@ -224,9 +226,23 @@ namespace UpdateService
             Release application = Store.Latest(releases, "application");
             reply.CurrentReleasedVersion = (application == null) ? null : application.Version;
 
+            // A calibration the vehicle needs and the tuner lacks stops the update (calibrations.txt).
+            DeviceCalibrationInfo[] calibrations = reply.DeviceCalibrationDetails ?? new DeviceCalibrationInfo[0];
+            foreach (DeviceCalibrationInfo calibration in calibrations)
+                calibration.StatusEnumValue = CalibrationStatus(calibration, platform);
+            foreach (var stop in CalibrationReplies)
+            {
+                if (calibrations.Any(c => c.StatusEnumValue == stop.Status))
+                {
+                    reply.UpdateStatus = stop.Reply;
+                    return reply;
+                }
+            }
+
             List<Release> updates = new List<Release>();
             updates.Add(Pending(releases, "application", reply.DeviceApplicationVersion));
             updates.Add(Pending(releases, "flash", reply.DeviceBootLoaderVersion));
+            updates.Add(Pending(releases, "preload", reply.DataFileVersionUint.ToString()));
             updates.Add(Pending(releases, "kam", reply.KamDataFileVersion));
             updates.RemoveAll(r => r == null);
             // A new platform's tunes go to the loader (GetPreloadFileDownLoadDetailsForLoader).
@@ -244,6 +260,34 @@ namespace UpdateService
             }
             reply.UpdateStatus = (updates.Count > 0 || core != null || reply.NumberOfLoaderTunedFileUpdates > 0) ? UpdateStatusMsgs.UpdateIsAvailable : UpdateStatusMsgs.CantUpdateDeviceIsCurrent;
             return reply;
+        }
+
+        /// <summary>
+        /// The program's calibration statuses that stop a PP4 update, the first found deciding the
+        /// reply: not read (3, the tuner reads and uploads it), read on another platform (10), read
+        /// (2), will not be supported (5).
+        /// </summary>
+        private static readonly (int Status, UpdateStatusMsgs Reply)[] CalibrationReplies =
+        {
+            (3, UpdateStatusMsgs.CantUpdateCalNotFoundNotRead), (10, UpdateStatusMsgs.CantUpdateCalNotFoundAlreadyOnAnotherPlatform),
+            (2, UpdateStatusMsgs.CantUpdateCalNotFoundRead), (5, UpdateStatusMsgs.CantUpdateCalIsNotSupported),
+        };
+
+        /// <summary>
+        /// A calibration's status (the program's CalibrationStatus): 1 when the vehicle does not
+        /// require it or the tuner supports it; else the calibrations.txt row of the platform
+        /// (supported 1, read 2, unsupported 5), 10 when only another platform's row names it, 3
+        /// when none does.
+        /// </summary>
+        private int CalibrationStatus(DeviceCalibrationInfo Calibration, int Platform)
+        {
+            if (!Calibration.Required || Calibration.Supported)
+                return 1;
+            List<string[]> rows = mStore.Rows("calibrations.txt").Where(r => r[1] == Calibration.CalibrationName).ToList();
+            string[] row = rows.FirstOrDefault(r => r[0] == Platform.ToString());
+            if (row == null)
+                return (rows.Count > 0) ? 10 : 3;
+            return (row[2] == "supported") ? 1 : (row[2] == "read" ? 2 : 5);
         }
 
         /// <summary>The files of the Updates that GetDeviceUpdateDetails listed, in that order.</summary>
@@ -306,6 +350,9 @@ namespace UpdateService
                 PartNumber = device.PartNumber, PartDescription = device.Description, CurrentPlatformValue = device.Platform,
                 PlatformInformation = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber)
                     .Select(r => new PlatformInformation { PlatformValue = int.Parse(r[1]), PlatformDescrption = r[2] }).ToArray(),
+                // The part type of the device's platform row (0x1c: the vehicle is chosen by YMME).
+                PartTypeId = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber && r[1] == device.Platform.ToString() && r.Length > 3)
+                    .Select(r => Convert.ToInt32(r[3], 16)).FirstOrDefault(),
             };
         }
 

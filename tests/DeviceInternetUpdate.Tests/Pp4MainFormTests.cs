@@ -175,10 +175,78 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("PP4 wrote segment 7 type 13", lTuner.Log);
                 Assert.Contains("CoreVersion=0x021C0000", File.ReadAllText(lTuner.PathOf("pp4.txt")));
                 Assert.Contains("PP4\t100001\tsuccess", lService.Record("update-results.txt"));
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions"), "100001-*.txt"));
             }
             Assert.Contains("Tuner Update Success", lDialogs);
             Assert.Contains("Core successfully updated...", lStatus);
             Assert.Contains("new version is 12.540.342.7", lStatus);
+        }
+
+        // A tuner with the service's core, application and KAM database (KAM 7, sent as 0.0.0.7)
+        // is told it is up to date, and nothing is written.
+        [Fact]
+        public void Update_OfACurrentPp4Tuner_TellsItIsUpToDate()
+        {
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lTuner = StartTuner("100001", 0x021C0000, "FirmwareVersion=342\nKamDataFileVersion=7\n"))
+            {
+                lStatus = RunMainForm("btnCheckForUpdates", "100001", new List<string>());
+                Assert.DoesNotContain("PP4 wrote", lTuner.Log);
+            }
+            Assert.Contains("The Tuner's firmware is up to date.", lStatus);
+        }
+
+        // A part of part type 0x1c chooses the vehicle by year, make, model and engine: the 2016
+        // Chevrolet Camaro takes the tuner to platform 14, whose loader tune is written.
+        [Fact]
+        public void Update_OfAYmmePart_GoesOnWithTheChosenVehicle()
+        {
+            List<string> lDialogs = new List<string>();
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lTuner = StartTuner("100006", 0x021C0000, PartNumber: "38800"))
+            {
+                RunMainForm("btnCheckForUpdates", "100006", lDialogs, f =>
+                {
+                    if (f is frmYMMESelection)
+                    {
+                        MainFormMenuTests.Field<ComboBox>(f, "cmbYears").SelectedIndex = 1;
+                        MainFormMenuTests.Field<ComboBox>(f, "cmbModels").SelectedIndex = 2;
+                        f.BeginInvoke((Action)(() => MainFormMenuTests.Field<Button>(f, "btnSelect").PerformClick()));
+                        return true;
+                    }
+                    return f.Text == "Confirm Selection" && SerialModulesMainFormTests.Press(f, "Yes");
+                });
+                Assert.Contains("FileName.512=pp4-tune-14-pcm1.bin", File.ReadAllText(lTuner.PathOf("pp4.txt")));
+                Assert.Contains("PP4\t100006\tsuccess", lService.Record("update-results.txt"));
+            }
+            Assert.Contains("Select Vehcile Application", lDialogs);
+        }
+
+        // A calibration the vehicle requires that neither the tuner nor the service knows: the
+        // tuner reads it for the service, and the e-mail address entered reaches its records.
+        [Fact]
+        public void Update_WithACalibrationNotFound_SendsItAndTheEmailAddress()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lTuner = StartTuner("100001", 0x021C0000))
+            {
+                File.WriteAllText(lTuner.PathOf("cals.txt"), "1 0 2 0x104000 0x200 12659999\n");
+                RunMainForm("btnCheckForUpdates", "100001", new List<string>(), f =>
+                {
+                    if (f is frmEmailEntry)
+                    {
+                        MainFormMenuTests.Field<TextBox>(f, "txtEmailAddress").Text = "owner@example.org";
+                        f.BeginInvoke((Action)(() => MainFormMenuTests.Field<Button>(f, "btnOk").PerformClick()));
+                        return true;
+                    }
+                    return f.Text == "Email Notification When Calibration Is Supported" && SerialModulesMainFormTests.Press(f, "Yes");
+                });
+                Assert.Contains("cal-100001-12659999-segment1", lService.Record("uploads.txt"));
+                Assert.Contains("cal-not-found\t100001\towner@example.org\t100001\t", lService.Record("customer-info.txt"));
+            }
         }
 
         // Switching the tuner to another platform brings that platform's loader tune: the loader

@@ -92,7 +92,7 @@ namespace DeviceInternetUpdate.Tests
         /// <summary>
         /// Presses the button of a message box (or any form) whose text is Text ("Yes", "No").
         /// </summary>
-        private static bool Press(Form Dialog, string Text)
+        internal static bool Press(Form Dialog, string Text)
         {
             Button lButton = AllControls(Dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == Text);
             if (lButton == null)

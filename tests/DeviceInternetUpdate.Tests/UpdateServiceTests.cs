@@ -63,7 +63,7 @@ namespace DeviceInternetUpdate.Tests
             TunerUpdate1Service us = mService.Proxy();
             DeviceDetails device = new DeviceDetails
             {
-                DeviceSerialNumber = 100001, DeviceApplicationVersion = "12.530.341.7", KamDataFileVersion = "7",
+                DeviceSerialNumber = 100001, DeviceApplicationVersion = "12.530.341.7", KamDataFileVersion = "0.0.0.7", DataFileVersionUint = 7,
                 DeviceBootLoaderVersion = "1.0", CoreVersionUint = 0x02120000, CoreVersionUintShort = 530,
             };
             DeviceDetails reply = us.GetDeviceUpdateDetails(device);
@@ -88,7 +88,7 @@ namespace DeviceInternetUpdate.Tests
         {
             DeviceDetails device = new DeviceDetails
             {
-                DeviceSerialNumber = Serial, DeviceApplicationVersion = Version, KamDataFileVersion = "7", DeviceBootLoaderVersion = "1.0", CoreVersionUint = 0x021C0000, CoreVersionUintShort = 540,
+                DeviceSerialNumber = Serial, DeviceApplicationVersion = Version, KamDataFileVersion = "0.0.0.7", DataFileVersionUint = 7, DeviceBootLoaderVersion = "1.0", CoreVersionUint = 0x021C0000, CoreVersionUintShort = 540,
             };
             DeviceDetails reply = mService.Proxy().GetDeviceUpdateDetails(device);
             Assert.True(reply.SuccessFlag);
