@@ -238,6 +238,13 @@ namespace UpdateService
                     return reply;
                 }
             }
+            // Nor is there an update when no stock preload can be built for a calibration the vehicle requires.
+            if (calibrations.Any(c => c.Required && mStore.Rows("calibrations.txt").Any(r => r[0] == platform.ToString() && r[1] == c.CalibrationName && r[2] == "nopreload")))
+            {
+                reply.StockFilePreloadInfo = new StockFilePreloadInfo { VIN = reply.VIN, CalibrationListFromVehicle = string.Join(",", calibrations.Select(c => c.CalibrationName)) };
+                reply.UpdateStatus = UpdateStatusMsgs.CantUpdatePreloadCantBeBuilt;
+                return reply;
+            }
 
             List<Release> updates = new List<Release>();
             updates.Add(Pending(releases, "application", reply.DeviceApplicationVersion));
@@ -276,8 +283,8 @@ namespace UpdateService
         /// <summary>
         /// A calibration's status (the program's CalibrationStatus): 1 when the vehicle does not
         /// require it or the tuner supports it; else the calibrations.txt row of the platform
-        /// (supported 1, read 2, unsupported 5), 10 when only another platform's row names it, 3
-        /// when none does.
+        /// (read 2, unsupported 5, else 1), 10 when only another platform's row names it, 3 when
+        /// none does.
         /// </summary>
         private int CalibrationStatus(DeviceCalibrationInfo Calibration, int Platform)
         {
@@ -287,7 +294,7 @@ namespace UpdateService
             string[] row = rows.FirstOrDefault(r => r[0] == Platform.ToString());
             if (row == null)
                 return (rows.Count > 0) ? 10 : 3;
-            return (row[2] == "supported") ? 1 : (row[2] == "read" ? 2 : 5);
+            return (row[2] == "read") ? 2 : (row[2] == "unsupported" ? 5 : 1);
         }
 
         /// <summary>The files of the Updates that GetDeviceUpdateDetails listed, in that order.</summary>
