@@ -261,6 +261,7 @@ namespace DeviceInternetUpdate_Net2
             } // - End Check for Updates
 
             SetStatusControlsForUpdate(true);
+            ValidateForProgrammingModule();
         }
 
         /// <summary>

@@ -232,7 +232,7 @@ namespace UsbSerialLib
             ConnectToModuleReturnCodes lReturnCode = ConnectToModuleReturnCodes.NotSet;
 
             DeviceDetails = new IscComm.ModuleDetails<MasterParm>();
-            lReturnCode = (ConnectToModuleReturnCodes)DeviceDetails.Connect(mPcl2, PcLink_2_0.UsbDeviceTypes.AnalogSpeedometerDevice1, FullConnect);
+            lReturnCode = (ConnectToModuleReturnCodes)DeviceDetails.Connect(mPcl2, ProductTypes.AnalogSpeedometerDevice1, FullConnect);
             mConnectedToInLine = lReturnCode == ConnectToModuleReturnCodes.Success;
             return lReturnCode;
         }

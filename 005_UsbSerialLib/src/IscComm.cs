@@ -4,8 +4,9 @@ using System.Text;
 namespace UsbSerialLib
 {
     /// <summary>
-    /// Inline speedometer calibrator (ISC) over its serial port. The module speaks PcLink 2.0; its
-    /// master parameter file (448 bytes) is memory region 0, read and written in packets.
+    /// Inline speedometer calibrator (ISC V4, or the ISC1 and ISC2 on their FTDI COM port) over its
+    /// serial port. The module speaks PcLink 2.0; its master parameter file (448 bytes) is memory
+    /// region 0, read and written in packets.
     /// </summary>
     public class IscComm
     {
@@ -145,13 +146,14 @@ namespace UsbSerialLib
             /// Connects the link, checks the module type, fills the details and, if asked, reads the
             /// master parameter file.
             /// </summary>
-            internal ConnectToModuleReturnCodes Connect(PcLink_2_0 Link, PcLink_2_0.UsbDeviceTypes ModuleType, bool ReadMasterParmFile)
+            internal ConnectToModuleReturnCodes Connect(PcLink_2_0 Link, ProductTypes ModuleTypes, bool ReadMasterParmFile)
             {
                 if (Link.ConnectToDevice() != PcLink_2_0.ConnectToDeviceReturnCodes.Connected)
                 {
                     return ConnectToModuleReturnCodes.CouldNotConnect;
                 }
-                if (Link.UsbDeviceTypeInfo.UsbDeviceType != ModuleType)
+                // Unknown has every bit set, so it is no member of ModuleTypes.
+                if ((Link.ConnectedProductType == ProductTypes.Unknown) || ((Link.ConnectedProductType & ModuleTypes) == 0))
                 {
                     Link.DisconnectFromDevice();
                     return ConnectToModuleReturnCodes.WrongModule;
@@ -631,7 +633,7 @@ namespace UsbSerialLib
             ConnectToModuleReturnCodes lReturnCode = ConnectToModuleReturnCodes.NotSet;
 
             InlineDeviceDetails = new ModuleDetails<MasterParm>();
-            lReturnCode = InlineDeviceDetails.Connect(mPcl2, PcLink_2_0.UsbDeviceTypes.InlineSpeedometerCalibratorV4, true);
+            lReturnCode = InlineDeviceDetails.Connect(mPcl2, ProductTypes.InlineSpeedometerCalibratorAll, true);
             mConnectedToInLine = lReturnCode == ConnectToModuleReturnCodes.Success;
             return lReturnCode;
         }

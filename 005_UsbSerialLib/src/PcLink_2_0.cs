@@ -82,6 +82,9 @@ namespace UsbSerialLib
             TpmsRepeater = TPMSRptr,
             PowerStayV1 = 0x0631,
             InlineSpeedometerCalibratorV4 = 0x0740,
+            // The ISC1 (V1 or V3 hardware) and ISC2 on their FTDI COM port.
+            InlineSpeedometerCalibratorV1 = 0x0741,
+            InlineSpeedometerCalibratorV2 = 0x0742,
             AnalogSpeedometerDevice1 = 0x0750,
         }
 
@@ -321,7 +324,6 @@ namespace UsbSerialLib
         public bool DisconnectFromDevice()
         {
             mConnectedToDevice = false;
-            HandleDeviceConnectionStatus("Disconnected from device");
             return true;
         }
 
@@ -572,6 +574,10 @@ namespace UsbSerialLib
                     return ProductTypes.PowerStay;
                 case UsbDeviceTypes.InlineSpeedometerCalibratorV4:
                     return ProductTypes.InlineSpeedometerCalibratorV4;
+                case UsbDeviceTypes.InlineSpeedometerCalibratorV1:
+                    return ProductTypes.InlineSpeedometerCalibratorV1;
+                case UsbDeviceTypes.InlineSpeedometerCalibratorV2:
+                    return ProductTypes.InlineSpeedometerCalibratorV2;
                 case UsbDeviceTypes.AnalogSpeedometerDevice1:
                     return ProductTypes.AnalogSpeedometerDevice1;
                 default:

@@ -28,7 +28,7 @@ namespace UsbSerialLib
         InlineSpeedometerCalibratorV5 = 8192,
         AnalogSpeedometerDevice1 = 16384,
         // Other names of the same products: the generic probe of a port, and the two inline
-        // speedometer calibrator generations that IscComm connects to.
+        // speedometer calibrator generations whose firmware the configuration screen updates.
         Generic = Unknown,
         ScalerV1 = InlineSpeedometerCalibratorV4,
         Isc2Sd = InlineSpeedometerCalibratorV4,

@@ -3,7 +3,10 @@
 // byte after the serial number: 1 when the module holds a valid application. isc.txt holds
 // Key=Value lines PartNumber, ApplicationVersion, CoreVersion (0x00MMmmbb, 0 = no core) and
 // HardwareVersion (text); params.bin the master parameter file (120 bytes, checksum included);
-// program.bin the application.
+// program.bin the application. On the same link it also answers 005 IscComm (PcLink 2.0) as the
+// ISC does (FamilyIsc), its device type (60) giving isc.txt's HardwareVersion as the board id; the
+// master parameter memory of those commands (region 0) is params.bin as well, 448 bytes once
+// IscComm has written it (then 92 refuses it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +27,7 @@ namespace DeviceSim
         private const byte WriteStart = 0x93;
         private const byte WriteData = 0x94;
         private const byte WriteEnd = 0x95;
+        private const byte GetUsbDeviceType = 0x60;
 
         // Write types (003 Enums.InlineSpeedoDataWriteTypes)
         private const byte WriteApplication = 1;
@@ -32,6 +36,7 @@ namespace DeviceSim
         private byte mWriteType = 0;
         private uint mWriteLength = 0;
         private MemoryStream mWrite = null;
+        private readonly FamilyIsc mIsc = new FamilyIsc();
 
         public bool Owns(ushort HardwareId)
         {
@@ -127,8 +132,13 @@ namespace DeviceSim
                         }
                         return new byte[0];
                     }
+
+                case GetUsbDeviceType:
+                    Reply.AddRange(BitConverter.GetBytes(Image.HardwareId));
+                    Reply.AddRange(Encoding.ASCII.GetBytes(Setting(Settings, "HardwareVersion")));
+                    return Reply.ToArray();
             }
-            return null;
+            return mIsc.Handle(Command, Data, Image);
         }
 
         /// <summary>

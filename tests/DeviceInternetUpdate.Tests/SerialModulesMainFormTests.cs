@@ -295,10 +295,50 @@ namespace DeviceInternetUpdate.Tests
             }
         }
 
+        // "Read Device Info" with an ISC1 or ISC2 over FTDI, answered Yes: IscComm reads it on its
+        // COM port, and its configuration screen programs the chosen vehicle's configuration.
+        [Theory]
+        [InlineData((ushort)0x0741)]
+        [InlineData((ushort)0x0742)]
+        public void ReadDeviceInfo_OfAnIscOverFtdi_ConfiguresIt(ushort HardwareId)
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(HardwareId, "520001", InfoExtra: new byte[] { 1 }, ComPort: Link, Link: Link))
+            {
+                Run lRun = PressOnMainForm("btnReadDeviceInfo", f => f is frmSpeedometerCalibratorCfg ? Configure(f, "520001") : f.Text == "Configure Module" && Press(f, "Yes"));
+
+                Assert.Contains("520001", Assert.Single(lRun.DeviceInfo));
+                Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.IscComm.MasterParm(lDevice.ReadFile("params.bin"), true).GetName());
+            }
+        }
+
+        // The ISC screen's disconnect after programming leaves its final message on screen.
+        [Fact]
+        public void Configure_AnIsc_KeepsTheFinalMessage()
+        {
+            string lStatus = null;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (StartModule(0x0740, "500001", "84001", "02.01", 120))
+            {
+                PressOnMainForm("btnCheckForUpdates", f =>
+                {
+                    if (!(f is frmSpeedometerCalibratorCfg))
+                    {
+                        return Press(f, "Yes");
+                    }
+                    lStatus = MainFormMenuTests.Field<Label>(f, "lblStatus").Text;
+                    return Configure(f, "500001");
+                });
+            }
+
+            Assert.StartsWith("Module was successfully programmed!", lStatus);
+        }
+
         /// <summary>
         /// Works a calibrator configuration screen once it has read the module SerialNumber: the
         /// first year, make and model of the service's tables, gears changed from 3.73 to 4.10 (or
-        /// NewGearRatio),
+        /// NewGearRatio; null: nothing chosen),
         /// then Program (posted, so the dialogs it opens are worked meanwhile); closes it after.
         /// </summary>
         private static bool Configure(Form Screen, string SerialNumber, string NewGearRatio = "4.10")
@@ -312,12 +352,15 @@ namespace DeviceInternetUpdate.Tests
                 Screen.Tag = "programming";
                 Screen.BeginInvoke((Action)(() =>
                 {
-                    MainFormMenuTests.Field<ComboBox>(Screen, "cmbYears").SelectedIndex = 1;
-                    MainFormMenuTests.Field<ComboBox>(Screen, "cmbMakes").SelectedIndex = 1;
-                    MainFormMenuTests.Field<ComboBox>(Screen, "cmbModels").SelectedIndex = 1;
-                    MainFormMenuTests.Field<CheckBox>(Screen, "chkGearsNonStock").Checked = true;
-                    MainFormMenuTests.Field<TextBox>(Screen, "txtOldGearRatio").Text = "3.73";
-                    MainFormMenuTests.Field<TextBox>(Screen, "txtNewGearRatio").Text = NewGearRatio;
+                    if (NewGearRatio != null)
+                    {
+                        MainFormMenuTests.Field<ComboBox>(Screen, "cmbYears").SelectedIndex = 1;
+                        MainFormMenuTests.Field<ComboBox>(Screen, "cmbMakes").SelectedIndex = 1;
+                        MainFormMenuTests.Field<ComboBox>(Screen, "cmbModels").SelectedIndex = 1;
+                        MainFormMenuTests.Field<CheckBox>(Screen, "chkGearsNonStock").Checked = true;
+                        MainFormMenuTests.Field<TextBox>(Screen, "txtOldGearRatio").Text = "3.73";
+                        MainFormMenuTests.Field<TextBox>(Screen, "txtNewGearRatio").Text = NewGearRatio;
+                    }
                     MainFormMenuTests.Field<Button>(Screen, "btnProgramModule").PerformClick();
                     Screen.Tag = "programmed";
                 }));
@@ -345,6 +388,21 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.AnalogSpeedometerDeviceComm.MasterParm(lDevice.ReadFile("params.bin"), true).Name);
                 Assert.Contains("HASC\t510001\tsuccess", lService.Record("update-results.txt"));
                 Assert.Equal("Last Connected to Serial Number 510001", lRun.SerialText);
+            }
+        }
+
+        // A HASC screen with nothing chosen (no year, make or model, factor 1.000): its own
+        // validation keeps Program off, so pressing it writes nothing into the module.
+        [Fact]
+        public void Configure_AHascWithNothingChosen_WritesNothing()
+        {
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0750, "510001", 0x0102, 45, Encoding.ASCII.GetBytes("84101\0" + "01.00\0"),
+                ChipType: "FT_DEVICE_X_SERIES", ComPort: "/dev/ttyUSB70", Link: "/dev/ttyUSB70"))
+            {
+                PressOnMainForm("btnCheckForUpdates", f => f is frmHascCfg ? Configure(f, "510001", null) : Press(f, "Yes"));
+
+                Assert.False(File.Exists(lDevice.PathOf("params.bin")));
             }
         }
 
