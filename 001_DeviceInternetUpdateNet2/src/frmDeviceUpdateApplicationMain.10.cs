@@ -569,16 +569,18 @@ namespace DeviceInternetUpdate_Net2
                             tsPbar.Value = 0;
                             tsStatusLabel.Text = "";
                             tsStatusLabel2.Text = "";
+                            // An empty platform list sets no error code: completion then tells
+                            // the reason as a device that cannot be updated.
                             if (mErrorCode != 0)
                             {
                                 errorMsg = "Return Code: " + mErrorCode.ToString("X4") + newLine;
+                                AddStatusMsg("An error occurred while determining vehicle's update platform." + newLine + errorMsg);
                             }
                             else
                             {
-                                errorMsg = "";
+                                deviceStatusDesc = "An error occurred while determining vehicle's update platform.";
+                                noUpdateDeviceIsProgrammed = true;
                             }
-
-                            AddStatusMsg("An error occurred while determining vehicle's update platform." + newLine + errorMsg);
                             mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
                             break;
                         }
@@ -1119,14 +1121,16 @@ namespace DeviceInternetUpdate_Net2
 
                     case UpdateLoopStates.NoUpdateInvalidSerialNumber:
                         {
-                            AddStatusMsg("This Tuner cannot be updated because of an invalid serial number." + newLine);
+                            deviceStatusDesc = "This Tuner cannot be updated because of an invalid serial number.";
+                            noUpdateDeviceIsProgrammed = true;
                             mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
                             break;
                         }
 
                     case UpdateLoopStates.NoUpdateNotRegistered:
                         {
-                            AddStatusMsg("This Tuner cannot be updated because it has not been registered." + newLine);
+                            deviceStatusDesc = "This Tuner cannot be updated because it has not been registered.";
+                            noUpdateDeviceIsProgrammed = true;
                             mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
                             break;
                         }
@@ -3657,10 +3661,6 @@ namespace DeviceInternetUpdate_Net2
                             {
                                 AddStatusMsg("Update Process Canceled By User." + newLine);
                             }
-                            // CancelUpdate is cleared before completion, so UpdateProcessComplete
-                            // takes its normal path and writes the status log, not the "canceled"
-                            // message.
-                            CancelUpdate = false;
                             RemoveFilesFromServer(false, 0, true);
                             mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
                             break;

@@ -130,35 +130,47 @@ namespace DeviceInternetUpdate_Net2
                     else // Transtar 4
                     {
 
-                        // find new device (a fresh PP4 link, as each update session makes one)
+                        // find new device (a fresh PP4 link, as each update session makes one):
+                        // whichever tuner answers now, not the last session's
                         mPP4FtdiComm = new FTD2DeviceComm(this);
-                        ReScanForDevice(false);
-                        DoEvents();
+                        if (!mPP4FtdiComm.ScanForDevice(false, ""))
+                        {
+                            MessageBox.Show(this,
+                            "A Tuner was not detected on an USB port.\n" +
+                            "Make sure the Tuner is connected to the computer through a working USB port and try again.",
+                            "Tuner Not Found",
+                            MessageBoxButtons.OK,
+                            MessageBoxIcon.Warning);
+                        }
+                        else
+                        {
+                            DoEvents();
 
-                        this.tsPbar.Visible = true;
-                        this.tsPbar.Value = 2;
-                        this.tsStatusLabel.Text = "Setting Hardware Lines...";
-                        DoEvents();
+                            this.tsPbar.Visible = true;
+                            this.tsPbar.Value = 2;
+                            this.tsStatusLabel.Text = "Setting Hardware Lines...";
+                            DoEvents();
 
-                        // use OLD device to Reset it via hardware line flip
-                        this.mPP4FtdiComm.SetHardwareLines();
+                            // use OLD device to Reset it via hardware line flip
+                            this.mPP4FtdiComm.SetHardwareLines();
 
-                        this.tsStatusLabel.Text = "Resetting Tuner...";
-                        this.tsPbar.Value = 3;
-                        DoEvents();
-                        // Blocks the UI thread for one second so the reset has time to take effect
-                        // before the device handle is closed.
-                        Thread.Sleep(1000);
-                        this.tsPbar.Value = 4;
-                        DoEvents();
+                            this.tsStatusLabel.Text = "Resetting Tuner...";
+                            this.tsPbar.Value = 3;
+                            DoEvents();
+                            // Blocks the UI thread for one second so the reset has time to take effect
+                            // before the device handle is closed.
+                            Thread.Sleep(1000);
+                            this.tsPbar.Value = 4;
+                            DoEvents();
 
-                        // close old device
-                        this.mPP4FtdiComm.CloseDevice(0);
-                        DoEvents();
-                        this.tsStatusLabel.Text = "";
-                        this.tsStatusLabel2.Text = "";
-                        this.tsPbar.Visible = false;
-                        this.tsPbar.Value = 0;
+                            // close old device
+                            this.mPP4FtdiComm.CloseDevice(0);
+                            DoEvents();
+                            this.tsStatusLabel.Text = "";
+                            this.tsStatusLabel2.Text = "";
+                            this.tsPbar.Visible = false;
+                            this.tsPbar.Value = 0;
+                        }
                     }
                 }
                 else

@@ -223,7 +223,8 @@ namespace DeviceInternetUpdate_Net2
 
 
         /// <summary>
-        /// Returns true only when the user chooses Yes; closing the dialog counts as No.
+        /// Returns true only when the user chooses Yes; closing the dialog counts as No, which
+        /// clears CancelUpdate so the update goes on without asking again.
         /// </summary>
         public bool ReallyCancelUpdate()
         {
@@ -234,6 +235,7 @@ namespace DeviceInternetUpdate_Net2
             }
             else
             {
+                CancelUpdate = false;
                 return false;
             }
 
