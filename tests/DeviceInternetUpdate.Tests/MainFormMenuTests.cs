@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DeviceInternetUpdate_Net2;
 using DeviceInternetUpdate_Net2.Properties;
+using FtdiCommunitcationsLib.DataClasses;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
 
@@ -258,27 +259,36 @@ namespace DeviceInternetUpdate.Tests
     [Collection(SimulatedDevice.Collection)]
     public class MainFormMenuDeviceTests
     {
-        // Tools > Restart Device Via USB with a PP4 tuner plugged in: it is found, opened on a
-        // fresh link, reset by its hardware lines and closed (its session ended), and the form
-        // is given back with a clear status.
-        [Fact]
-        public void RestartDeviceViaUsb_ResetsAndClosesAPp4Tuner()
+        // Tools > Restart Device Via USB after a session with another tuner (whose FTDI serial
+        // number is still selected): the PP4 tuner plugged in now is found, opened on a fresh
+        // link, reset by its hardware lines and closed (its session ended), and the form is given
+        // back with a clear status; when no tuner answers (an NXCAD module), the user is told.
+        [Theory]
+        [InlineData((ushort)0x0410, new string[0])]
+        [InlineData((ushort)0x0100, new[] { "Tuner Not Found" })]
+        public void RestartDeviceViaUsb_ResetsThePp4TunerPluggedInNow(ushort HardwareId, string[] Dialogs)
         {
-            using (SimulatedDevice lDevice = SimulatedDevice.Start(0x0410, "PP400001"))
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(HardwareId, "100042"))
             {
                 string lStatus = null;
                 bool lItemEnabled = false;
-                MainFormMenuTests.Click("restartProgrammerViaUSBToolStripMenuItem", After: f =>
-                {
-                    lStatus = MainFormMenuTests.Field<TextBox>(f, "txtMainStatus").Text;
-                    lItemEnabled = MainFormMenuTests.Field<ToolStripMenuItem>(f, "restartProgrammerViaUSBToolStripMenuItem").Enabled;
-                });
+                List<string> lDialogs = MainFormMenuTests.Click("restartProgrammerViaUSBToolStripMenuItem",
+                    Before: f => MainFormMenuTests.Field<ConnectedDeviceInfo>(f, "mSelectedDeviceInfo").FtdiSerialNumber = "FT000000",
+                    After: f =>
+                    {
+                        lStatus = MainFormMenuTests.Field<TextBox>(f, "txtMainStatus").Text;
+                        lItemEnabled = MainFormMenuTests.Field<ToolStripMenuItem>(f, "restartProgrammerViaUSBToolStripMenuItem").Enabled;
+                    });
                 string[] lCommands = File.ReadAllLines(lDevice.PathOf("log.txt")).Where(l => l.StartsWith("RX ")).Select(l => l.Split(' ')[4]).ToArray();
 
+                Assert.Equal(Dialogs, lDialogs);
                 Assert.Equal("", lStatus);
                 Assert.True(lItemEnabled);
-                Assert.Equal(new[] { "30", "31" }, lCommands.Where(c => c == "30" || c == "31").ToArray());
-                Assert.Equal("31", lCommands.Last());
+                if (Dialogs.Length == 0)
+                {
+                    Assert.Equal(new[] { "30", "31" }, lCommands.Where(c => c == "30" || c == "31").ToArray());
+                    Assert.Equal("31", lCommands.Last());
+                }
             }
         }
     }

@@ -234,5 +234,71 @@ namespace DeviceInternetUpdate.Tests
             }
             Assert.Contains("KAM Database Updated with Loader Values...", lStatus);
         }
+
+        // "Update or Configure Device" of a tuner the service has as unregistered ends as one
+        // that cannot be updated, with the reason, not as a success.
+        [Fact]
+        public void Update_OfAnUnregisteredTuner_SaysItCannotBeUpdated()
+        {
+            List<string> lDialogs = new List<string>();
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (StartTuner("100002", 0x021C0000))
+            {
+                lStatus = RunMainForm("btnCheckForUpdates", "100002", lDialogs);
+            }
+            Assert.Contains("Tuner Cannot Be Updated At This Time", lDialogs);
+            Assert.DoesNotContain("Tuner Update Success", lDialogs);
+            Assert.Contains("This Tuner cannot be updated because it has not been registered.", lStatus);
+        }
+
+        // Cancel pressed once the service answered: asked once; Yes ends the update as canceled,
+        // No lets it go on, not asked again, to its real end.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Update_CancelPressed_EndsAsTheUserAnswered(bool Yes)
+        {
+            List<string> lDialogs = new List<string>();
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (StartTuner("100001", 0x021C0000))
+            {
+                lStatus = RunMainForm("btnCheckForUpdates", "100001", lDialogs, f =>
+                {
+                    if (f.Text == "Do Not Disconnect Tuner From Computer")
+                    {
+                        frmDeviceUpdateApplicationMain lMain = Application.OpenForms.OfType<frmDeviceUpdateApplicationMain>().First();
+                        TextBox lText = MainFormMenuTests.Field<TextBox>(lMain, "txtMainStatus");
+                        EventHandler lPress = null;
+                        lPress = (s, e) =>
+                        {
+                            if (lText.Text.Contains("Connected to Web Service"))
+                            {
+                                lText.TextChanged -= lPress;
+                                // The button's handler: its DialogResult would also close the
+                                // main form, which the tests show modally.
+                                typeof(frmDeviceUpdateApplicationMain).GetMethod("btnCancel_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                                    .Invoke(lMain, new object[] { null, EventArgs.Empty });
+                            }
+                        };
+                        lText.TextChanged += lPress;
+                        return false;
+                    }
+                    if (f.Text != "Cancel Update")
+                    {
+                        return false;
+                    }
+                    Button lAnswer = MainFormMenuTests.Field<Button[]>(f, "buttons")[Yes ? 0 : 1];
+                    f.BeginInvoke((Action)lAnswer.PerformClick);
+                    return true;
+                });
+            }
+            Assert.Single(lDialogs, "Cancel Update");
+            Assert.Equal(!Yes, lDialogs.Contains("Tuner Update Success"));
+            Assert.Equal(Yes, lStatus.Contains("The upgrade process was canceled by the user and did not complete."));
+        }
     }
 }
