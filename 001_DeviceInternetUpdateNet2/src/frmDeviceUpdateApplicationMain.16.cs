@@ -490,12 +490,17 @@ namespace DeviceInternetUpdate_Net2
                                 }
 
                                 // A registration URL longer than 6 characters means the service is
-                                // asking for registration, so the device counts as unregistered.
+                                // asking for registration, so the device counts as unregistered
+                                // and, unless the prompt is hidden, the registration page opens.
                                 // An empty URL means it is registered. The URL stays empty when
                                 // the part number is empty or the serial number is 0.
                                 if (mRegistrationURL.Length > 6)
                                 {
                                     mIsRegistered = false;
+                                    if (!mIgnoreRegistration)
+                                    {
+                                        SendToRegistrationPage();
+                                    }
                                 }
                                 else
                                 {
@@ -648,7 +653,7 @@ namespace DeviceInternetUpdate_Net2
                     {
                         Uri registrationUri;
                         // Only absolute http or https URLs are opened. Anything else shows an
-                        // error, so Process.Start never receives a local path or another scheme.
+                        // error, so the shell never receives a local path or another scheme.
                         if (!Uri.TryCreate(mRegistrationURL, UriKind.Absolute, out registrationUri) ||
                             (registrationUri.Scheme != Uri.UriSchemeHttp && registrationUri.Scheme != Uri.UriSchemeHttps))
                         {
@@ -657,11 +662,8 @@ namespace DeviceInternetUpdate_Net2
                         }
 
                         AddStatusMsg(newLine + "Starting web browser, please wait..." + newLine);
-                        System.Diagnostics.Process myProcess = new System.Diagnostics.Process();
-
-                        myProcess.StartInfo.FileName = registrationUri.AbsoluteUri;
                         Application.DoEvents();
-                        myProcess.Start();
+                        OpenWithShell(registrationUri.AbsoluteUri);
                     }
                 }
                 catch (Exception e1)

@@ -256,6 +256,7 @@ namespace DeviceInternetUpdate_Net2
 
         private void btnRegister_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
+            SendToRegistrationPage();
         }
 
         private void mnuTuaUpdate_Click(object sender, EventArgs e)

@@ -125,8 +125,12 @@ namespace UpdateService
 
         public string GetHtDaoVersion() { return DaoLibVersion; }
 
+        /// <summary>The registration page of a device the data has as unregistered; "" (registered) for the rest.</summary>
         public string GetRegistrationURL(string PartNumber, string SerialNumber)
         {
+            DeviceRecord device = mStore.Device(SerialNumber);
+            if (device == null || device.State != "unregistered")
+                return "";
             return string.Format(mStore.Setting("RegistrationUrl"), Uri.EscapeDataString(PartNumber ?? ""), Uri.EscapeDataString(SerialNumber ?? ""));
         }
 

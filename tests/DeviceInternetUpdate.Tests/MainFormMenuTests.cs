@@ -219,14 +219,7 @@ namespace DeviceInternetUpdate.Tests
         public void ViewLog_OpensTheLogOrSaysThereIsNone(string Item, string Log, string NoLogCaption)
         {
             string lLog = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Logs", Log);
-            string lBin = Path.Combine(Path.GetTempPath(), "xdg-open-" + Guid.NewGuid().ToString("N"));
-            string lOpened = Path.Combine(lBin, "opened.txt");
-            string lPath = Environment.GetEnvironmentVariable("PATH");
             string lKept = File.Exists(lLog) ? lLog + ".kept-" + Guid.NewGuid().ToString("N") : null;
-            Directory.CreateDirectory(lBin);
-            File.WriteAllText(Path.Combine(lBin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + lOpened + "\"\n");
-            Process.Start("chmod", "+x \"" + Path.Combine(lBin, "xdg-open") + "\"").WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", lBin + ":" + lPath);
             try
             {
                 if (lKept != null)
@@ -235,17 +228,39 @@ namespace DeviceInternetUpdate.Tests
 
                 Directory.CreateDirectory(Path.GetDirectoryName(lLog));
                 File.WriteAllText(lLog, "a line\r\n");
-                Assert.Empty(Click(Item));
+                Assert.Equal(lLog, Opened(() => Assert.Empty(Click(Item))));
+            }
+            finally
+            {
+                File.Delete(lLog);
+                if (lKept != null)
+                    File.Move(lKept, lLog);
+            }
+        }
+
+        /// <summary>
+        /// Runs Job with a stand-in xdg-open first on PATH that notes what it is given, and
+        /// returns that (waiting up to 5 s for it), or null when nothing was opened.
+        /// </summary>
+        internal static string Opened(Action Job)
+        {
+            string lBin = Path.Combine(Path.GetTempPath(), "xdg-open-" + Guid.NewGuid().ToString("N"));
+            string lOpened = Path.Combine(lBin, "opened.txt");
+            string lPath = Environment.GetEnvironmentVariable("PATH");
+            Directory.CreateDirectory(lBin);
+            File.WriteAllText(Path.Combine(lBin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + lOpened + "\"\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(lBin, "xdg-open") + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", lBin + ":" + lPath);
+            try
+            {
+                Job();
                 for (int i = 0; i < 50 && !File.Exists(lOpened); i++)
                     Thread.Sleep(100);
-                Assert.Equal(lLog, File.ReadAllText(lOpened).Trim());
+                return File.Exists(lOpened) ? File.ReadAllText(lOpened).Trim() : null;
             }
             finally
             {
                 Environment.SetEnvironmentVariable("PATH", lPath);
-                File.Delete(lLog);
-                if (lKept != null)
-                    File.Move(lKept, lLog);
                 Directory.Delete(lBin, true);
             }
         }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using DeviceInternetUpdate_Net2;
+using DeviceInternetUpdate_Net2.Properties;
 using Xunit;
 
 namespace DeviceInternetUpdate.Tests
@@ -203,6 +204,34 @@ namespace DeviceInternetUpdate.Tests
             }
             Assert.Contains("Tuner Update Success", lDialogs);
             Assert.Contains("Loader Tune File(s)\r\n\t\tTune 1", lStatus);
+        }
+
+        // "Update or Configure Device" of a tuner the service has as unregistered: after the ping
+        // the registration page opens (xdg-open), unless Preferences > Hide Prompt To Register
+        // Device is checked; the update is refused either way.
+        [Theory]
+        [InlineData(false, "http://127.0.0.1/register?part=38500&serial=100002")]
+        [InlineData(true, null)]
+        public void Update_OfAnUnregisteredTuner_PromptsToRegisterUnlessHidden(bool Hidden, string Page)
+        {
+            List<string> lDialogs = new List<string>();
+            string lOpened;
+
+            Preferences.Default.HideRegistrationPrompt = Hidden;
+            try
+            {
+                using (UpdateServiceFixture lService = new UpdateServiceFixture())
+                using (StartTuner("100002", 0x021C0000))
+                {
+                    lOpened = MainFormMenuTests.Opened(() => RunMainForm("btnCheckForUpdates", "100002", lDialogs));
+                }
+            }
+            finally
+            {
+                Preferences.Default.Reset();
+            }
+            Assert.Equal(Page, lOpened);
+            Assert.Contains("Tuner Requires Registration Prior To Updating", lDialogs);
         }
 
         // On platform 419 the KAM database from the service takes over the KAM values the loader

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
 using System.Windows.Forms;
 using DeviceInternetUpdate_Net2;
 using DeviceInternetUpdate_Net2.Properties;
@@ -148,6 +150,51 @@ namespace DeviceInternetUpdate.Tests
             Assert.Equal("kept@example.org", Preferences.Default.DefaultEmail);
             Assert.True(Preferences.Default.HideRegistrationPrompt);
             Assert.True(Preferences.Default.Expect100Continue);
+        }
+
+        // Preferences > Application Preferences, OK, then a restart: the preferences read back
+        // from disk, with the program's own .config beneath them as when it runs, are those saved.
+        [Fact]
+        public void ApplicationPreferences_AreKeptAcrossARestart()
+        {
+            // Mono's settings read the .config of the entry assembly, which a test host has not:
+            // once loaded, they are pointed at the program's, and at a user.config of this test's.
+            SettingsProvider lProvider = Preferences.Default.Properties["DefaultEmail"].Provider;
+            _ = Preferences.Default.DefaultEmail;
+            ExeConfigurationFileMap lMap = MainFormMenuTests.Field<ExeConfigurationFileMap>(MainFormMenuTests.Field<object>(lProvider, "impl"), "exeMapCurrent");
+            ExeConfigurationFileMap lKept = (ExeConfigurationFileMap)lMap.Clone();
+            string lFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "user-config-" + Guid.NewGuid().ToString("N"))).FullName;
+            lMap.ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceInternetUpdate_Net2.exe.config");
+            lMap.RoamingUserConfigFilename = Path.Combine(lFolder, "roaming.config");
+            lMap.LocalUserConfigFilename = Path.Combine(lFolder, "user.config");
+            try
+            {
+                // Start-up's dialogs (no update service here) are closed.
+                MainFormMenuTests.Click("applicationPreferencesToolStripMenuItem", OnDialog: d =>
+                {
+                    if (!(d is frmPreferences))
+                    {
+                        d.Close();
+                        return;
+                    }
+                    Edit((frmPreferences)d, true);
+                    Find<Button>(d, "btnOk").PerformClick();
+                });
+                Preferences.Default.Reload();
+
+                Assert.Equal("me@example.org", Preferences.Default.DefaultEmail);
+                Assert.True(Preferences.Default.UseDefaultEmail);
+                Assert.True(Preferences.Default.HideRegistrationPrompt);
+                Assert.True(Preferences.Default.DefaultProxyUseDefaultCredentials);
+            }
+            finally
+            {
+                // Dispose reloads the preferences the other tests keep.
+                lMap.ExeConfigFilename = lKept.ExeConfigFilename;
+                lMap.RoamingUserConfigFilename = lKept.RoamingUserConfigFilename;
+                lMap.LocalUserConfigFilename = lKept.LocalUserConfigFilename;
+                Directory.Delete(lFolder, true);
+            }
         }
 
         #endregion

@@ -4,7 +4,7 @@ namespace DeviceInternetUpdate_Net2.Properties
 
     /// <summary>
     /// The user's preferences (e-mail, registration prompt, proxy and network settings), kept per
-    /// user; the defaults are in the application's .config (userSettings section).
+    /// user; the defaults are the DefaultSettingValue attributes below.
     /// </summary>
     public sealed partial class Preferences : ApplicationSettingsBase
     {
