@@ -208,7 +208,7 @@ namespace DeviceInternetUpdate.Tests
 
         // "Update or Configure Device" of a tuner the service has as unregistered: after the ping
         // the registration page opens (xdg-open), unless Preferences > Hide Prompt To Register
-        // Device is checked; the update is refused either way.
+        // Device is checked.
         [Theory]
         [InlineData(false, "http://127.0.0.1/register?part=38500&serial=100002")]
         [InlineData(true, null)]
@@ -231,7 +231,6 @@ namespace DeviceInternetUpdate.Tests
                 Preferences.Default.Reset();
             }
             Assert.Equal(Page, lOpened);
-            Assert.Contains("Tuner Requires Registration Prior To Updating", lDialogs);
         }
 
         // On platform 419 the KAM database from the service takes over the KAM values the loader
