@@ -285,6 +285,9 @@ namespace DeviceInternetUpdate.Tests
             List<string> lDialogs = new List<string>();
             string lOpened;
 
+            // As after an earlier start: the preferences are not upgraded again, which would
+            // reload them over this choice.
+            Preferences.Default.UpgradeRequired = false;
             Preferences.Default.HideRegistrationPrompt = Hidden;
             try
             {
