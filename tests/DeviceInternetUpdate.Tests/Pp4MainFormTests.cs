@@ -276,14 +276,16 @@ namespace DeviceInternetUpdate.Tests
 
         // "Update or Configure Device" of a tuner the service has as unregistered: after the ping
         // the registration page opens (xdg-open), unless Preferences > Hide Prompt To Register
-        // Device is checked.
+        // Device is checked; the update ends as one that cannot be updated, with the reason, not
+        // as a success.
         [Theory]
         [InlineData(false, "http://127.0.0.1/register?part=38500&serial=100002")]
         [InlineData(true, null)]
-        public void Update_OfAnUnregisteredTuner_PromptsToRegisterUnlessHidden(bool Hidden, string Page)
+        public void Update_OfAnUnregisteredTuner_PromptsToRegisterUnlessHiddenAndSaysItCannotBeUpdated(bool Hidden, string Page)
         {
             List<string> lDialogs = new List<string>();
             string lOpened;
+            string lStatus = null;
 
             // As after an earlier start: the preferences are not upgraded again, which would
             // reload them over this choice.
@@ -294,7 +296,7 @@ namespace DeviceInternetUpdate.Tests
                 using (UpdateServiceFixture lService = new UpdateServiceFixture())
                 using (StartTuner("100002", 0x021C0000))
                 {
-                    lOpened = MainFormMenuTests.Opened(() => RunMainForm("btnCheckForUpdates", "100002", lDialogs));
+                    lOpened = MainFormMenuTests.Opened(() => lStatus = RunMainForm("btnCheckForUpdates", "100002", lDialogs));
                 }
             }
             finally
@@ -302,6 +304,9 @@ namespace DeviceInternetUpdate.Tests
                 Preferences.Default.Reset();
             }
             Assert.Equal(Page, lOpened);
+            Assert.Contains("Tuner Cannot Be Updated At This Time", lDialogs);
+            Assert.DoesNotContain("Tuner Update Success", lDialogs);
+            Assert.Contains("This Tuner cannot be updated because it has not been registered.", lStatus);
         }
 
         // On platform 419 the KAM database from the service takes over the KAM values the loader
@@ -332,24 +337,6 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Contains("PP4\t100005\tsuccess", lService.Record("update-results.txt"));
             }
             Assert.Contains("KAM Database Updated with Loader Values...", lStatus);
-        }
-
-        // "Update or Configure Device" of a tuner the service has as unregistered ends as one
-        // that cannot be updated, with the reason, not as a success.
-        [Fact]
-        public void Update_OfAnUnregisteredTuner_SaysItCannotBeUpdated()
-        {
-            List<string> lDialogs = new List<string>();
-            string lStatus;
-
-            using (UpdateServiceFixture lService = new UpdateServiceFixture())
-            using (StartTuner("100002", 0x021C0000))
-            {
-                lStatus = RunMainForm("btnCheckForUpdates", "100002", lDialogs);
-            }
-            Assert.Contains("Tuner Cannot Be Updated At This Time", lDialogs);
-            Assert.DoesNotContain("Tuner Update Success", lDialogs);
-            Assert.Contains("This Tuner cannot be updated because it has not been registered.", lStatus);
         }
 
         // Cancel pressed once the service answered: asked once; Yes ends the update as canceled,
