@@ -118,6 +118,7 @@ namespace DeviceInternetUpdate_Net2
                             mUpdatingBootloader = false;
                             mEmailWhenSupported = false;
                             mDownLoadFileDetals = null;
+                            mTempDownLoadFileDetals = null;
                             mProgrammerIsUpToDate = false;
                             mHasExeToUpdate = false;
                             mHasPicDlcToUpdate = false;
@@ -3662,6 +3663,7 @@ namespace DeviceInternetUpdate_Net2
                                 AddStatusMsg("Update Process Canceled By User." + newLine);
                             }
                             RemoveFilesFromServer(false, 0, true);
+                            mUpdateCanceled = true;
                             mUpdateLoopStatus = UpdateLoopStates.UpdateProcessComplete;
                             break;
                         }
@@ -3705,7 +3707,7 @@ namespace DeviceInternetUpdate_Net2
                                 }
                             }
 
-                            if (!CancelUpdate)
+                            if (!mUpdateCanceled)
                             {
                                 // Status logging and result dialogs are skipped for the read-only
                                 // modes and for disabled units.
@@ -3943,6 +3945,7 @@ namespace DeviceInternetUpdate_Net2
                             }
 
                             CancelUpdate = false;
+                            mUpdateCanceled = false;
                             // The service client is released here, so a new session must create it
                             // again before PingUpdateServerSuccess uses it.
                             mUs = null;

@@ -32,6 +32,8 @@ namespace DeviceInternetUpdate_Net2
         #region private Variables
         private string mSetupExePath = "";
         private bool CancelUpdate = false;
+        // Set when the PP4 update loop went through UpdateCanceledByUser; its completion reads it.
+        private bool mUpdateCanceled = false;
         private bool DownLoadComplete = false;
         private const string CONFIG_SW_TITLWE = "Inline Speedometer Corrector Program";
         private TunerUpdate1.FileDetail[] mDownLoadFileDetals = new TunerUpdate1.FileDetail[] { };

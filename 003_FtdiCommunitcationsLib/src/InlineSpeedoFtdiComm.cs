@@ -403,10 +403,9 @@ namespace FtdiCommunitcationsLib
             lReturnCode = mLink.ConnectToModule(SerialNumber, Location, new UInt16[] { ISC1_HARDWARE_ID, ISC2_HARDWARE_ID }, out lInfo);
             if (lReturnCode == ConnectToDeviceReturnCodes.Connected)
             {
-                int lOffset = 6;
-
-                FtdiDeviceLink.ReadString(lInfo, ref lOffset);
-                mApplicationIsValid = (lOffset < lInfo.Length && lInfo[lOffset] == 1);
+                // The module reports application version 0 when it holds no valid application.
+                byte[] lVersion = mLink.Transact((byte)Cmd.ReadVersionInfo, new byte[0]);
+                mApplicationIsValid = (lVersion != null && lVersion.Length >= 4 && BitConverter.ToUInt32(lVersion, 0) != 0);
                 mConnectedDeviceType = (FtdiDeviceLink.HardwareIdOf(lInfo) == ISC1_HARDWARE_ID) ?
                     InlineSpeedoConnectedDeviceTypes.InlineSpeedoV1or3 : InlineSpeedoConnectedDeviceTypes.InlineSpeedoV2;
             }

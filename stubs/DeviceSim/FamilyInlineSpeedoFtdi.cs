@@ -1,11 +1,10 @@
 // Stands in for the inline speedometer calibrators reached over FTDI, as 003 InlineSpeedoFtdiComm
-// talks to them: ISC1 (V1 or V3 hardware, hardware id 0x0741) and ISC2 (0x0742). info.bin adds one
-// byte after the serial number: 1 when the module holds a valid application. isc.txt holds
-// Key=Value lines PartNumber, ApplicationVersion, CoreVersion (0x00MMmmbb, 0 = no core) and
-// HardwareVersion (text); params.bin the master parameter file (120 bytes, checksum included);
-// program.bin the application. On the same link it also answers 005 IscComm (PcLink 2.0) as the
-// ISC does (FamilyIsc), its device type (60) giving isc.txt's HardwareVersion as the board id; the
-// master parameter memory of those commands (region 0) is params.bin as well, 448 bytes once
+// talks to them: ISC1 (V1 or V3 hardware, hardware id 0x0741) and ISC2 (0x0742). info.bin as the
+// ISC's: serial number, part number and board id (the hardware version), each ended by a zero
+// byte. isc.txt holds Key=Value lines ApplicationVersion and CoreVersion (0x00MMmmbb, 0 = no
+// core); params.bin the master parameter file (120 bytes, checksum included); program.bin the
+// application, valid when present and not empty. On the same link it also answers 005 IscComm
+// (PcLink 2.0) as the ISC does (FamilyIsc); the master parameter memory of those commands (region 0) is params.bin as well, 448 bytes once
 // IscComm has written it (then 92 refuses it).
 using System;
 using System.Collections.Generic;
@@ -27,7 +26,6 @@ namespace DeviceSim
         private const byte WriteStart = 0x93;
         private const byte WriteData = 0x94;
         private const byte WriteEnd = 0x95;
-        private const byte GetUsbDeviceType = 0x60;
 
         // Write types (003 Enums.InlineSpeedoDataWriteTypes)
         private const byte WriteApplication = 1;
@@ -55,14 +53,14 @@ namespace DeviceSim
                         uint Serial;
                         uint.TryParse(Image.SerialNumber, out Serial);
                         Reply.AddRange(BitConverter.GetBytes(Serial));
-                        AddString(Reply, Setting(Settings, "PartNumber"));
+                        AddString(Reply, FamilyPcLink2.InfoStrings(Image)[1]);
                         return Reply.ToArray();
                     }
 
                 case ReadVersionInfo:
                     Reply.AddRange(BitConverter.GetBytes(ApplicationValid(Image) ? Number(Settings, "ApplicationVersion") : 0));
                     Reply.AddRange(BitConverter.GetBytes(Number(Settings, "CoreVersion")));
-                    AddString(Reply, Setting(Settings, "HardwareVersion"));
+                    AddString(Reply, FamilyPcLink2.InfoStrings(Image)[2]);
                     return Reply.ToArray();
 
                 case ReadMasterParm:
@@ -91,7 +89,6 @@ namespace DeviceSim
                         {
                             // The old application is deleted before the new one is taken.
                             File.Delete(Image.PathOf("program.bin"));
-                            SetApplicationValid(Image, false);
                         }
                         mWrite = new MemoryStream();
                         return new byte[0];
@@ -124,7 +121,6 @@ namespace DeviceSim
                         if (mWriteType == WriteApplication)
                         {
                             File.WriteAllBytes(Image.PathOf("program.bin"), Written);
-                            SetApplicationValid(Image, true);
                         }
                         else
                         {
@@ -132,35 +128,14 @@ namespace DeviceSim
                         }
                         return new byte[0];
                     }
-
-                case GetUsbDeviceType:
-                    Reply.AddRange(BitConverter.GetBytes(Image.HardwareId));
-                    Reply.AddRange(Encoding.ASCII.GetBytes(Setting(Settings, "HardwareVersion")));
-                    return Reply.ToArray();
             }
             return mIsc.Handle(Command, Data, Image);
         }
 
-        /// <summary>
-        /// The byte after the serial number's zero in info.bin.
-        /// </summary>
         private static bool ApplicationValid(DeviceImage Image)
         {
-            byte[] Info = Image.Info;
-            int Flag = Array.IndexOf(Info, (byte)0, 6) + 1;
-            return Flag > 0 && Flag < Info.Length && Info[Flag] == 1;
-        }
-
-        private static void SetApplicationValid(DeviceImage Image, bool Valid)
-        {
-            byte[] Info = Image.Info;
-            int Flag = Array.IndexOf(Info, (byte)0, 6) + 1;
-            if (Flag >= Info.Length)
-            {
-                Array.Resize(ref Info, Flag + 1);
-            }
-            Info[Flag] = (byte)(Valid ? 1 : 0);
-            Image.Info = Info;
+            string Program = Image.PathOf("program.bin");
+            return File.Exists(Program) && new FileInfo(Program).Length > 0;
         }
 
         private static Dictionary<string, string> ReadSettings(DeviceImage Image)

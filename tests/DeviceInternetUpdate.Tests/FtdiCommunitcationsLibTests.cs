@@ -49,8 +49,12 @@ namespace DeviceInternetUpdate.Tests
 
         private static SimulatedDevice StartIsc(bool ApplicationValid)
         {
-            SimulatedDevice Device = SimulatedDevice.Start(Isc2, "31337", InfoExtra: new byte[] { (byte)(ApplicationValid ? 1 : 0) });
-            File.WriteAllLines(Device.PathOf("isc.txt"), new[] { "PartNumber=ISC-2", "ApplicationVersion=0x010203", "CoreVersion=0x010000", "HardwareVersion=02.01" });
+            SimulatedDevice Device = SimulatedDevice.Start(Isc2, "31337", InfoExtra: Encoding.ASCII.GetBytes("ISC-2\0" + "02.01\0"));
+            File.WriteAllLines(Device.PathOf("isc.txt"), new[] { "ApplicationVersion=0x010203", "CoreVersion=0x010000" });
+            if (ApplicationValid)
+            {
+                File.WriteAllBytes(Device.PathOf("program.bin"), new byte[] { 1 });
+            }
             return Device;
         }
 

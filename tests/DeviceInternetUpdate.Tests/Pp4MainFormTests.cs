@@ -39,9 +39,10 @@ namespace DeviceInternetUpdate.Tests
         /// Presses the button once the main form is on screen. Each dialog that opens meanwhile
         /// is noted in Dialogs (its caption) on the tick after the one that first sees it, then
         /// given to Answer; one that Answer does not take (false) is closed, but in a device
-        /// selection the tuner with the Serial number is chosen. Returns the main status text.
+        /// selection the tuner with the Serial number is chosen. With Then, the button is pressed
+        /// again after it. Returns the main status text.
         /// </summary>
-        private static string RunMainForm(string Button, string Serial, List<string> Dialogs, Func<Form, bool> Answer = null)
+        private static string RunMainForm(string Button, string Serial, List<string> Dialogs, Func<Form, bool> Answer = null, Action<frmDeviceUpdateApplicationMain> Then = null)
         {
             string lStatus = null;
             using (frmDeviceUpdateApplicationMain lForm = new frmDeviceUpdateApplicationMain())
@@ -80,6 +81,11 @@ namespace DeviceInternetUpdate.Tests
                 lForm.Shown += (s, e) =>
                 {
                     MainFormMenuTests.Field<Button>(lForm, Button).PerformClick();
+                    if (Then != null)
+                    {
+                        Then(lForm);
+                        MainFormMenuTests.Field<Button>(lForm, Button).PerformClick();
+                    }
                     lStatus = MainFormMenuTests.Field<TextBox>(lForm, "txtMainStatus").Text;
                     lForm.Close();
                 };
@@ -252,16 +258,23 @@ namespace DeviceInternetUpdate.Tests
 
         // Switching the tuner to another platform brings that platform's loader tune: the loader
         // tune-file actions set it up, write it to its slot and name it, and set the PCM flags.
+        // The next session, on the platform it had, records only its own files.
         [Fact]
         public void Update_ToAnotherPlatform_WritesItsLoaderTune()
         {
             List<string> lDialogs = new List<string>();
-            string lStatus;
+            string lStatus = null;
 
             using (UpdateServiceFixture lService = new UpdateServiceFixture())
             using (SimulatedDevice lTuner = StartTuner("100001", 0x021C0000))
             {
-                lStatus = RunMainForm("btnCheckForUpdates", "100001", lDialogs, ChoosePlatform(14));
+                Func<Form, bool> lChoose = ChoosePlatform(14);
+                bool lChosen = false;
+                RunMainForm("btnCheckForUpdates", "100001", lDialogs, f => !lChosen && (lChosen = lChoose(f)),
+                    f => lStatus = MainFormMenuTests.Field<TextBox>(f, "txtMainStatus").Text);
+                string[] lRecords = Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions"), "100001-*.txt").OrderBy(f => f).ToArray();
+                Assert.Contains("pp4-app-3.2.1.bin", File.ReadAllText(lRecords[0]));
+                Assert.DoesNotContain("pp4-app-3.2.1.bin", File.ReadAllText(lRecords[1]));
                 byte[] lTune = File.ReadAllBytes(Path.Combine(lService.DataFolder, "files", "pp4-tune-14-pcm1.bin"));
                 Assert.Equal(lTune, lTuner.ReadFile("segments/2.bin").Skip(0x1000).Take(lTune.Length));
                 string lLoader = File.ReadAllText(lTuner.PathOf("pp4.txt"));
@@ -354,25 +367,7 @@ namespace DeviceInternetUpdate.Tests
             {
                 lStatus = RunMainForm("btnCheckForUpdates", "100001", lDialogs, f =>
                 {
-                    if (f.Text == "Do Not Disconnect Tuner From Computer")
-                    {
-                        frmDeviceUpdateApplicationMain lMain = Application.OpenForms.OfType<frmDeviceUpdateApplicationMain>().First();
-                        TextBox lText = MainFormMenuTests.Field<TextBox>(lMain, "txtMainStatus");
-                        EventHandler lPress = null;
-                        lPress = (s, e) =>
-                        {
-                            if (lText.Text.Contains("Connected to Web Service"))
-                            {
-                                lText.TextChanged -= lPress;
-                                // The button's handler: its DialogResult would also close the
-                                // main form, which the tests show modally.
-                                typeof(frmDeviceUpdateApplicationMain).GetMethod("btnCancel_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                                    .Invoke(lMain, new object[] { null, EventArgs.Empty });
-                            }
-                        };
-                        lText.TextChanged += lPress;
-                        return false;
-                    }
+                    PressCancelOnStatus(f, "Connected to Web Service");
                     if (f.Text != "Cancel Update")
                     {
                         return false;
@@ -385,6 +380,57 @@ namespace DeviceInternetUpdate.Tests
             Assert.Single(lDialogs, "Cancel Update");
             Assert.Equal(!Yes, lDialogs.Contains("Tuner Update Success"));
             Assert.Equal(Yes, lStatus.Contains("The upgrade process was canceled by the user and did not complete."));
+        }
+
+        // Cancel pressed while the application is written, past the last point that reads it:
+        // nothing asks, and the update ends as it really did, in success with its session record.
+        [Fact]
+        public void Update_CancelPressedDuringTheApplicationWrite_EndsInSuccess()
+        {
+            List<string> lDialogs = new List<string>();
+            string lStatus;
+
+            using (UpdateServiceFixture lService = new UpdateServiceFixture())
+            using (StartTuner("100001", 0x021C0000))
+            {
+                lStatus = RunMainForm("btnCheckForUpdates", "100001", lDialogs, f =>
+                {
+                    PressCancelOnStatus(f, "Writing Application");
+                    return false;
+                });
+                Assert.Contains("PP4\t100001\tsuccess", lService.Record("update-results.txt"));
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions"), "100001-*.txt"));
+            }
+            Assert.DoesNotContain("Cancel Update", lDialogs);
+            Assert.Contains("Tuner Update Success", lDialogs);
+            Assert.DoesNotContain("canceled by the user", lStatus);
+        }
+
+        /// <summary>
+        /// On the "Do Not Disconnect" notice: presses the main form's Cancel once its status shows
+        /// Text.
+        /// </summary>
+        private static void PressCancelOnStatus(Form Dialog, string Text)
+        {
+            if (Dialog.Text != "Do Not Disconnect Tuner From Computer")
+            {
+                return;
+            }
+            frmDeviceUpdateApplicationMain lMain = Application.OpenForms.OfType<frmDeviceUpdateApplicationMain>().First();
+            TextBox lText = MainFormMenuTests.Field<TextBox>(lMain, "txtMainStatus");
+            EventHandler lPress = null;
+            lPress = (s, e) =>
+            {
+                if (lText.Text.Contains(Text))
+                {
+                    lText.TextChanged -= lPress;
+                    // The button's handler: its DialogResult would also close the main form,
+                    // which the tests show modally.
+                    typeof(frmDeviceUpdateApplicationMain).GetMethod("btnCancel_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(lMain, new object[] { null, EventArgs.Empty });
+                }
+            };
+            lText.TextChanged += lPress;
         }
     }
 }

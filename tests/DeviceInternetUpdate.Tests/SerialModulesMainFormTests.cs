@@ -319,11 +319,12 @@ namespace DeviceInternetUpdate.Tests
         public void ReadDeviceInfo_OfAnIscOverFtdi_ConfiguresIt(ushort HardwareId)
         {
             using (UpdateServiceFixture lService = new UpdateServiceFixture())
-            using (SimulatedDevice lDevice = SimulatedDevice.Start(HardwareId, "520001", InfoExtra: new byte[] { 1 }, ComPort: Link, Link: Link))
+            using (SimulatedDevice lDevice = SimulatedDevice.Start(HardwareId, "520001", InfoExtra: Encoding.ASCII.GetBytes("84101\0" + "01.03\0"), ComPort: Link, Link: Link))
             {
                 Run lRun = PressOnMainForm("btnReadDeviceInfo", f => f is frmSpeedometerCalibratorCfg ? Configure(f, "520001") : f.Text == "Configure Module" && Press(f, "Yes"));
 
                 Assert.Contains("520001", Assert.Single(lRun.DeviceInfo));
+                Assert.Matches("Part Number: *84101\r\n", lRun.DeviceInfo[0]);
                 Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.IscComm.MasterParm(lDevice.ReadFile("params.bin"), true).GetName());
             }
         }
