@@ -41,8 +41,7 @@ namespace FtdiCommunitcationsLib
         #region Fields
 
         /// <summary>
-        /// Hardware ids in the LinkStart info: ISC1 (V1 or V3 hardware) and ISC2. The info block adds
-        /// one byte after the serial number: 1 when the module holds a valid application.
+        /// Hardware ids in the LinkStart info: ISC1 (V1 or V3 hardware) and ISC2.
         /// </summary>
         public const UInt16 ISC1_HARDWARE_ID = 0x0741;
         public const UInt16 ISC2_HARDWARE_ID = 0x0742;

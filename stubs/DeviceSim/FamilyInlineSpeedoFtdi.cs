@@ -4,8 +4,8 @@
 // byte. isc.txt holds Key=Value lines ApplicationVersion and CoreVersion (0x00MMmmbb, 0 = no
 // core); params.bin the master parameter file (120 bytes, checksum included); program.bin the
 // application, valid when present and not empty. On the same link it also answers 005 IscComm
-// (PcLink 2.0) as the ISC does (FamilyIsc); the master parameter memory of those commands (region 0) is params.bin as well, 448 bytes once
-// IscComm has written it (then 92 refuses it).
+// (PcLink 2.0) as the ISC does (FamilyIsc); the master parameter memory of those commands
+// (region 0) is params.bin as well, 448 bytes once IscComm has written it (then 92 refuses it).
 using System;
 using System.Collections.Generic;
 using System.IO;
