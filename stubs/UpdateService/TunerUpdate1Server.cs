@@ -233,8 +233,9 @@ namespace UpdateService
 
             // A calibration the vehicle needs and the tuner lacks stops the update (calibrations.txt).
             DeviceCalibrationInfo[] calibrations = reply.DeviceCalibrationDetails ?? new DeviceCalibrationInfo[0];
+            List<string[]> calibrationRows = mStore.Rows("calibrations.txt").ToList();
             foreach (DeviceCalibrationInfo calibration in calibrations)
-                calibration.StatusEnumValue = CalibrationStatus(calibration, platform);
+                calibration.StatusEnumValue = CalibrationStatus(calibration, platform, calibrationRows);
             foreach (var stop in CalibrationReplies)
             {
                 if (calibrations.Any(c => c.StatusEnumValue == stop.Status))
@@ -244,7 +245,7 @@ namespace UpdateService
                 }
             }
             // Nor is there an update when no stock preload can be built for a calibration the vehicle requires.
-            if (calibrations.Any(c => c.Required && mStore.Rows("calibrations.txt").Any(r => r[0] == platform.ToString() && r[1] == c.CalibrationName && r[2] == "nopreload")))
+            if (calibrations.Any(c => c.Required && calibrationRows.Any(r => r[0] == platform.ToString() && r[1] == c.CalibrationName && r[2] == "nopreload")))
             {
                 reply.StockFilePreloadInfo = new StockFilePreloadInfo { VIN = reply.VIN, CalibrationListFromVehicle = string.Join(",", calibrations.Select(c => c.CalibrationName)) };
                 reply.UpdateStatus = UpdateStatusMsgs.CantUpdatePreloadCantBeBuilt;
@@ -287,15 +288,15 @@ namespace UpdateService
 
         /// <summary>
         /// A calibration's status (the program's CalibrationStatus): 1 when the vehicle does not
-        /// require it or the tuner supports it; else the calibrations.txt row of the platform
-        /// (read 2, unsupported 5, else 1), 10 when only another platform's row names it, 3 when
-        /// none does.
+        /// require it or the tuner supports it; else the calibrations.txt row (of Rows) of the
+        /// platform (read 2, unsupported 5, else 1), 10 when only another platform's row names it,
+        /// 3 when none does.
         /// </summary>
-        private int CalibrationStatus(DeviceCalibrationInfo Calibration, int Platform)
+        private static int CalibrationStatus(DeviceCalibrationInfo Calibration, int Platform, List<string[]> Rows)
         {
             if (!Calibration.Required || Calibration.Supported)
                 return 1;
-            List<string[]> rows = mStore.Rows("calibrations.txt").Where(r => r[1] == Calibration.CalibrationName).ToList();
+            List<string[]> rows = Rows.Where(r => r[1] == Calibration.CalibrationName).ToList();
             string[] row = rows.FirstOrDefault(r => r[0] == Platform.ToString());
             if (row == null)
                 return (rows.Count > 0) ? 10 : 3;
@@ -357,13 +358,13 @@ namespace UpdateService
             DeviceRecord device = mStore.Device(SerialNumber.ToString());
             if (device == null)
                 return new PartInfo2 { PlatformInformation = new PlatformInformation[0] };
+            List<string[]> platforms = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber).ToList();
             return new PartInfo2
             {
                 PartNumber = device.PartNumber, PartDescription = device.Description, CurrentPlatformValue = device.Platform,
-                PlatformInformation = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber)
-                    .Select(r => new PlatformInformation { PlatformValue = int.Parse(r[1]), PlatformDescrption = r[2] }).ToArray(),
+                PlatformInformation = platforms.Select(r => new PlatformInformation { PlatformValue = int.Parse(r[1]), PlatformDescrption = r[2] }).ToArray(),
                 // The part type of the device's platform row (0x1c: the vehicle is chosen by YMME).
-                PartTypeId = mStore.Rows("platforms.txt").Where(r => r[0] == device.PartNumber && r[1] == device.Platform.ToString() && r.Length > 3)
+                PartTypeId = platforms.Where(r => r[1] == device.Platform.ToString() && r.Length > 3)
                     .Select(r => Convert.ToInt32(r[3], 16)).FirstOrDefault(),
             };
         }
