@@ -37,7 +37,7 @@ namespace DeviceInternetUpdate_Net2.ComponentsDefn
             // The product comparison runs only when the file components are equal, so a non-zero
             // file result is returned unchanged.
             int _RetVal = (_FileVsnCmp == 0) ?
-                            (_ProductVsnCmp = _FractionDeltaCmpr(obj1, obj2)) : _FileVsnCmp;
+                            (_ProductVsnCmp = _FractionDeltaCmpr(obj1, obj2, Settings.Default._ProductVersionInfo)) : _FileVsnCmp;
 
             string _Msg = "Weird File: ";
 
@@ -86,6 +86,16 @@ namespace DeviceInternetUpdate_Net2.ComponentsDefn
 			// The sign gives the order. For example, 5 and 3 give 2, so the first object sorts
 			// after the second.
 			return _NumOne - _NumTwo;
+		}
+
+		/// <summary>
+		/// Delta comparer that reads both objects with the given settings key.
+		/// </summary>
+		private int _FractionDeltaCmpr(object obj1, object obj2, string _Key)
+		{
+			object _ValOne = obj1.GetType().GetField(((FileVersionInfo)obj1).GetFirstComponent(_Key)).GetValue(obj1);
+			object _ValTwo = obj2.GetType().GetField(((FileVersionInfo)obj2).GetFirstComponent(_Key)).GetValue(obj2);
+			return (_ValOne != null ? Convert.ToInt32(_ValOne) : 0) - (_ValTwo != null ? Convert.ToInt32(_ValTwo) : 0);
 		}
 
         #endregion
