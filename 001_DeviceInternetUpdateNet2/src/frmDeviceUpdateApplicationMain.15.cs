@@ -779,7 +779,7 @@ namespace DeviceInternetUpdate_Net2
                             mDeviceDetailsOut.ExpandedEcmCalibrations[n] = a.ToString();
                         }
 
-                        for (int n = 0; n < mDeviceDetailsOut.ExpandedEcmCalibrations.Length; n++)
+                        for (int n = 0; n < mDeviceDetailsOut.ExpandedEcmCalibrations.Length && 184 + (n * 4) + 3 < mPclImage.Length; n++)
                         {
                             // TCM entry n is the 32-bit word at offset 184 + 4n.
                             UInt32 a = BitConverter.ToUInt32(mPclImage, 184 + (n * 4));
