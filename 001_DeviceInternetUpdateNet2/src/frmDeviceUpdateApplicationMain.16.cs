@@ -314,15 +314,14 @@ namespace DeviceInternetUpdate_Net2
                         if (mPP4FtdiComm.GetDeviceDataFileVersion(ref tmpValue))
                         {
                             mDeviceDetailsOut.DataFileVersionUint = tmpValue;
-                            // Both branches go on to GetSessionRecords, so the BuildVersionStrings
-                            // state is never reached from here. On a failed read, tmpValue stays
-                            // at the 0 it was reset to.
-                            state = GetDeviceInfoStates.GetSessionRecords;
+                            // Both branches go on to BuildVersionStrings. On a failed read,
+                            // tmpValue stays at the 0 it was reset to.
+                            state = GetDeviceInfoStates.BuildVersionStrings;
                         }
                         else
                         {
                             mDeviceDetailsOut.DataFileVersionUint = tmpValue;
-                            state = GetDeviceInfoStates.GetSessionRecords;
+                            state = GetDeviceInfoStates.BuildVersionStrings;
                         }
                         break;
                     case GetDeviceInfoStates.BuildVersionStrings:
@@ -855,10 +854,13 @@ namespace DeviceInternetUpdate_Net2
 
         private void frmDeviceUpdateApplicationMain_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is cancelled while an update loop is running. The device and the ME20 link
-            // are still closed below, even when the close is cancelled.
+            // Closing is cancelled while an update loop is running, and the device and the ME20
+            // link are then left open.
             if (mUpdateLoopStatus != UpdateLoopStates.Idle)
+            {
                 e.Cancel = true;
+                return;
+            }
 
             if (mPP4FtdiComm != null)
             {
