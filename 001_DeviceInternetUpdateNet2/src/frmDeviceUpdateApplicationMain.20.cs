@@ -539,11 +539,11 @@ namespace DeviceInternetUpdate_Net2
                                         {
                                             AddStatusMsg("FM rename not required..." + this.newLine);
                                         }
-                                        // File writing proceeds only when the manifest step left a
-                                        // temporary manifest in place (renamed, created or already
-                                        // present), or when no manifest update was requested at
-                                        // all.
-                                        if ((lHasTempFm == true || lEncounteredFileRenameIssue == true || lRemoveFM_Counter == true) || (lME20UpdateResult.HasManifestUpdate != true))
+                                        // File writing proceeds only when the manifest step set no
+                                        // error and left a temporary manifest in place (renamed,
+                                        // created or already present), or when no manifest update
+                                        // was requested at all.
+                                        if (mErrorCode == 0 && ((lHasTempFm == true || lEncounteredFileRenameIssue == true || lRemoveFM_Counter == true) || (lME20UpdateResult.HasManifestUpdate != true)))
                                         {//ok to continue update
                                             AddStatusMsg("Writing files to Tuner, please wait..." + this.newLine);
 
