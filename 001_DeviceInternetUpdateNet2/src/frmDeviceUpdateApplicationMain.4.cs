@@ -1147,6 +1147,10 @@ namespace DeviceInternetUpdate_Net2
 								{
 									intUpdateState = TpmsRptrUpdateSates.WriteApplicationFileToDevice;
 								}
+								else
+								{
+									intUpdateState = TpmsRptrUpdateSates.NoUpdates;
+								}
 							}
 							else
 							{
