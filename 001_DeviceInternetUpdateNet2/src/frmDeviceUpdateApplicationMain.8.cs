@@ -135,6 +135,11 @@ namespace DeviceInternetUpdate_Net2
                             else
                                 AppState = InterceptorUpdateSates.ReadDataFromDevice;
                         }
+                        else
+                        {
+                            AddStatusMsg("Error connecting to device...\r\n");
+                            AppState = InterceptorUpdateSates.Error;
+                        }
                         break;
 
                     // read data from the device  
@@ -710,7 +715,14 @@ namespace DeviceInternetUpdate_Net2
         /// <param name="ErrorCode"></param>
         private void SendInterceptorUpdateResult(bool Success, uint ErrorCode)
         {
-            mUs.InsertInterceptorUpdateResults(Success, ErrorCode);
+            try
+            {
+                mUs.InsertInterceptorUpdateResults(Success, ErrorCode);
+            }
+            catch (Exception Ex)
+            {
+                WriteError(ErrorCode, Ex);
+            }
         }
 
         /// <summary>
