@@ -417,11 +417,18 @@ namespace DeviceInternetUpdate_Net2
             {
                 Process p = new Process();
                 // The "runas" verb asks Windows for elevation, because installing drivers needs
-                // administrative rights. If the user declines the UAC prompt, Start throws; no
-                // exception is caught here.
+                // administrative rights. If the user declines the UAC prompt, Start throws and the
+                // install is skipped.
                 p.StartInfo.Verb = "runas";
                 p.StartInfo.FileName = Path.GetDirectoryName(Application.ExecutablePath) + @"\drivers\ftdi\ftdi_Setup.exe";
-                p.Start();
+                try
+                {
+                    p.Start();
+                }
+                catch (Win32Exception)
+                {
+                    return;
+                }
                 // The wait is capped at 90 seconds so the UI does not hang forever on a stalled
                 // installer. After the timeout the caller goes on and reports the drivers as
                 // installed, even if setup is still running.
