@@ -76,6 +76,7 @@ namespace DeviceInternetUpdate_Net2
         #endregion
 
         string mMyVersion = "?";
+        private bool mCloseOnShown = false;
         /// <summary>
         /// A one-shot timer that is restarted by hand after each failed scan, so two scans never
         /// overlap.
@@ -119,7 +120,7 @@ namespace DeviceInternetUpdate_Net2
             catch (Exception ex)
             {
                 MessageBox.Show(this, "The configuration software could not connect to the module due to an exception.\r\n\r\nThe configuration software will now close.\r\nTo reconfigure the module, or configure another module, reconnect the module to the PC and click the Update or Configure button in the Tuner Update application.\r\n\r\n", "Could Not Connect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                this.Close();
+                mCloseOnShown = true;
             }
         }
 
@@ -130,6 +131,12 @@ namespace DeviceInternetUpdate_Net2
         /// </summary>
         private void frmSpeedometerCalibratorCfg_Shown(object sender, EventArgs e)
         {
+            if (mCloseOnShown)
+            {
+                this.Close();
+                return;
+            }
+
             try  // - Form Init
             {
                 if (ConnectToModule(true))
@@ -2037,6 +2044,8 @@ namespace DeviceInternetUpdate_Net2
                 catch(Exception ex)
                 {
                     string msg = ex.Message;
+                    pollTimer.Enabled = true;
+                    pollTimer.Start();
                 }
                 finally
                 {
