@@ -229,6 +229,12 @@ namespace DeviceInternetUpdate_Net2
         private void frmSpeedometerCalibratorCfg_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The port is released and the clear-values option saved on every close.
+            pollTimer.Stop();
+            pollTimer.Elapsed -= PollTimer_Elapsed;
+            if (mUsbSerialPorts != null)
+            {
+                mUsbSerialPorts.MonitoredComportDisconnected -= MUsbSerialPorts_MonitoredComportDisconnected;
+            }
             DisconnectFromDevice();
             Preferences.Default.InlineSpdometerClearSettings = chkClearScaleSettingsAfterProgram.Checked;       // v1.7.4.1
             Preferences.Default.Save();
