@@ -816,7 +816,7 @@ namespace DeviceInternetUpdate_Net2
                 else
                 {
                     AddStatusMsg("There are no application firmware updates...\r\n");
-                    success = true;
+                    success = !mToDevice.HasSpecialUpdate;
                 }
 
                 return success;
