@@ -33,7 +33,7 @@ namespace DeviceInternetUpdate_Net2
         }
         public bool ProgramSuccess
         {
-            get { return mSuccessfulProgram; }
+            get { return mInlineUpdateResult; }
         }
 
         public TunerUpdate1.TunerUpdate1Service mUs;
@@ -417,12 +417,15 @@ namespace DeviceInternetUpdate_Net2
                 // Create information about the device scaling
                 updateMsgStr += "\tScaling  Info\r\n";
                 updateMsgStr = updateMsgStr + "\t\tProgrammed platform: " + mFromInlineDevice.MasterParam.CurrentConfigurationProgrammedName + "\r\n";
-                updateMsgStr = updateMsgStr + "\t\tScalars - (" + mFromInlineDevice.MasterParam.AltTab.Length.ToString() + ")\r\n";
-                for (int i = 0; i < mFromInlineDevice.MasterParam.AltTab.Length; i++)
-                    updateMsgStr = updateMsgStr + "\t\t(" + ((int)(i + 1)).ToString() + ") Msg Id: " +
-                        mFromInlineDevice.MasterParam.AltTab[i].Id.ToString("X4") + " Scalar: " +
-                        (((float)mFromInlineDevice.MasterParam.AltTab[i].Scaler) / ((float)1000)).ToString("f3") +
-                        "\r\n";
+                if (mFromInlineDevice.MasterParam.AltTab != null)
+                {
+                    updateMsgStr = updateMsgStr + "\t\tScalars - (" + mFromInlineDevice.MasterParam.AltTab.Length.ToString() + ")\r\n";
+                    for (int i = 0; i < mFromInlineDevice.MasterParam.AltTab.Length; i++)
+                        updateMsgStr = updateMsgStr + "\t\t(" + ((int)(i + 1)).ToString() + ") Msg Id: " +
+                            mFromInlineDevice.MasterParam.AltTab[i].Id.ToString("X4") + " Scalar: " +
+                            (((float)mFromInlineDevice.MasterParam.AltTab[i].Scaler) / ((float)1000)).ToString("f3") +
+                            "\r\n";
+                }
                 updateMsgStr += "\r\n";
                 // Add actual status info from this program
                 updateMsgStr += "\r\n\tStatus Info From Text Status Box\r\n";

@@ -229,8 +229,9 @@ namespace DeviceInternetUpdate.Tests
         }
 
         // "Update or Configure Device" with an ISC whose application is older than the service's:
-        // the calibrator configuration screen updates its firmware, then programs the chosen
-        // vehicle's configuration (the master parameter file) into it.
+        // the calibrator configuration screen updates its firmware and sends the session record of
+        // the module, not yet configured, then programs the chosen vehicle's configuration (the
+        // master parameter file) into it.
         [Fact]
         public void Update_OfAnIsc_UpdatesItsFirmwareAndProgramsAConfiguration()
         {
@@ -244,6 +245,7 @@ namespace DeviceInternetUpdate.Tests
                 Assert.Equal("2016 Chevrolet Silverado 1500", new UsbSerialLib.IscComm.MasterParm(lDevice.ReadFile("params.bin"), true).GetName());
                 Assert.Single(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "programmed"), "500001-*.xml"));
                 Assert.Contains("ISC\t500001\tsuccess", lService.Record("update-results.txt"));
+                Assert.Single(Directory.GetFiles(Path.Combine(lService.RecordsFolder, "sessions"), "500001-*.txt"));
                 Assert.Equal("Last Connected to Serial Number 500001", lRun.SerialText);
             }
         }
