@@ -156,9 +156,9 @@ namespace IxnoRix
         {
             bool retval = false;
 
-            // Any earlier SerialPort reference is dropped here without being closed. Call
-            // ClosePort first when switching ports.
-            this.lInitVariables();
+            // Any earlier SerialPort is closed here before the state is reset by
+            // lInitVariables.
+            this.lClosePort();
 
             if ((devicename != null) && (devicename.Length > 0))
             {
