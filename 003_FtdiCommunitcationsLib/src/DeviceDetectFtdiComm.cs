@@ -64,6 +64,10 @@ namespace FtdiCommunitcationsLib
         /// <returns>ConnectedDeviceInfo</returns>
         public ConnectedDeviceInfo[] GetConnectedTpmsRepeaterDevices()
         {
+            // Clear any cancel left from an earlier scan
+
+            mUserCanceled = false;
+
             // Set default return values
 
             ConnectedDeviceInfo[] _ConnectedDevices = new ConnectedDeviceInfo[0];
@@ -235,6 +239,10 @@ namespace FtdiCommunitcationsLib
         /// <returns>ConnectedDeviceInfo</returns>
         public ConnectedDeviceInfo[] GetConnectedPowerStayV1Devices()
         {
+            // Clear any cancel left from an earlier scan
+
+            mUserCanceled = false;
+
             // Set default return values
 
             ConnectedDeviceInfo[] _ConnectedDevices = new ConnectedDeviceInfo[0];
@@ -403,6 +411,10 @@ namespace FtdiCommunitcationsLib
         /// <returns>ConnectedDeviceInfo</returns>
         public ConnectedDeviceInfo[] GetConnectedAnalogSpeedoDevices()
         {
+            // Clear any cancel left from an earlier scan
+
+            mUserCanceled = false;
+
             // Set default return values
 
             ConnectedDeviceInfo[] _ConnectedDevices = new ConnectedDeviceInfo[0];
@@ -571,6 +583,10 @@ namespace FtdiCommunitcationsLib
         /// <returns>ConnectedDeviceInfo</returns>
         public ConnectedDeviceInfo[] GetConnectedInlineSpeedoDevices()
         {
+            // Clear any cancel left from an earlier scan
+
+            mUserCanceled = false;
+
             // Set default return values
 
             ConnectedDeviceInfo[] _ConnectedDevices = new ConnectedDeviceInfo[0];
@@ -741,6 +757,10 @@ namespace FtdiCommunitcationsLib
         /// <returns>ConnectedDeviceInfo</returns>
         public ConnectedDeviceInfo[] GetConnectedSpectrumMe20Devices()
         {
+            // Clear any cancel left from an earlier scan
+
+            mUserCanceled = false;
+
             // Set default return values
 
             ConnectedDeviceInfo[] _ConnectedDevices = new ConnectedDeviceInfo[0];
@@ -956,6 +976,10 @@ namespace FtdiCommunitcationsLib
         /// <returns>ConnectedDeviceInfo</returns>
         public ConnectedDeviceInfo[] GetConnectedDevices()
         {
+            // Clear any cancel left from an earlier scan
+
+            mUserCanceled = false;
+
             // Set default value
 
             ConnectedDeviceInfo[] _ConnectedDevices = new ConnectedDeviceInfo[0];
@@ -2217,7 +2241,11 @@ namespace FtdiCommunitcationsLib
             {
                 // Set return
 
-                DoEventsWithReturn("System.ObjectDisposedException: " + _ODE.Message + " -- " + _ODE.StackTrace);
+                if (DoEventsWithReturn != null)
+                {
+
+                    DoEventsWithReturn("System.ObjectDisposedException: " + _ODE.Message + " -- " + _ODE.StackTrace);
+                }
 
                 return new ConnectedDeviceInfo[0];
             }
@@ -2225,7 +2253,11 @@ namespace FtdiCommunitcationsLib
             {
                 // Set return
 
-                DoEventsWithReturn("Exception: " + _EX.Message + " -- " + _EX.StackTrace);
+                if (DoEventsWithReturn != null)
+                {
+
+                    DoEventsWithReturn("Exception: " + _EX.Message + " -- " + _EX.StackTrace);
+                }
 
                 return new ConnectedDeviceInfo[0];
             }
