@@ -289,6 +289,11 @@ namespace KamDbTools
         private void WriteValueToDataBase(float Value, uint Address)
         {
             byte[] ValueAsBytes = BitConverter.GetBytes(Value);
+            // An address of 0 means the parameter row was not found, so nothing is written.
+            if (Address == 0)
+            {
+                return;
+            }
             // Values are written big-endian to match GetDataValue; the four bytes are zeroed then
             // overwritten, so an address within three bytes of the end throws.
             if (BitConverter.IsLittleEndian)

@@ -96,6 +96,21 @@ namespace DeviceInternetUpdate.Tests
             Assert.Empty(update.KamDatabaseFromServerWithUpdatedValues);
         }
 
+        // A server database without the row of one parameter (AFR_MOD_0): its values have no
+        // address and are not written, so the image's layout byte stays.
+        [Fact]
+        public void ParameterWithoutARowIsNotWrittenOverTheImagesHeader()
+        {
+            byte[] server = BuildImage(0x11, 7, 14.1f, 11.0f, 0f);
+            server[StructureAddress + 24] = 0x99;
+            KamDbUpdate update = new KamDbUpdate();
+
+            KamDbUpdate.KamDbUpdateReturnCodes result = update.CopyLoaderKamValuesToServerKam(BuildImage(0x11, 3, 14.7f, 12.5f, -0.1f), server);
+
+            Assert.Equal(KamDbUpdate.KamDbUpdateReturnCodes.RequiresUpdateSuccess, result);
+            Assert.Equal(0x11, update.KamDatabaseFromServerWithUpdatedValues[0]);
+        }
+
         [Fact]
         public void ImageWhoseLayoutByteDoesNotMatchItsLayoutIsAnError()
         {
