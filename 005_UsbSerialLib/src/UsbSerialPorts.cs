@@ -52,6 +52,9 @@ namespace UsbSerialLib
         // Monitored Comports
         private string[] mComportsToMonitor = new string[0];
 
+        // true while general port polling has been requested
+        private bool mPollingWanted = false;
+
 
         #endregion " Private Variables "
 
@@ -65,6 +68,7 @@ namespace UsbSerialLib
             mPortListTimer.Interval = 1000;
             mPortListTimer.Elapsed += MPortListTimer_Elapsed;
             // Enabled = true already starts a System.Timers.Timer; Start repeats it.
+            mPollingWanted = true;
             mPortListTimer.Enabled = true;
             mPortListTimer.Start();
         }
@@ -74,6 +78,7 @@ namespace UsbSerialLib
             mPortListTimer.AutoReset = false;
             if (ENablePortPolling)
             {
+                mPollingWanted = true;
                 mPortListTimer.Interval = 1000;
                 mPortListTimer.Elapsed += MPortListTimer_Elapsed;
                 mPortListTimer.Enabled = true;
@@ -90,6 +95,7 @@ namespace UsbSerialLib
         /// </summary>
         public void StartPortPolling()
         {
+            mPollingWanted = true;
             mPortListTimer.Interval = 1000;
             mPortListTimer.Elapsed += MPortListTimer_Elapsed;
             mPortListTimer.Enabled = true;
@@ -98,6 +104,7 @@ namespace UsbSerialLib
 
         public void StopPortPolling()
         {
+            mPollingWanted = false;
             // Unsubscribing also stops an in-flight restart from raising events through this
             // handler.
             mPortListTimer.Elapsed -= MPortListTimer_Elapsed;
@@ -117,6 +124,7 @@ namespace UsbSerialLib
         {
             // Polling is stopped so the timer thread does not read the monitor array while it is
             // resized.
+            bool pollingWanted = mPollingWanted;
             StopPortPolling();
             bool retVal = false;
 
@@ -131,26 +139,28 @@ namespace UsbSerialLib
             {
                 retVal = false;
             }
-            // Polling resumes only while something is monitored, so adding a missing port to an
-            // empty list leaves polling stopped even if the constructor had started it.
-            if (mComportsToMonitor.Length > 0)
+            // Polling resumes while something is monitored or when it was running before.
+            if (mComportsToMonitor.Length > 0 || pollingWanted)
             {
                 StartPortPolling();
             }
+            mPollingWanted = pollingWanted;
             return retVal;
         }
 
         public bool RemoveComportFromMonitor(string comPort)
         {
             // The result is always false, even when the port was removed.
+            bool pollingWanted = mPollingWanted;
             StopPortPolling();
             bool retVal = false;
             RemoveComportFromMonitorList(comPort);
 
-            if (mComportsToMonitor.Length > 0)
+            if (mComportsToMonitor.Length > 0 || pollingWanted)
             {
                 StartPortPolling();
             }
+            mPollingWanted = pollingWanted;
 
             return retVal;
         }
@@ -367,14 +377,14 @@ namespace UsbSerialLib
 
                 // Stored after events, so the next pass compares against this snapshot.
                 mCurrentPortList = foundPorts;
-                // Restart happens only inside try; an exception skips it and polling stops for
-                // good.
+                // Restart follows a full pass; after an exception the catch restarts the timer.
                 mPortListTimer.Enabled = true;
                 mPortListTimer.Start();
             }
             catch(Exception ex)
             {
-
+                mPortListTimer.Enabled = true;
+                mPortListTimer.Start();
             }
         }
 
