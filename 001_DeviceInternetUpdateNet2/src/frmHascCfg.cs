@@ -162,6 +162,12 @@ namespace DeviceInternetUpdate_Net2
         /// </summary>
         private void frmSpeedometerCalibratorCfg_FormClosing(object sender, FormClosingEventArgs e)
         {
+            pollTimer.Stop();
+            pollTimer.Elapsed -= PollTimer_Elapsed;
+            if (mUsbSerialPorts != null)
+            {
+                mUsbSerialPorts.MonitoredComportDisconnected -= MUsbSerialPorts_MonitoredComportDisconnected;
+            }
             DisconnectFromDevice();
             Properties.Preferences.Default.InlineSpdometerClearSettings = chkClearScaleSettingsAfterProgram.Checked;
             Properties.Preferences.Default.Save();
