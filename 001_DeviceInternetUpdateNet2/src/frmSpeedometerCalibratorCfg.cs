@@ -136,6 +136,7 @@ namespace DeviceInternetUpdate_Net2
 
         //variables for  USB plug detection
         private string mMyVersion = "?";
+        private bool mCloseOnShown = false;
         private System.Timers.Timer pollTimer = new System.Timers.Timer();
         #endregion
         #region Constructors
@@ -182,7 +183,7 @@ namespace DeviceInternetUpdate_Net2
                                     "\r\nTo reconfigure the module, or configure another module, reconnect the module to the PC and click the Update or Configure button in the Tuner Update application.\r\n" +
                                     "\r\n", "Could Not Connect",
                 MessageBoxButtons.OK, MessageBoxIcon.Information);
-                Close();
+                mCloseOnShown = true;
             }
         }
 
@@ -191,6 +192,12 @@ namespace DeviceInternetUpdate_Net2
         /// </summary>
         private void frmSpeedometerCalibratorCfg_Shown(object sender, EventArgs e)
         {
+            if (mCloseOnShown)
+            {
+                Close();
+                return;
+            }
+
             try
             {
                 // The module is held only long enough for the firmware check and to read its
@@ -2219,6 +2226,8 @@ namespace DeviceInternetUpdate_Net2
             catch (Exception Excep)
             {
                 string s = Excep.Message;
+                pollTimer.Enabled = true;
+                pollTimer.Start();
             }
             finally
             {
