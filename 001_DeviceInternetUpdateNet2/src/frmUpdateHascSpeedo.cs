@@ -47,7 +47,7 @@ namespace DeviceInternetUpdate_Net2
         private UpdateResults mUpdateResult = UpdateResults.NotSet;
 
         public string LastErrorMsg { get { return mErrorMsg; } } // Expose this call
-        public bool ProgramSuccess { get { return mSuccessfulProgram; } } // Expose this call
+        public bool ProgramSuccess { get { return mInlineUpdateResult; } } // Expose this call
 
 
         public frmUpdateHascSpeedo(ref AnalogSpeedometerDeviceComm hascCommHandle)
