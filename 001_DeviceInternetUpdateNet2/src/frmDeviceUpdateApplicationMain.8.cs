@@ -291,6 +291,10 @@ namespace DeviceInternetUpdate_Net2
                             {
                                 AppState = InterceptorUpdateSates.WriteTuneFileToDevice;
                             }
+                            else
+                            {
+                                AppState = InterceptorUpdateSates.NoUpdates;
+                            }
                         }
                         else
                         {
