@@ -125,7 +125,8 @@ namespace DeviceInternetUpdate.Tests
         }
 
         /// <summary>
-        /// The detector's names reach StartUpdateProcess's branches (frmDeviceUpdateApplicationMain.2.cs).
+        /// The detector's names reach StartUpdateProcess's branches
+        /// (frmDeviceUpdateApplicationMain.StartAndStatusLogs.cs).
         /// </summary>
         [Theory]
         [InlineData(PrirovikDeviceTypes.PP4, PrirovikDeviceTypes.CtsTuner)]

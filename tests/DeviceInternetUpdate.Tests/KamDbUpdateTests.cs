@@ -6,7 +6,7 @@ namespace DeviceInternetUpdate.Tests
 {
     /// <summary>
     /// The loader's KAM values carried into the server's KAM database, as the update does before
-    /// it writes the new database (frmDeviceUpdateApplicationMain.13.cs).
+    /// it writes the new database (frmDeviceUpdateApplicationMain.FileSendAndDownloadInfo.cs).
     /// </summary>
     public class KamDbUpdateTests
     {

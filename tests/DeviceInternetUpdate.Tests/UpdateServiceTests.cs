@@ -123,8 +123,9 @@ namespace DeviceInternetUpdate.Tests
             Assert.Contains("NXCAD\t200001\tfailure\t0x0312", mService.Record("update-results.txt"));
         }
 
-        // Calibration upload in parts, as Main.12.cs sends it: it lands in the records folder whole;
-        // a part with no upload prepared in the session fails (0), as the program checks.
+        // Calibration upload in parts, as frmDeviceUpdateApplicationMain.FlashAndCalibrationUploads.cs
+        // sends it: it lands in the records folder whole; a part with no upload prepared in the
+        // session fails (0), as the program checks.
         [Fact]
         public void CalibrationUploadLandsInTheRecords()
         {

@@ -2,9 +2,9 @@ namespace FtdiCommunitcationsLib.Enums
 {
     /// <summary>
     /// The kind of a detected device. DeviceDetectFtdiComm names each device by what it found
-    /// (first names below); StartUpdateProcess (frmDeviceUpdateApplicationMain.2.cs) picks the update
-    /// branch by the product it updates (second names). Where both name the same device they share
-    /// one value, so a detected device reaches the branch written for it.
+    /// (first names below); StartUpdateProcess (frmDeviceUpdateApplicationMain.StartAndStatusLogs.cs)
+    /// picks the update branch by the product it updates (second names). Where both name the same
+    /// device they share one value, so a detected device reaches the branch written for it.
     /// </summary>
     public enum PrirovikDeviceTypes
     {

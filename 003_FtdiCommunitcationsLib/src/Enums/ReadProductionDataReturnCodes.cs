@@ -12,7 +12,8 @@ namespace FtdiCommunitcationsLib.Enums
       RxDataTimeout,
       ErrorParsingData,
       Success,
-      // The names the main form uses for Success (frmDeviceUpdateApplicationMain.7.cs, .8.cs).
+      // The names the main form uses for Success (frmDeviceUpdateApplicationMain
+      // .ReactLogAndInterceptorStatus.cs, .Interceptor.cs).
       ProductionDatabaseWasRead = Success,
       UnitReadOk = Success,
    }
