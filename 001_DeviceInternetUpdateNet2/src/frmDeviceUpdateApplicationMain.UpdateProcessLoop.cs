@@ -22,7 +22,7 @@ namespace DeviceInternetUpdate_Net2
         /// handles exactly one state. Some states pick the next state themselves, while others call
         /// a helper (ScanForDevice, TestInternetConnection, GetPlatformInformation,
         /// SendDeviceInfoToUpdateServer, ProcessUpdateInformation and others) that is expected to
-        /// set it. The loop only ends in UpdateProcessComplete, which clears firstTimeThru, so
+        /// set it. The loop only ends in UpdateProcessComplete, which clears keepRunning, so
         /// every path must finally reach that state.
         /// </summary>
         void UpdateProcessLoop()
@@ -34,21 +34,20 @@ namespace DeviceInternetUpdate_Net2
             String errorMsg = "";
 
             frmEmailEntry emailDlg;
-            // This is the loop's run flag, not a first-pass marker. It stays true until
-            // UpdateProcessComplete sets it false.
-            bool firstTimeThru = true;
+            // The loop's run flag. It stays true until UpdateProcessComplete sets it false.
+            bool keepRunning = true;
             // These locals carry decisions made in ProcessUpdateInformation forward to later
             // states. Because they live only for this call, a new call to this method starts them
             // all at false or zero.
-            bool checkVin = false;
+            bool updateCalReaderMode = false;
             bool updatesAvail = false;
-            bool updatingDevice = false;
+            bool updateAllowBackToStock = false;
             bool noUpdateCalNotFound = false;
-            bool hasDeviceUpdate = false;
+            bool updateFullReadMode = false;
             bool noUpdateDeviceIsProgrammed = false;
             string deviceStatusDesc = "";
-            bool saveEmailToServer = false;
-            bool bcnfPrelaodNot = false;
+            bool updateCalNameEncryptionMode = false;
+            bool noUpdatePreloadNotFound = false;
             bool calModeBool = false;
             bool allowBtsBool = false;
             bool calNameEncryptionMode = false;
@@ -81,10 +80,10 @@ namespace DeviceInternetUpdate_Net2
             mUpdatesSent = 1;
             mErrorFileContents = "None";
 
-            // Runs until UpdateProcessComplete sets firstTimeThru false. If the state is Idle when
+            // Runs until UpdateProcessComplete sets keepRunning false. If the state is Idle when
             // this method is entered, the loop keeps spinning through DoEvents until other code
             // moves it to another state.
-            while (firstTimeThru)
+            while (keepRunning)
             {
                 // Pumps the Windows message queue on every pass. This keeps the form responsive
                 // and lets the cancel control set CancelUpdate while the loop runs on the UI
@@ -726,44 +725,43 @@ namespace DeviceInternetUpdate_Net2
                             {
                                 if (mDeviceDetailsIn.LoaderCalReaderMode > -1)
                                 {
-                                    // checkVin means the cal-reader mode will be set in
-                                    // SetCalReaderMode.
-                                    checkVin = true;
+                                    // The cal-reader mode is set in SetCalReaderMode.
+                                    updateCalReaderMode = true;
                                 }
                                 else
                                 {
-                                    checkVin = false;
+                                    updateCalReaderMode = false;
                                 }
 
                                 if (mDeviceDetailsIn.LoaderCalNameEncryptionMode > -1)
                                 {
-                                    // saveEmailToServer means the cal-name encryption mode will be
-                                    // set in SetCalNameEncryptionMode.
-                                    saveEmailToServer = true;
+                                    // The cal-name encryption mode is set in
+                                    // SetCalNameEncryptionMode.
+                                    updateCalNameEncryptionMode = true;
                                 } //CvN Mode
                                 else
                                 {
-                                    saveEmailToServer = false;
+                                    updateCalNameEncryptionMode = false;
                                 }
 
                                 if (mDeviceDetailsIn.AllowBtsForLoader > -1)
                                 {
-                                    // updatingDevice means the allow-back-to-stock flag will be
-                                    // set in SetAllowBtsFlag. This flag is never cleared here,
-                                    // because it starts out false.
-                                    updatingDevice = true;
+                                    // The allow-back-to-stock flag is set in SetAllowBtsFlag.
+                                    // updateAllowBackToStock is never cleared here, because it
+                                    // starts out false.
+                                    updateAllowBackToStock = true;
                                 }
 
-                                // hasDeviceUpdate enables the full-read-mode step. It is also set
+                                // updateFullReadMode enables the full-read-mode step. It is also set
                                 // when the cal-reader mode is 0, because SetFullReadMode then
                                 // forces full read off.
                                 if ((mDeviceDetailsIn.LoaderFullReadMode > -1) || (mDeviceDetailsIn.LoaderCalReaderMode == 0))
                                 {
-                                    hasDeviceUpdate = true;
+                                    updateFullReadMode = true;
                                 }
                                 else
                                 {
-                                    hasDeviceUpdate = false;
+                                    updateFullReadMode = false;
                                 }
 
                                 if (mDeviceDetailsIn.NumberOfLoaderTunedFileUpdates > 0)
@@ -895,9 +893,9 @@ namespace DeviceInternetUpdate_Net2
                             // device-side work remains: loader settings, tune files, load uses, a
                             // re-initialize, a DLC update or a configuration (Knf or Kupdate).
                             // Otherwise it ends.
-                            if (updatingDevice || mHasTuneFileToUpdate || (mDeviceDetailsIn.NumberOfLoaderTunedFileUpdates > 0) ||
+                            if (updateAllowBackToStock || mHasTuneFileToUpdate || (mDeviceDetailsIn.NumberOfLoaderTunedFileUpdates > 0) ||
                                 mDeviceDetailsIn.HasDeviceLoadUpdate || mDeviceDetailsIn.ResetMarriedVIN ||
-                                checkVin || saveEmailToServer || mDeviceDetailsIn.HasPicDlcUpdate || hasDeviceUpdate ||
+                                updateCalReaderMode || updateCalNameEncryptionMode || mDeviceDetailsIn.HasPicDlcUpdate || updateFullReadMode ||
                                 mDeviceDetailsIn.HasEcmKnf || mDeviceDetailsIn.HasEcmKupdate)
                             {
                                 mUpdateLoopStatus = UpdateLoopStates.CheckForDeviceLoadUpdates;
@@ -1322,7 +1320,7 @@ namespace DeviceInternetUpdate_Net2
 
                     case UpdateLoopStates.CantUpdatePreloadNotFound:
                         {
-                            bcnfPrelaodNot = true;
+                            noUpdatePreloadNotFound = true;
 
                             if (MessageBox.Show(this,
                                     "The vehicle requires a stock preload calibration that is not currently supported by the Tuner.\r\n\r\nThe necessary information for supporting adding the preload has been sent to the update server.\r\nThe preload should be supported within the 1-2 business days.\r\n\r\nSelect Yes to receive an email notification when the preload is supported.",
@@ -1910,8 +1908,8 @@ namespace DeviceInternetUpdate_Net2
                         {
                             // Any loader, tune, DLC or re-initialize work requires a restart
                             // before the flash and file states.
-                            if (mHasTuneFileToUpdate || updatingDevice || mDeviceDetailsIn.ResetMarriedVIN ||
-                                checkVin || saveEmailToServer || mDeviceDetailsIn.HasPicDlcUpdate || hasDeviceUpdate)
+                            if (mHasTuneFileToUpdate || updateAllowBackToStock || mDeviceDetailsIn.ResetMarriedVIN ||
+                                updateCalReaderMode || updateCalNameEncryptionMode || mDeviceDetailsIn.HasPicDlcUpdate || updateFullReadMode)
                             {
                                 mUpdateLoopStatus = UpdateLoopStates.RestartDeviceAfterCoreAndExeUpdate;
                             }
@@ -1966,18 +1964,18 @@ namespace DeviceInternetUpdate_Net2
                             Application.DoEvents();
                             Thread.Sleep(50); //wait for 50 milliseconds
 
-                            bool letItRip = false;
+                            bool sendBootloader = false;
                             if (mDeviceDetailsIn.CoreVersionUint == 0x207)
                             {
-                                letItRip = false;
+                                sendBootloader = false;
                             }
                             else
                             {
-                                letItRip = false;
+                                sendBootloader = false;
                             }
                             // Error codes 0x22A, 0x22B and 0x22C mark the rescan, device info and
                             // baud rate steps of this restart.
-                            if (!ReScanForDevice(letItRip))
+                            if (!ReScanForDevice(sendBootloader))
                             {
                                 mErrorCode = 0x22A;
                                 mUpdateLoopStatus = UpdateLoopStates.RestartDeviceAfterCoreAndExeUpdateError;
@@ -2291,8 +2289,8 @@ namespace DeviceInternetUpdate_Net2
                             // preload buffers to flush.
                             if (mHasFlashToUpdate || mHasKamDbToUpdate || mHasPclImageFileToUpdate || mHasPreloadToUpdate || mDeviceDetailsIn.HasPicDlcUpdate)
                             {
-                                if (mHasTuneFileToUpdate || mDeviceDetailsIn.ResetEcmFlags || mDeviceDetailsIn.ResetMarriedVIN || updatingDevice ||
-                                    checkVin || saveEmailToServer || mDeviceDetailsIn.HasPicDlcUpdate || hasDeviceUpdate)
+                                if (mHasTuneFileToUpdate || mDeviceDetailsIn.ResetEcmFlags || mDeviceDetailsIn.ResetMarriedVIN || updateAllowBackToStock ||
+                                    updateCalReaderMode || updateCalNameEncryptionMode || mDeviceDetailsIn.HasPicDlcUpdate || updateFullReadMode)
                                 {
                                     Application.DoEvents();
                                     if (mDeviceDetailsIn.HasPicDlcUpdate)
@@ -3184,7 +3182,7 @@ namespace DeviceInternetUpdate_Net2
 
                     case UpdateLoopStates.SetCalReaderMode:
                         {
-                            if (checkVin)
+                            if (updateCalReaderMode)
                             {
 
                                 // LoaderCalReaderMode is 1 for on and 0 for off. Any other value
@@ -3239,7 +3237,7 @@ namespace DeviceInternetUpdate_Net2
 
                     case UpdateLoopStates.SetAllowBtsFlag:
                         {
-                            if (updatingDevice)
+                            if (updateAllowBackToStock)
                             {
                                 if (mDeviceDetailsIn.AllowBtsForLoader == 1)
                                 {
@@ -3292,7 +3290,7 @@ namespace DeviceInternetUpdate_Net2
                         {
                             // A restart between the tune files and the encryption and full-read
                             // settings happens only when tune files were sent.
-                            if (saveEmailToServer || hasDeviceUpdate)
+                            if (updateCalNameEncryptionMode || updateFullReadMode)
                             {
                                 if (mHasTuneFileToUpdate)
                                 {
@@ -3372,7 +3370,7 @@ namespace DeviceInternetUpdate_Net2
                         }
                     case UpdateLoopStates.SetCalNameEncryptionMode:
                         {
-                            if (saveEmailToServer)
+                            if (updateCalNameEncryptionMode)
                             {
                                 if (mDeviceDetailsIn.LoaderCalNameEncryptionMode == 1)
                                 {
@@ -3421,11 +3419,11 @@ namespace DeviceInternetUpdate_Net2
 
                     case UpdateLoopStates.SetFullReadMode:
                         {
-                            if (hasDeviceUpdate)
+                            if (updateFullReadMode)
                             {
                                 // When the cal-reader mode was just turned off, full read is
                                 // forced off no matter what the server value is.
-                                if (checkVin && !calModeBool)
+                                if (updateCalReaderMode && !calModeBool)
                                 {
                                     fullReadMode = false;
 
@@ -3752,7 +3750,7 @@ namespace DeviceInternetUpdate_Net2
 
                                             AddStatusMsg(newLine + "Update Process Finsihed...No update for calibration not found" + newLine);
                                         }
-                                        else if (bcnfPrelaodNot)
+                                        else if (noUpdatePreloadNotFound)
                                         {
                                             deviceStatusDesc = "The Tuner could not be updated for the following reason: " + Environment.NewLine + "Vehicle has an unsupported stock calibration sequence";
                                             AddStatusMsg(deviceStatusDesc + newLine);
@@ -3960,7 +3958,7 @@ namespace DeviceInternetUpdate_Net2
                             mUpdateLoopStatus = UpdateLoopStates.Idle;
                             mGetDeviceInfoForView = false;
                             EnableControls();
-                            firstTimeThru = false;
+                            keepRunning = false;
                             tmrFlash.Stop();
                             lblAlert.Visible = false;
                             mGetDeviceInfoForView = false;
