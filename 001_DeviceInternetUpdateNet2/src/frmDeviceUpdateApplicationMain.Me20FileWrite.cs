@@ -354,8 +354,8 @@ namespace DeviceInternetUpdate_Net2
                                     foreach (ME20UpdateFile updateFile in UpdateFilesBegin)
                                     {
                                         string filePath = FileHandler.GetFilePathFromPath(updateFile.FileName);
-                                        string insertItem = null;
-                                        bool subFolderIsSafeToInclude = false;
+                                        string parentDirToReplace = null;
+                                        bool pathAlreadyCovered = false;
 
                                         if (UpdateFilesDirectories.Count > 0)
                                         {
@@ -363,21 +363,21 @@ namespace DeviceInternetUpdate_Net2
                                             {
                                                 if (directoryPath.StartsWith(filePath))
                                                 {
-                                                    subFolderIsSafeToInclude = true;
+                                                    pathAlreadyCovered = true;
                                                     break;
                                                 }
                                                 else if (filePath.StartsWith(directoryPath))
                                                 {
-                                                    insertItem = directoryPath;
+                                                    parentDirToReplace = directoryPath;
                                                     break;
                                                 }
                                             }
                                         }
-                                        if (!subFolderIsSafeToInclude)
+                                        if (!pathAlreadyCovered)
                                         {
-                                            if (insertItem != null)
+                                            if (parentDirToReplace != null)
                                             {//this is a parent folder, remove subfolders and readd.
-                                                UpdateFilesDirectories.Remove(insertItem);
+                                                UpdateFilesDirectories.Remove(parentDirToReplace);
                                             }
                                             UpdateFilesDirectories.Add(filePath);
                                         }
@@ -443,9 +443,9 @@ namespace DeviceInternetUpdate_Net2
                                         int UpdateFilesCount = UpdateFilesBegin.Count;
                                         int UpdateFilesIndex = 0;
 
-                                        bool lEncounteredFileRenameIssue = false;
+                                        bool lFmRenamed = false;
                                         bool lHasTempFm = false;
-                                        bool lRemoveFM_Counter = false;
+                                        bool lFoundTempFm = false;
 
                                         string lTempFMName = "";
                                         int lTempFMSize = 0;
@@ -465,18 +465,18 @@ namespace DeviceInternetUpdate_Net2
                                         // removed or reused.
                                         if (lTempFMSize != -1)
                                         {
-                                            lRemoveFM_Counter = true;
+                                            lFoundTempFm = true;
                                         }
                                         else
                                         {
-                                            lRemoveFM_Counter = false;
+                                            lFoundTempFm = false;
                                         }
 
                                         if (lME20UpdateResult.HasManifestUpdate == true)
                                         {
                                             if (lME20ProgarmmerInfo.FileManifest != null && lME20ProgarmmerInfo.FileManifest.Length > 0)
                                             {//valid fm file
-                                                if (lRemoveFM_Counter)
+                                                if (lFoundTempFm)
                                                 {//fm exists
                                                     lME20Link.DeleteFile(lTempFMName);
                                                     AddStatusMsg("Removing current _FM" + this.newLine);
@@ -485,10 +485,10 @@ namespace DeviceInternetUpdate_Net2
                                                 // Rename returns true on success, so true here means
                                                 // the live manifest was moved aside. False stops the
                                                 // write with a FileRename error.
-                                                lEncounteredFileRenameIssue = lME20Link.Rename(UpdateFile_FmFile.FileName, lTempFMName);
-                                                AddStatusMsg("FM rename " + lEncounteredFileRenameIssue.ToString() + this.newLine);
+                                                lFmRenamed = lME20Link.Rename(UpdateFile_FmFile.FileName, lTempFMName);
+                                                AddStatusMsg("FM rename " + lFmRenamed.ToString() + this.newLine);
 
-                                                if (lEncounteredFileRenameIssue == false)
+                                                if (lFmRenamed == false)
                                                 {//communications issue
                                                     this.mErrorCode = (uint)DeviceInternetUpdate_Net2.TunerUpdate1.Me20UpdaterErrors.FileRename;
                                                     this.mErrorMsg = "File FM rename failed.";
@@ -496,7 +496,7 @@ namespace DeviceInternetUpdate_Net2
                                             }
                                             else
                                             {//no valid fm
-                                                if (!lRemoveFM_Counter)
+                                                if (!lFoundTempFm)
                                                 {
                                                     // This is a one-byte placeholder, written only when
                                                     // no valid manifest is recorded for the programmer
@@ -543,7 +543,7 @@ namespace DeviceInternetUpdate_Net2
                                         // error and left a temporary manifest in place (renamed,
                                         // created or already present), or when no manifest update
                                         // was requested at all.
-                                        if (mErrorCode == 0 && ((lHasTempFm == true || lEncounteredFileRenameIssue == true || lRemoveFM_Counter == true) || (lME20UpdateResult.HasManifestUpdate != true)))
+                                        if (mErrorCode == 0 && ((lHasTempFm == true || lFmRenamed == true || lFoundTempFm == true) || (lME20UpdateResult.HasManifestUpdate != true)))
                                         {//ok to continue update
                                             AddStatusMsg("Writing files to Tuner, please wait..." + this.newLine);
 
@@ -610,9 +610,9 @@ namespace DeviceInternetUpdate_Net2
                                                 // one was found. The size is read first so that a
                                                 // failed delete can be reported as "may not exist"
                                                 // (-1) or as a real failure.
-                                                if (lME20UpdateResult.HasManifestUpdate || lRemoveFM_Counter)
+                                                if (lME20UpdateResult.HasManifestUpdate || lFoundTempFm)
                                                 {//fm operation occurred, it needs to be cleaned up
-                                                    if (lME20UpdateResult.HasManifestUpdate == false && lRemoveFM_Counter == true)
+                                                    if (lME20UpdateResult.HasManifestUpdate == false && lFoundTempFm == true)
                                                     {
                                                         AddStatusMsg("Removing Lingering Temp FM." + this.newLine);
                                                     }
