@@ -28,7 +28,7 @@ namespace DeviceInternetUpdate_Net2
 
             ReadFlashStates mFlashState = ReadFlashStates.Undefined;
 
-            int mMemMapCntr = mDeviceIdentificationInfoData.MemoryMap.Length;
+            int memoryMapLength = mDeviceIdentificationInfoData.MemoryMap.Length;
 
             mFlashUploadDetail = new FlashUploadDetail();
             mFlashUploadDetail.DeviceSerialNumber = mDeviceDetailsIn.DeviceSerialNumber;
@@ -63,7 +63,7 @@ namespace DeviceInternetUpdate_Net2
                         // The first mtFlash entry in the memory map gives both the read size and
                         // the segment to read. FileSize starts as the raw segment size and is
                         // replaced after compression.
-                        for (int i = 0; i < mMemMapCntr; i++)
+                        for (int i = 0; i < memoryMapLength; i++)
                         {
                             if (mDeviceIdentificationInfoData.MemoryMap[i].memoryType == DeviceIdentificationInfoData.MemoryType.mtFlash)
                             {
@@ -116,7 +116,7 @@ namespace DeviceInternetUpdate_Net2
                         // cannot be mistaken for the header segment.
                         md = new DeviceMemoryMap();
                         isMemMapSegFound = false;
-                        for (int i = 0; i < mMemMapCntr; i++)
+                        for (int i = 0; i < memoryMapLength; i++)
                         {
                             if (mDeviceIdentificationInfoData.MemoryMap[i].memoryType == DeviceIdentificationInfoData.MemoryType.mtPlatformConfig)
                             {
@@ -192,16 +192,16 @@ namespace DeviceInternetUpdate_Net2
                         {
                             saveFlashFilename = saveFilePath + "\\" + saveFlashFilename;
 
-                            bool fndr = false;
-                            bool fndr2 = false;
+                            bool flashNameFound = false;
+                            bool pclNameFound = false;
 
                             string saveTestFilename = saveFlashFilename;
                             // Looks for the first unused name, starting at _flash_1.gz. Because
                             // cnt++ is post-increment, the second test repeats _flash_1 and the
                             // first variant actually tried is _flash_2. If no free name turns up
-                            // within the loop limit, fndr stays false and nothing is written to
-                            // disk.
-                            while (!fndr && cnt < 100)
+                            // within the loop limit, flashNameFound stays false and nothing is
+                            // written to disk.
+                            while (!flashNameFound && cnt < 100)
                             {
                                 if (File.Exists(saveTestFilename))
                                 {
@@ -209,7 +209,7 @@ namespace DeviceInternetUpdate_Net2
                                 }
                                 else
                                 {
-                                    fndr = true;
+                                    flashNameFound = true;
                                     saveFlashFilename = saveTestFilename;
                                 }
                             }
@@ -219,7 +219,7 @@ namespace DeviceInternetUpdate_Net2
                             saveTestFilename = savePCLFilename;
                             if (mFlashUploadDetail.HasHeaderFile && mFlashFile.HeaderFile.Length != 0)
                             {
-                                while (!fndr2 && cnt < 100)
+                                while (!pclNameFound && cnt < 100)
                                 {
                                     if (File.Exists(saveTestFilename))
                                     {
@@ -227,7 +227,7 @@ namespace DeviceInternetUpdate_Net2
                                     }
                                     else
                                     {
-                                        fndr2 = true;
+                                        pclNameFound = true;
                                         savePCLFilename = saveTestFilename;
                                     }
                                 }
@@ -236,7 +236,7 @@ namespace DeviceInternetUpdate_Net2
                             // The saved flash copy is the compressed bytes passed through
                             // Tools.EncryptFile. The tempFile left behind is the unencrypted
                             // compressed form, and that form is what gets uploaded.
-                            if (fndr)
+                            if (flashNameFound)
                             {
                                 FileStream fw = new FileStream(@saveFlashFilename, System.IO.FileMode.Create, FileAccess.Write);
 
@@ -263,7 +263,7 @@ namespace DeviceInternetUpdate_Net2
                                 // The header (PCL) copy is written raw, without compression or
                                 // encryption. It is only written when a free name was found and
                                 // the hardware type carries a header.
-                                if (fndr2 && mFlashUploadDetail.HasHeaderFile && mFlashFile.HeaderFile.Length != 0)
+                                if (pclNameFound && mFlashUploadDetail.HasHeaderFile && mFlashFile.HeaderFile.Length != 0)
                                 {
 
                                     fw = new FileStream(@savePCLFilename, System.IO.FileMode.Create, FileAccess.Write);
@@ -350,7 +350,7 @@ namespace DeviceInternetUpdate_Net2
 
             ReadFlashStates mFlashState = ReadFlashStates.Undefined;
 
-            int mMemMapCntr = mDeviceIdentificationInfoData.MemoryMap.Length;
+            int memoryMapLength = mDeviceIdentificationInfoData.MemoryMap.Length;
 
             mFlashState = ReadFlashStates.Start;
 
@@ -364,7 +364,7 @@ namespace DeviceInternetUpdate_Net2
                         mFlashState = ReadFlashStates.GetMemorySegmentForFlashFile;
                         break;
                     case (ReadFlashStates.GetMemorySegmentForFlashFile):
-                        for (int i = 0; i < mMemMapCntr; i++)
+                        for (int i = 0; i < memoryMapLength; i++)
                         {
                             if (mDeviceIdentificationInfoData.MemoryMap[i].memoryType == DeviceIdentificationInfoData.MemoryType.mtKamDb)
                             {
@@ -435,16 +435,16 @@ namespace DeviceInternetUpdate_Net2
 
                 mUs.Timeout = 20000;
 
-                S_Header qq = new S_Header();
+                S_Header sHeader = new S_Header();
 
-                qq.Username = "<update-service-user-1>";
-                qq.Password = "<update-service-password-1>";
+                sHeader.Username = "<update-service-user-1>";
+                sHeader.Password = "<update-service-password-1>";
 
-                mUs.S_HeaderValue = qq;
+                mUs.S_HeaderValue = sHeader;
 
                 byte[] buffer = new byte[40960];
                 uint location;
-                uint byteRemaining;
+                uint chunkSize;
                 uint totalBytes;
 
                 totalBytes = mFlashUploadDetail.FileSize;
@@ -474,11 +474,11 @@ namespace DeviceInternetUpdate_Net2
 
                 Application.DoEvents();
 
-                qq = new S_Header();
-                qq.Username = "<update-service-user-2>";
-                qq.Password = "<update-service-password-2>";
+                sHeader = new S_Header();
+                sHeader.Username = "<update-service-user-2>";
+                sHeader.Password = "<update-service-password-2>";
 
-                mUs.S_HeaderValue = qq;
+                mUs.S_HeaderValue = sHeader;
 
                 // Chunks are sized as min(40960, remaining). For example, 100000 bytes go as
                 // 40960, 40960 and 18080, at offsets 0, 40960 and 81920. A zero return from
@@ -487,18 +487,18 @@ namespace DeviceInternetUpdate_Net2
                 {
                     if ((totalBytes - location) < 40960)
                     {
-                        byteRemaining = (totalBytes - location);
+                        chunkSize = (totalBytes - location);
                     }
                     else
                     {
-                        byteRemaining = 40960;
+                        chunkSize = 40960;
                     }
-                    buffer = new byte[(int)byteRemaining];
+                    buffer = new byte[(int)chunkSize];
 
                     // mFlashFile.File must be at least FileSize bytes long. Otherwise Array.Copy
                     // throws, and the catch below turns that into error 787.
-                    Array.Copy(mFlashFile.File, location, buffer, 0, byteRemaining);
-                    if (mUs.UploadFile(buffer, location, byteRemaining) == 0)
+                    Array.Copy(mFlashFile.File, location, buffer, 0, chunkSize);
+                    if (mUs.UploadFile(buffer, location, chunkSize) == 0)
                     {
                         mErrorCode = 785;
                         mUpdateLoopStatus = UpdateLoopStates.SendFlashToServerError;
@@ -506,7 +506,7 @@ namespace DeviceInternetUpdate_Net2
                     }
                     else
                     {
-                        location += byteRemaining;
+                        location += chunkSize;
                         tsPbar.Value = (int)location;
                         Application.DoEvents();
                     }
@@ -519,11 +519,11 @@ namespace DeviceInternetUpdate_Net2
                     tsStatusLabel.Text = "Sending file 2 of 2...";
                     Application.DoEvents();
 
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-2>";
-                    qq.Password = "<update-service-password-2>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-2>";
+                    sHeader.Password = "<update-service-password-2>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
 
                     // The header uses HeaderFileSize from the memory map. The header was never
                     // compressed, so this matches mFlashFile.HeaderFile.Length.
@@ -537,16 +537,16 @@ namespace DeviceInternetUpdate_Net2
                     {
                         if ((totalBytes - location) < 40960)
                         {
-                            byteRemaining = (totalBytes - location);
+                            chunkSize = (totalBytes - location);
                         }
                         else
                         {
-                            byteRemaining = 40960;
+                            chunkSize = 40960;
                         }
-                        buffer = new byte[(int)byteRemaining];
+                        buffer = new byte[(int)chunkSize];
 
-                        Array.Copy(mFlashFile.HeaderFile, location, buffer, 0, byteRemaining);
-                        if (mUs.UploadHeaderFile(buffer, location, byteRemaining) == 0)
+                        Array.Copy(mFlashFile.HeaderFile, location, buffer, 0, chunkSize);
+                        if (mUs.UploadHeaderFile(buffer, location, chunkSize) == 0)
                         {
                             mErrorCode = 833;
                             mUpdateLoopStatus = UpdateLoopStates.SendFlashToServerError;
@@ -554,7 +554,7 @@ namespace DeviceInternetUpdate_Net2
                         }
                         else
                         {
-                            location += byteRemaining;
+                            location += chunkSize;
                             tsPbar.Value = (int)location;
                             Application.DoEvents();
                         }
@@ -564,11 +564,11 @@ namespace DeviceInternetUpdate_Net2
 
                 // Completion is signalled once, after both files, so the server sees a single
                 // flash upload session.
-                qq = new S_Header();
-                qq.Username = "<update-service-user-3>";
-                qq.Password = "<update-service-password-3>";
+                sHeader = new S_Header();
+                sHeader.Username = "<update-service-user-3>";
+                sHeader.Password = "<update-service-password-3>";
 
-                mUs.S_HeaderValue = qq;
+                mUs.S_HeaderValue = sHeader;
 
                 if (!mUs.FlashUpLoadComplete())
                 {
@@ -586,7 +586,7 @@ namespace DeviceInternetUpdate_Net2
                 tsPbar.Minimum = 0;
                 tsPbar.Value = 0;
                 mErrorMsg = e.Message;
-                string qq = e.StackTrace;
+                string stackTrace = e.StackTrace;
                 mErrorCode = 787;
                 WriteError(mErrorCode, e);
                 mUpdateLoopStatus = UpdateLoopStates.SendFlashToServerError;
@@ -609,20 +609,20 @@ namespace DeviceInternetUpdate_Net2
                     return false;
                 }
 
-                S_Header qq;
+                S_Header sHeader;
 
                 byte[] buffer = new byte[4096];
                 uint location;
-                uint byteRemaining;
+                uint chunkSize;
                 uint totalBytes;
 
                 for (int i = 0; i < mCalibrationUploadDetail.Length; i++)
                 {
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-1>";
-                    qq.Password = "<update-service-password-1>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-1>";
+                    sHeader.Password = "<update-service-password-1>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
                     // FileSize is updated only for non-empty files. An empty file keeps whatever
                     // FileSize the detail already held, and the chunk loop below uses that value.
                     if (mCalibrationFiles[i].File.Length != 0)
@@ -660,26 +660,26 @@ namespace DeviceInternetUpdate_Net2
                     tsStatusLabel.Text = "Communicating with update server...";
                     Application.DoEvents();
 
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-2>";
-                    qq.Password = "<update-service-password-2>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-2>";
+                    sHeader.Password = "<update-service-password-2>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
 
                     for (location = 0; location < totalBytes; )
                     {
                         if ((totalBytes - location) < 4096)
                         {
-                            byteRemaining = (totalBytes - location);
+                            chunkSize = (totalBytes - location);
                         }
                         else
                         {
-                            byteRemaining = 4096;
+                            chunkSize = 4096;
                         }
-                        buffer = new byte[(int)byteRemaining];
+                        buffer = new byte[(int)chunkSize];
 
-                        Array.Copy(mCalibrationFiles[i].File, location, buffer, 0, byteRemaining);
-                        if (mUs.UploadFile(buffer, location, byteRemaining) == 0)
+                        Array.Copy(mCalibrationFiles[i].File, location, buffer, 0, chunkSize);
+                        if (mUs.UploadFile(buffer, location, chunkSize) == 0)
                         {
                             mErrorCode = 776;
                             mUpdateLoopStatus = UpdateLoopStates.SendCalToUpdateServerError;
@@ -687,7 +687,7 @@ namespace DeviceInternetUpdate_Net2
                         }
                         else
                         {
-                            location += byteRemaining;
+                            location += chunkSize;
                             // Progress is clamped to Maximum so that a final chunk can never push
                             // Value past the bar's range.
                             if ((long)location < tsPbar.Maximum)
@@ -702,11 +702,11 @@ namespace DeviceInternetUpdate_Net2
                         }
                     }
 
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-3>";
-                    qq.Password = "<update-service-password-3>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-3>";
+                    sHeader.Password = "<update-service-password-3>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
 
                     if (!mUs.UpLoadComplete())
                     {
@@ -743,20 +743,20 @@ namespace DeviceInternetUpdate_Net2
                     return false;
                 }
 
-                S_Header qq;
+                S_Header sHeader;
 
                 byte[] buffer = new byte[4096];
                 uint location;
-                uint byteRemaining;
+                uint chunkSize;
                 uint totalBytes;
 
                 for (int i = 0; i < mCalibrationUploadDetail.Length; i++)
                 {
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-1>";
-                    qq.Password = "<update-service-password-1>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-1>";
+                    sHeader.Password = "<update-service-password-1>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
 
                     totalBytes = mCalibrationUploadDetail[i].FileSize;
 
@@ -776,28 +776,28 @@ namespace DeviceInternetUpdate_Net2
                     tsStatusLabel.Text = "Communicating with update server...";
                     Application.DoEvents();
 
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-2>";
-                    qq.Password = "<update-service-password-2>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-2>";
+                    sHeader.Password = "<update-service-password-2>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
 
                     for (location = 0; location < totalBytes; )
                     {
                         if ((totalBytes - location) < 4096)
                         {
-                            byteRemaining = (totalBytes - location);
+                            chunkSize = (totalBytes - location);
                         }
                         else
                         {
-                            byteRemaining = 4096;
+                            chunkSize = 4096;
                         }
-                        buffer = new byte[(int)byteRemaining];
+                        buffer = new byte[(int)chunkSize];
 
                         // Copies from mCalibrationFiles[i] using FileSize from the detail, so the
                         // two must agree for every i.
-                        Array.Copy(mCalibrationFiles[i].File, location, buffer, 0, byteRemaining);
-                        if (mUs.UploadFile(buffer, location, byteRemaining) == 0)
+                        Array.Copy(mCalibrationFiles[i].File, location, buffer, 0, chunkSize);
+                        if (mUs.UploadFile(buffer, location, chunkSize) == 0)
                         {
                             mErrorCode = 776;
                             mUpdateLoopStatus = UpdateLoopStates.SendCalToUpdateServerError;
@@ -805,7 +805,7 @@ namespace DeviceInternetUpdate_Net2
                         }
                         else
                         {
-                            location += byteRemaining;
+                            location += chunkSize;
                             if ((long)location < tsPbar.Maximum)
                             {
                                 tsPbar.Value = (int)location;
@@ -818,11 +818,11 @@ namespace DeviceInternetUpdate_Net2
                         }
                     }
 
-                    qq = new S_Header();
-                    qq.Username = "<update-service-user-3>";
-                    qq.Password = "<update-service-password-3>";
+                    sHeader = new S_Header();
+                    sHeader.Username = "<update-service-user-3>";
+                    sHeader.Password = "<update-service-password-3>";
 
-                    mUs.S_HeaderValue = qq;
+                    mUs.S_HeaderValue = sHeader;
 
                     if (!mUs.UpLoadComplete())
                     {
@@ -860,7 +860,7 @@ namespace DeviceInternetUpdate_Net2
             bool isVersionSame = false;
             byte[] buffer = new byte[2];
             byte[] readBuf = new byte[4];
-            uint startFlag = 0;
+            uint reportedCoreVersion = 0;
             uint readCnt = 0;
             mErrorCode = 0;
             mErrorMsg = "";
@@ -994,8 +994,8 @@ namespace DeviceInternetUpdate_Net2
                         // high byte first: bytes 0x01 0x2A give 0x012A.
                         if (((uint)readCnt) == readBuf.Length && readBuf[0] == 0xD2 && readBuf[1] == 0xB4)
                         {
-                            startFlag = (uint)(((int)readBuf[2] << 8) &65535);
-                            startFlag += (uint)readBuf[3];
+                            reportedCoreVersion = (uint)(((int)readBuf[2] << 8) &65535);
+                            reportedCoreVersion += (uint)readBuf[3];
                             status = true;
                             break;
                         }
@@ -1005,19 +1005,19 @@ namespace DeviceInternetUpdate_Net2
                     {
                         // A reported version of zero is logged but never counts as a match, even
                         // if the downloaded file's Version field is also zero.
-                        if (startFlag == 0)
+                        if (reportedCoreVersion == 0)
                         {
                             isVersionSame = false;
-                            AddStatusMsg("Core ver was " + startFlag.ToString("X4") + "..." + newLine);
+                            AddStatusMsg("Core ver was " + reportedCoreVersion.ToString("X4") + "..." + newLine);
                         }
-                        else if (startFlag == mCoreRpgDownLoadFileDetals.Version)
+                        else if (reportedCoreVersion == mCoreRpgDownLoadFileDetals.Version)
                         {
                             isVersionSame = true;
                         }
                         else
                         {
                             isVersionSame = false;
-                            AddStatusMsg("Core ver was " + startFlag.ToString("X4") + "..." + newLine);
+                            AddStatusMsg("Core ver was " + reportedCoreVersion.ToString("X4") + "..." + newLine);
                         }
 
                         break;
@@ -1038,12 +1038,12 @@ namespace DeviceInternetUpdate_Net2
                 }
                  
 
-                S_Header qq = new S_Header();
+                S_Header sHeader = new S_Header();
 
-                qq.Username = "<update-service-user-4>";
-                qq.Password = "<update-service-password-4>";
+                sHeader.Username = "<update-service-user-4>";
+                sHeader.Password = "<update-service-password-4>";
 
-                mUs.S_HeaderValue = qq;
+                mUs.S_HeaderValue = sHeader;
 
                 mUs.Timeout = 20000;
 
