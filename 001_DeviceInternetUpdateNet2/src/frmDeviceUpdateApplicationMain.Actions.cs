@@ -335,11 +335,11 @@ namespace DeviceInternetUpdate_Net2
             bool Tune2Sent = false;
             bool Tune3Sent = false;
             bool Tune4Sent = false;
-            bool NotExportKam = false;
+            bool TuneAlreadySent = false;
             AddStatusMsg(newLine + "Writing file information to memory..." + newLine);
             for (int i = 0; i < TuneCount; i++)
             {
-                NotExportKam = false;
+                TuneAlreadySent = false;
                 Type = (uint)mLoaderTunedFileInfo[i].FileType;
                 CustomValue = mLoaderTunedFileInfo[i].CustomTuneName;
                 FileValue = mLoaderTunedFileInfo[i].TuneFileName;
@@ -354,7 +354,7 @@ namespace DeviceInternetUpdate_Net2
                         Tune1Sent = true;
                     }
                     else
-                        NotExportKam = true;
+                        TuneAlreadySent = true;
                 }
                 else if (Type == (uint)DownloadFileOpTypes.PCM_TUNE_2 || Type == (uint)DownloadFileOpTypes.TCM_TUNE_2)
                 {
@@ -364,7 +364,7 @@ namespace DeviceInternetUpdate_Net2
                         Tune2Sent = true;
                     }
                     else
-                        NotExportKam = true;
+                        TuneAlreadySent = true;
                 }
                 else if (Type == (uint)DownloadFileOpTypes.PCM_TUNE_3 || Type == (uint)DownloadFileOpTypes.TCM_TUNE_3)
                 {
@@ -374,7 +374,7 @@ namespace DeviceInternetUpdate_Net2
                         Tune3Sent = true;
                     }
                     else
-                        NotExportKam = true;
+                        TuneAlreadySent = true;
                 }
                 else if (Type == (uint)DownloadFileOpTypes.PCM_TUNE_4 || Type == (uint)DownloadFileOpTypes.TCM_TUNE_4)
                 {
@@ -384,7 +384,7 @@ namespace DeviceInternetUpdate_Net2
                         Tune4Sent = true;
                     }
                     else
-                        NotExportKam = true;
+                        TuneAlreadySent = true;
                 }
                 else
                 {
@@ -392,7 +392,7 @@ namespace DeviceInternetUpdate_Net2
                     break;
                 }
 
-                if (!NotExportKam)
+                if (!TuneAlreadySent)
                 {
                     if (!mPP4FtdiComm.SetTuneCustomNameForLoader(TuneId, CustomValue))
                     {

@@ -42,7 +42,7 @@ namespace DeviceInternetUpdate_Net2
         {
             GetDeviceInfoStates GetDeviceInfoState = GetDeviceInfoStates.Undefined;
             UInt32 tmp = 0;
-            UInt32 tmp2 = 0;
+            UInt32 deviceTypeValue = 0;
             String str = "";
             byte b;
             bool HasDlcFile = false;
@@ -510,13 +510,13 @@ namespace DeviceInternetUpdate_Net2
                         GetDeviceInfoState = GetDeviceInfoStates.GetDeviceType;
                         break;
                     case GetDeviceInfoStates.GetDeviceType:
-                        tmp2 = 0;
+                        deviceTypeValue = 0;
                         if (mGetDeviceInfoForView)
                         {
                             // A device type value of 1 marks a loader delivery device. Outside
                             // view mode the flag is not read here.
-                            mPP4FtdiComm.GetDeviceType(ref tmp2);
-                            if (tmp2 == 1)
+                            mPP4FtdiComm.GetDeviceType(ref deviceTypeValue);
+                            if (deviceTypeValue == 1)
                             {
                                 mDeviceDetailsOut.IsLoaderDeliveryDevice = true;
                             }

@@ -27,7 +27,7 @@ namespace DeviceInternetUpdate_Net2
             string fileName = Path.GetDirectoryName(Application.ExecutablePath) + "\\Logs\\status_log.txt";
             string strLog;
             string strOs = "Unknown OS";
-            int intActualCntSegsToUpdateC = 0;
+            int intUpdateActionCount = 0;
 
             try
             {
@@ -109,8 +109,8 @@ namespace DeviceInternetUpdate_Net2
                 string strFilesRead = "";
                 string strFilesWritten = "";
 
-                intActualCntSegsToUpdateC = lME20UpdateResult.UpdateActions.Length;
-                strLog += "\t\tNumber of update actions: " + intActualCntSegsToUpdateC + "\r\n";
+                intUpdateActionCount = lME20UpdateResult.UpdateActions.Length;
+                strLog += "\t\tNumber of update actions: " + intUpdateActionCount + "\r\n";
                 
                 for (int t = 0; t < lME20UpdateResult.UpdateActions.Length; t++)
                 {

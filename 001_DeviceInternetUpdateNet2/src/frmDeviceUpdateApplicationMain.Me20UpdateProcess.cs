@@ -501,7 +501,7 @@ namespace DeviceInternetUpdate_Net2
         {
             bool reply = false;
             mErrorCode = 0;
-            int mainexeFileIndex = -1;
+            int latestSessionFileIndex = -1;
 
             try
             {
@@ -581,7 +581,7 @@ namespace DeviceInternetUpdate_Net2
                         {
                             string[] astr = new string[lde.Length];
                             int j = 0;
-                            int maxindex = -1;
+                            int latestSessionNumber = -1;
 
                             foreach (PCCommLinkDirent item in lde)
                             {
@@ -608,10 +608,10 @@ namespace DeviceInternetUpdate_Net2
 
                                     if(val > -1)
                                     {
-                                        if (val > maxindex)
+                                        if (val > latestSessionNumber)
                                         {
-                                            maxindex = val;
-                                            mainexeFileIndex = j;
+                                            latestSessionNumber = val;
+                                            latestSessionFileIndex = j;
                                         }                                        
                                     }
                                 }
@@ -635,9 +635,9 @@ namespace DeviceInternetUpdate_Net2
                         sz2 = "";
                         // Without a file whose name carries a hex prefix, no session record is
                         // read and the placeholder values below are used.
-                        if (lME20ProgarmmerInfo.SessionRecordFileNamesOnDevice != null && lME20ProgarmmerInfo.SessionRecordFileNamesOnDevice.Length != 0 && mainexeFileIndex > -1)
+                        if (lME20ProgarmmerInfo.SessionRecordFileNamesOnDevice != null && lME20ProgarmmerInfo.SessionRecordFileNamesOnDevice.Length != 0 && latestSessionFileIndex > -1)
                         {
-                            sz2 = lME20ProgarmmerInfo.SessionRecordFileNamesOnDevice[mainexeFileIndex];
+                            sz2 = lME20ProgarmmerInfo.SessionRecordFileNamesOnDevice[latestSessionFileIndex];
                         }
                         else
                         {

@@ -196,7 +196,7 @@ namespace DeviceInternetUpdate_Net2
             {
                 return -1;
             }
-            int num2 = 0;
+            int specialUpdateFlags = 0;
             TunerUpdate1.S_Header header1 = new TunerUpdate1.S_Header {
                 Username = "USERNAME_PLACEHOLDER_2",
                 Password = "PASSWORD_PLACEHOLDER_2"
@@ -244,11 +244,11 @@ namespace DeviceInternetUpdate_Net2
                         this.mByPassGettingPlatform = false;
                         // The flag is read only after a platform list has been accepted, and it is
                         // read with the third header, not the one used for the platform request.
-                        num2 = this.mUs.GetSpecialUpdateWaitingFlag(this.mDeviceDetailsOut.DeviceSerialNumber);
+                        specialUpdateFlags = this.mUs.GetSpecialUpdateWaitingFlag(this.mDeviceDetailsOut.DeviceSerialNumber);
                         // Getting the platform is bypassed when the flag equals 0x10, or has bit
                         // 0x4, 0x20 or 0x800 set, or has both bits 0x1 and 0x4 set. For example
                         // 0x24 bypasses and 0x1 does not.
-                        if (!((num2 != 0x10) && ((num2 & 4) != 4) && ((num2 & 0x20) != 0x20) && ((num2 & 0x800) != 0x800)) || ((num2 & 5) == 5))
+                        if (!((specialUpdateFlags != 0x10) && ((specialUpdateFlags & 4) != 4) && ((specialUpdateFlags & 0x20) != 0x20) && ((specialUpdateFlags & 0x800) != 0x800)) || ((specialUpdateFlags & 5) == 5))
                         {
                             this.mByPassGettingPlatform = true;
                         }

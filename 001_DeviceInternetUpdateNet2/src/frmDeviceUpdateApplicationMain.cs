@@ -502,31 +502,31 @@ namespace DeviceInternetUpdate_Net2
         private void UpdateNetworkSettings()
         {
             bool lContainsChanges = false;
-            int lTest = 0;
+            int lChangedSettingsMask = 0;
             try
             {
                 System.Configuration.Configuration Config = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
                 System.Net.Configuration.NetSectionGroup netGroup = (System.Net.Configuration.NetSectionGroup)(object)Config.GetSectionGroup("system.net");
 
                 // Each preference that differs from the exe's system.net section adds its own bit
-                // to lTest (0x01 credentials, 0x02 proxy enable, 0x04 Expect100Continue, 0x08
-                // saved). For example, a changed proxy enable plus a save leaves lTest at 0x0A.
-                // lTest is only built here and is not read afterwards in this method.
+                // to lChangedSettingsMask (0x01 credentials, 0x02 proxy enable, 0x04
+                // Expect100Continue, 0x08 saved). For example, a changed proxy enable plus a save
+                // leaves it at 0x0A. It is only built here and is not read afterwards in this method.
                 if (netGroup.DefaultProxy.UseDefaultCredentials != Properties.Preferences.Default.DefaultProxyUseDefaultCredentials)
                 {
-                    lTest = 0x01;
+                    lChangedSettingsMask = 0x01;
                     netGroup.DefaultProxy.UseDefaultCredentials = Properties.Preferences.Default.DefaultProxyUseDefaultCredentials;
                     lContainsChanges = true;
                 }
                 if (netGroup.DefaultProxy.Enabled != Properties.Preferences.Default.DefaultProxyEnable)
                 {
-                    lTest += 0x02;
+                    lChangedSettingsMask += 0x02;
                     netGroup.DefaultProxy.Enabled = Properties.Preferences.Default.DefaultProxyEnable;
                     lContainsChanges = true;
                 }
                 if (netGroup.Settings.ServicePointManager.Expect100Continue != Properties.Preferences.Default.Expect100Continue)
                 {
-                    lTest += 0x04;
+                    lChangedSettingsMask += 0x04;
                     netGroup.Settings.ServicePointManager.Expect100Continue = Properties.Preferences.Default.Expect100Continue;
                     lContainsChanges = true;
                 }
@@ -536,7 +536,7 @@ namespace DeviceInternetUpdate_Net2
                 // catch below.
                 if (lContainsChanges == true)
                 {
-                    lTest += 0x08;
+                    lChangedSettingsMask += 0x08;
                     Config.Save();
                 }
             }

@@ -109,11 +109,11 @@ namespace DeviceInternetUpdate_Net2
                 SetControls();
                 LoadAllTables();
 
-                object[] ass = System.Reflection.Assembly.GetExecutingAssembly().GetCustomAttributes
+                object[] attributes = System.Reflection.Assembly.GetExecutingAssembly().GetCustomAttributes
                               (typeof(System.Reflection.AssemblyFileVersionAttribute), false);
-                if (ass.Length > 0)
+                if (attributes.Length > 0)
                 {
-                    mMyVersion = ((System.Reflection.AssemblyFileVersionAttribute)ass[0]).Version.ToString();
+                    mMyVersion = ((System.Reflection.AssemblyFileVersionAttribute)attributes[0]).Version.ToString();
                     this.Text += " " + mMyVersion;
                 }
             }
