@@ -995,7 +995,7 @@ namespace FtdiCommunitcationsLib
 
             string[] _Ports;
 
-            int _PortAndFtdiDeviceCount = 0;
+            int _FtdiDeviceCount = 0;
 
             int _PortDeviceCount = 0;
 
@@ -1092,23 +1092,23 @@ namespace FtdiCommunitcationsLib
                         // The wait is only entered when the driver reported at least one FTDI
                         // device, so a PC with no FTDI hardware skips the 2.5 second delay
                         // entirely.
-                        int _Ms = 2500;
+                        int _DriverWaitMs = 2500;
 
-                        int _Tc = Environment.TickCount;
+                        int _WaitStartTicks = Environment.TickCount;
 
-                        int _Td = _Tc;
+                        int _LastPumpTicks = _WaitStartTicks;
 
                         // TickCount is compared by subtraction so the 2500 ms busy-wait keeps
                         // working when TickCount wraps past Int32.MaxValue; the loop does not
                         // sleep and keeps a CPU core busy for the whole wait.
-                        while (_Tc > Environment.TickCount - _Ms)
+                        while (_WaitStartTicks > Environment.TickCount - _DriverWaitMs)
                         {
                             // The 500 ms check limits the UI pump to about five calls during the
                             // 2500 ms wait, so the application keeps repainting without the
                             // callback running on every spin.
-                            if (Environment.TickCount - _Td > 500)
+                            if (Environment.TickCount - _LastPumpTicks > 500)
                             {
-                                _Td = Environment.TickCount;
+                                _LastPumpTicks = Environment.TickCount;
 
                                 // STop blocking of message pups in APP
 
@@ -1861,7 +1861,7 @@ namespace FtdiCommunitcationsLib
 
                     // Store the num ports and ftdi ports detected
 
-                    _PortAndFtdiDeviceCount = _ConnectedDeviceList.Count;
+                    _FtdiDeviceCount = _ConnectedDeviceList.Count;
 
                     // With no FTDI finds, or after a cancel, no filtering is done and every listed
                     // port is probed.
@@ -2194,9 +2194,9 @@ namespace FtdiCommunitcationsLib
                     DoEventsWithReturn
                         (
                             "Found " +
-                            (_PortAndFtdiDeviceCount + _PortDeviceCount).ToString() +
+                            (_FtdiDeviceCount + _PortDeviceCount).ToString() +
                                     " Tuner Device(s)\r\n\t" +
-                            _PortAndFtdiDeviceCount.ToString() +
+                            _FtdiDeviceCount.ToString() +
                                     " FTDI Tuner Device(s)\r\n\t" +
                             _PortDeviceCount.ToString() +
                                     " USB Tuner Device(s)"

@@ -1472,9 +1472,9 @@ namespace FtdiCommunitcationsLib
       {
         SharpFTD2XX ftdiPort = new SharpFTD2XX();
         int loadCount = 0;
-        int Return = 0;
+        int openedDeviceCount = 0;
 
-        while (loadCount < 4 && Return == 0)
+        while (loadCount < 4 && openedDeviceCount == 0)
         {
           if (ftdiPort.LoadDeviceList(SharpFTD2XX.FT_Device.FT232R) == false)
           {
@@ -1491,14 +1491,14 @@ namespace FtdiCommunitcationsLib
               if (OpenPortByLocation(ftdiPort.FtdiDevices[i].DeviceLocation) == true)
               {
                 // found a REACT module
-                Return++;
+                openedDeviceCount++;
               }
             }
             loadCount++;
           }
         }
 
-        return Return;
+        return openedDeviceCount;
       }
       catch (Exception ex)
       {
@@ -1516,7 +1516,7 @@ namespace FtdiCommunitcationsLib
     private bool OpenPort(bool ClosePortIfOpen)
     {
       int deviceCount = 0;
-      int deviceLoadCount = 0;
+      int deviceIndex = 0;
       int deviceOpenTryCount = 0;
       bool bReturn = false, bResult = false;
       OpenPortStatusStates state = OpenPortStatusStates.Start;
@@ -1567,7 +1567,7 @@ namespace FtdiCommunitcationsLib
                   }
                   else
                   {
-                    deviceLoadCount = 0;
+                    deviceIndex = 0;
                     state = OpenPortStatusStates.OpenDevice;
                   }
                 }
@@ -1579,7 +1579,7 @@ namespace FtdiCommunitcationsLib
                 mSerialNumber = "";
                 // The serial number is fetched for list index 0, whichever device is then opened.
                 mFtdiPort.GetSerialNumber(0, out mSerialNumber);
-                if (mFtdiPort.OpenDevice(mFtdiPort.ConnectedDevices[deviceLoadCount].DeviceLocation) == true)
+                if (mFtdiPort.OpenDevice(mFtdiPort.ConnectedDevices[deviceIndex].DeviceLocation) == true)
                 {
                   mFtdiPort.SetDataCharacteristics(SharpFTD2XX.FtWordLengths.FT_BITS_8, SharpFTD2XX.FtStopBits.FT_STOP_BITS_1, SharpFTD2XX.FtParity.FT_PARITY_NONE);
                   mFtdiPort.SetFlowControl(SharpFTD2XX.FtFlowControl.FT_FLOW_NONE, 0x00, 0x00);

@@ -332,9 +332,9 @@ namespace KamDbTools
             // for each parameter, populate details
             for (int i = 0; i < strategy.ParameterDefintion.Length; i++)
             {
-                ParameterDefinition parameterDetails = strategy.ParameterDefintion[i];
+                ParameterDefinition parameterDefinition = strategy.ParameterDefintion[i];
 
-                ParameterRowAddress = FindIndexerRow(parameterDetails.Indexer, strategy.SturcturePointerAddress);
+                ParameterRowAddress = FindIndexerRow(parameterDefinition.Indexer, strategy.SturcturePointerAddress);
                 if (ParameterRowAddress != -1)
                 {
                     // go find the pointers to present data
@@ -342,12 +342,12 @@ namespace KamDbTools
                     AltDataAddress = GetAltFuelDataAddress(ParameterRowAddress);
 
                     // parse the data and store in the output
-                    parameterDetails.ParameterDetail.SetCurrentGasValue = GetDataValue(GasDataAddress);
-                    parameterDetails.ParameterDetail.SetCurrentAltValue = GetDataValue(AltDataAddress);
-                    parameterDetails.ParameterDetail.AltFuelDataAddress = AltDataAddress;
-                    parameterDetails.ParameterDetail.GasDataAddress = GasDataAddress;
+                    parameterDefinition.ParameterDetail.SetCurrentGasValue = GetDataValue(GasDataAddress);
+                    parameterDefinition.ParameterDetail.SetCurrentAltValue = GetDataValue(AltDataAddress);
+                    parameterDefinition.ParameterDetail.AltFuelDataAddress = AltDataAddress;
+                    parameterDefinition.ParameterDetail.GasDataAddress = GasDataAddress;
 
-                    strategy.ParameterDefintion[i] = parameterDetails;
+                    strategy.ParameterDefintion[i] = parameterDefinition;
                 }
             }
         }

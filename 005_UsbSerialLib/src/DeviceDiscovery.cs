@@ -221,7 +221,7 @@ namespace UsbSerialLib
 
             string[] serialPortNames = new string[0];
 
-            int connectedDevices = 0;
+            int connectedDeviceCount = 0;
 
             try
             {
@@ -237,9 +237,9 @@ namespace UsbSerialLib
                 if (mProductType == ProductTypes.InlineSpeedometerCalibratorAll)
                 {
 
-                    connectedDevices = 0;
+                    connectedDeviceCount = 0;
                     // Sized for the worst case of one device per port; only the first
-                    // connectedDevices slots are filled and copied out.
+                    // connectedDeviceCount slots are filled and copied out.
                     ConnectedUsbDevice[] devList = new ConnectedUsbDevice[serialPortNames.Length];
 
 
@@ -254,8 +254,8 @@ namespace UsbSerialLib
 
                             if (iscComm.ConnectToModule() == IscComm.ConnectToModuleReturnCodes.Connected)
                             {
-                                devList[connectedDevices] = new ConnectedUsbDevice(iscComm.ConnectedProductType, serialPortNames[i]);
-                                connectedDevices++;
+                                devList[connectedDeviceCount] = new ConnectedUsbDevice(iscComm.ConnectedProductType, serialPortNames[i]);
+                                connectedDeviceCount++;
                             }
 
                             iscComm.DisconnectFromDevice();
@@ -267,10 +267,10 @@ namespace UsbSerialLib
 
                     }
 
-                    if (connectedDevices > 0)
+                    if (connectedDeviceCount > 0)
                     {
-                        connectedDeviceList = new ConnectedUsbDevice[connectedDevices];
-                        Array.Copy(devList, 0, connectedDeviceList, 0, connectedDevices);
+                        connectedDeviceList = new ConnectedUsbDevice[connectedDeviceCount];
+                        Array.Copy(devList, 0, connectedDeviceList, 0, connectedDeviceCount);
                     }
 
                     if (UsbDeviceConnected != null)
@@ -285,7 +285,7 @@ namespace UsbSerialLib
                 if (mProductType == ProductTypes.AnalogSpeedometerDevice1)
                 {
 
-                    connectedDevices = 0;
+                    connectedDeviceCount = 0;
                     ConnectedUsbDevice[] devList = new ConnectedUsbDevice[serialPortNames.Length];
 
 
@@ -302,8 +302,8 @@ namespace UsbSerialLib
                                 // that report exactly AnalogSpeedometerDevice1 are kept.
                                 if (spdmComm.ConnectedProductType == ProductTypes.AnalogSpeedometerDevice1)
                                 {
-                                    devList[connectedDevices] = new ConnectedUsbDevice(spdmComm.ConnectedProductType, serialPortNames[i]);
-                                    connectedDevices++;
+                                    devList[connectedDeviceCount] = new ConnectedUsbDevice(spdmComm.ConnectedProductType, serialPortNames[i]);
+                                    connectedDeviceCount++;
                                 }
                             }
 
@@ -316,10 +316,10 @@ namespace UsbSerialLib
 
                     }
 
-                    if (connectedDevices > 0)
+                    if (connectedDeviceCount > 0)
                     {
-                        connectedDeviceList = new ConnectedUsbDevice[connectedDevices];
-                        Array.Copy(devList, 0, connectedDeviceList, 0, connectedDevices);
+                        connectedDeviceList = new ConnectedUsbDevice[connectedDeviceCount];
+                        Array.Copy(devList, 0, connectedDeviceList, 0, connectedDeviceCount);
                     }
 
                     if (UsbDeviceConnected != null)

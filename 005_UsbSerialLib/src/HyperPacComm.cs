@@ -249,14 +249,14 @@ namespace UsbSerialLib
         {
             byte[] PartNumberBytes = new byte[PartNumber.Length];
 
-            string SnFileName = PcLink.GetDeviceFullFilePath(PcLink.HpacFiles.Ht_HpFiles_PartNumber);
+            string PnFileName = PcLink.GetDeviceFullFilePath(PcLink.HpacFiles.Ht_HpFiles_PartNumber);
 
             for (int i = 0; i < PartNumberBytes.Length; i++)
             {
                 PartNumberBytes[i] = (byte)PartNumber[i];
             }
 
-            return this.mPclink.WriteDeviceFile(ref SnFileName, ref PartNumberBytes);
+            return this.mPclink.WriteDeviceFile(ref PnFileName, ref PartNumberBytes);
         }
 
         /// <summary>

@@ -396,9 +396,9 @@ namespace UsbSerialLib
             HandleDeviceDataReadStatus(new ReadDataStatusEventArgs(message));
         }
 
-        private void HandleDeviceDataPacketRead(int totalBytesWritten, int totalBytesToWrite, int bytesWrittenInPacket)
+        private void HandleDeviceDataPacketRead(int totalBytesRead, int totalBytesToRead, int bytesReadInPacket)
         {
-            HandleDeviceDataPacketRead(new PacketReadEventArgs(totalBytesWritten, totalBytesToWrite, bytesWrittenInPacket));
+            HandleDeviceDataPacketRead(new PacketReadEventArgs(totalBytesRead, totalBytesToRead, bytesReadInPacket));
         }
         private void HandleDeviceDataPacketRead(PacketReadEventArgs ea)
         {

@@ -231,14 +231,11 @@ namespace UsbSerialLib
         private int TotalBytesRead = 0;
         private int TotalBytesToRead = 0;
         private int BytesReadInPacket = 0;
-        /// <summary>
-        /// The parameter names say written but the values are stored as read counts.
-        /// </summary>
-        public PacketReadEventArgs(int totalBytesWritten, int totalBytesToWrite, int bytesWrittenInPacket)
+        public PacketReadEventArgs(int totalBytesRead, int totalBytesToRead, int bytesReadInPacket)
         {
-            TotalBytesToRead = totalBytesToWrite;
-            TotalBytesRead = totalBytesWritten;
-            BytesReadInPacket = bytesWrittenInPacket;
+            TotalBytesToRead = totalBytesToRead;
+            TotalBytesRead = totalBytesRead;
+            BytesReadInPacket = bytesReadInPacket;
         }
 
 

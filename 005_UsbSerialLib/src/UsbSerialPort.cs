@@ -1159,13 +1159,13 @@ namespace UsbSerialLib
         {
             bool RetVal = false;
 
-            string[] AllOpenPorts = SerialPort.GetPortNames();
+            string[] AllPortNames = SerialPort.GetPortNames();
 
-            for (int i = 0; i < AllOpenPorts.Length; i++)
+            for (int i = 0; i < AllPortNames.Length; i++)
             {
-                if (AllOpenPorts[i] != null)
+                if (AllPortNames[i] != null)
                 {
-                    if (AllOpenPorts[i].ToLower() == mComPortName.ToLower())
+                    if (AllPortNames[i].ToLower() == mComPortName.ToLower())
                     {
                         RetVal = true;
                         break;

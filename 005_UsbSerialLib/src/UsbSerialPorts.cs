@@ -400,29 +400,29 @@ namespace UsbSerialLib
             {
                 string[] foundPorts = new string[0];
                 foundPorts = SerialPort.GetPortNames();
-                string newPorts = "";
+                string foundPortList = "";
                 for (int index = 0; index < foundPorts.Length; index++)
                 {
                     if (!(foundPorts[index] == null || foundPorts[index].ToLower() == ""))
                     {
-                        if (newPorts == "")
+                        if (foundPortList == "")
                         {
-                            newPorts = foundPorts[index];
+                            foundPortList = foundPorts[index];
                         }
                         else
                         {
-                            newPorts = newPorts + "," + foundPorts[index];
+                            foundPortList = foundPortList + "," + foundPorts[index];
                         }
                     }
                 }
 
-                if (newPorts == "")
+                if (foundPortList == "")
                 {
                     foundPorts = new string[0];
                 }
                 else
                 {
-                    foundPorts = newPorts.Split(',');
+                    foundPorts = foundPortList.Split(',');
                 }
                 return foundPorts;
             }
