@@ -63,12 +63,13 @@ namespace DeviceInternetUpdate_Net2.ComponentsDefn
 		/// </summary>
 		/// <param name="obj1">FileVersionInfo object 1.</param>
 		/// <param name="obj2">FileVersionInfo object 2.</param>
-		private int _FractionDeltaCmpr(object obj1, object obj2)
+		/// <param name="_Key">Settings key both objects are read with; without one it is chosen
+		/// from the type of the first argument.</param>
+		private int _FractionDeltaCmpr(object obj1, object obj2, string _Key = null)
 		{
 			int _NumOne = 0, _NumTwo = 0;
-			// The settings key is chosen from the type of the first argument, and both objects are
-			// read with it.
-			string _Key = obj1 is FileVersionInfo ? Settings.Default._FileVersionInfo : Settings.Default._ProductVersionInfo;
+			if (_Key == null)
+				_Key = obj1 is FileVersionInfo ? Settings.Default._FileVersionInfo : Settings.Default._ProductVersionInfo;
 
 			// The field is looked up by reflection under the name of the key's first component,
 			// and a null value counts as 0.
@@ -86,16 +87,6 @@ namespace DeviceInternetUpdate_Net2.ComponentsDefn
 			// The sign gives the order. For example, 5 and 3 give 2, so the first object sorts
 			// after the second.
 			return _NumOne - _NumTwo;
-		}
-
-		/// <summary>
-		/// Delta comparer that reads both objects with the given settings key.
-		/// </summary>
-		private int _FractionDeltaCmpr(object obj1, object obj2, string _Key)
-		{
-			object _ValOne = obj1.GetType().GetField(((FileVersionInfo)obj1).GetFirstComponent(_Key)).GetValue(obj1);
-			object _ValTwo = obj2.GetType().GetField(((FileVersionInfo)obj2).GetFirstComponent(_Key)).GetValue(obj2);
-			return (_ValOne != null ? Convert.ToInt32(_ValOne) : 0) - (_ValTwo != null ? Convert.ToInt32(_ValTwo) : 0);
 		}
 
         #endregion
