@@ -484,6 +484,10 @@ namespace DeviceInternetUpdate_Net2
                                 {
                                     ReactUpState = ReactUpdateSates.WriteTuneFileToDevice;
                                 }
+                                else
+                                {
+                                    ReactUpState = ReactUpdateSates.NoUpdates;
+                                }
                             }
                             else
                             {

@@ -634,6 +634,10 @@ namespace DeviceInternetUpdate_Net2
                                     {
                                         StandAloneUpdateState = PowerStayV1UpdateStates.WriteApplicationFileToDevice;
                                     }
+                                    else
+                                    {
+                                        StandAloneUpdateState = PowerStayV1UpdateStates.NoUpdates;
+                                    }
 
                                     break;
                                 }
